@@ -1,0 +1,84 @@
+using System;
+
+namespace Game
+{
+    public enum TallenorSceneID
+    {
+        None = 0,
+        Map,
+        CoverPage,
+        PersonalStylist,
+        DressupCasual,
+        DressupDesigner,
+        DressupDesigner2,
+        DressupParty,
+        DressupSummer,
+        DressupUrban,
+        MakeupEyes,
+        MakeupFace,
+        Hairsalon,
+        NailSalon,
+        Contest
+    }
+
+    public enum TallenorStoreID
+    {
+        NoAds,
+        RedBag,
+        GoldSealedRedBag,
+        FullVersion
+    }
+
+    public enum TallenorAudioID
+    {
+        Coins_Drop,
+        Fireworks,
+        Box_Open,
+        Open_Coins
+    }
+
+    [Flags]
+    public enum GameGLDStylingSceneType
+    {
+        None = 0,
+        Dressup = 1,
+        Makeup = 2,
+        Hair = 4,
+        Nail = 8,
+        All_WithoutHair = Dressup | Makeup | Nail,
+        All = Dressup | Makeup | Hair | Nail
+    }
+
+    public enum GameGLDStylingStateType
+    {
+        Dressup,
+        Makeup,
+        HairStyle
+    }
+
+    // The first-time flow's steps, in the order the game takes them.
+    [Flags]
+    public enum GameGLDFirstFlowState
+    {
+        None = 0,
+        DailyBonus = 1,
+        SpecialDelivery = 2,
+        Advice = 4,
+        Contest_SecondTime = 8,
+        All = DailyBonus | SpecialDelivery | Advice | Contest_SecondTime
+    }
+
+    public enum GameGLDTimerID
+    {
+        SpecialDelivery
+    }
+
+    public enum GameGLDContestPlaceChanceType
+    {
+        ChangeStylingItem,
+        UsingRV,
+        WinMiniGame,
+        UsingIAP,
+        UsingSpecialDelivery
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZenmeNia
+{
+    public interface ITallenorTimerData
+    {
+        bool IsTiming { get; }
+        bool IsTargetReached { get; }
+    }
+}

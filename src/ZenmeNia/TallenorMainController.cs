@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using Game;
+using strange.extensions.context.impl;
+using TabTale;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace ZenmeNia
+{
+    // The class the first scene starts: it makes the root context, loads the saved state and enters the map; from then
+    // on it enters scenes, shows popups, switches touch and holds the UI canvas.
+    public class TallenorMainController : ContextView
+    {
+        private static readonly Dictionary<TallenorSceneID, Type> s_SceneModules = new Dictionary<TallenorSceneID, Type>
+        {
+            { TallenorSceneID.NailSalon, typeof(NailSceneModule) }
+        };
+
+        public static TallenorMainController Instance { get; private set; }
+
+        public static GameObject Canvas_UI { get; private set; }
+
+        // The scene-switch transition while it plays; scenes switch at once here, so it stays empty.
+        public static GameObject sceneSwitchControl;
+
+        public static TallenorPluginManager PluginManager { get; private set; }
+
+        private EventSystem m_EventSystem;
+        private TallenorSceneModuleBase m_SceneModule;
+        private TallenorGlobalRecordModel m_GlobalRecordModel;
+
+        public bool TouchEnable
+        {
+            get { return m_EventSystem.enabled; }
+            set { m_EventSystem.enabled = value; }
+        }
+
+        private void Awake()
+        {
+            Instance = this;
+            DontDestroyOnLoad(gameObject);
+            m_EventSystem = gameObject.AddComponent<EventSystem>();
+            Canvas_UI = new GameObject("Canvas_UI", typeof(Canvas), typeof(CanvasGroup));
+            Canvas_UI.transform.SetParent(transform);
+            PluginManager = new TallenorPluginManager();
+
+            context = new TallenorRoot(this).Start();
+            TallenorRoot.GetInstance<GameGLDControl>().Init();
+            m_GlobalRecordModel = TallenorRoot.GetInstance<TallenorGlobalRecordModel>();
+            m_GlobalRecordModel.StartSession();
+        }
+
+        private void Start()
+        {
+            EnterScene(TallenorSceneID.Map);
+        }
+
+        private void Update()
+        {
+            m_GlobalRecordModel.AddPlayTime(Time.deltaTime);
+        }
+
+        private void OnApplicationQuit()
+        {
+            m_GlobalRecordModel.Save();
+        }
+
+        // Leaves the running scene for another: its module's signals and data are swapped and its view is loaded.
+        public static void EnterScene(TallenorSceneID sceneId)
+        {
+            GameGlobalData globalData = TallenorRoot.GetInstance<GameGlobalData>();
+            globalData.FrontSceneID = globalData.CurSceneID;
+            globalData.CurSceneID = sceneId;
+
+            if (Instance.m_SceneModule != null)
+            {
+                Instance.m_SceneModule.Clean();
+            }
+            Type moduleType;
+            Instance.m_SceneModule = s_SceneModules.TryGetValue(sceneId, out moduleType) ? (TallenorSceneModuleBase)Activator.CreateInstance(moduleType) : null;
+            if (Instance.m_SceneModule != null)
+            {
+                Instance.m_SceneModule.Init();
+            }
+
+            Debug.Log("Enter scene " + sceneId);
+            SceneManager.LoadScene(sceneId.ToString());
+        }
+
+        public static void ShowPopup(string popupName)
+        {
+            TallenorRoot.GetInstance<IModalityManager>().Add(new AppModalHandle(popupName, IModalMaskType.Masked), true, false);
+        }
+    }
+}

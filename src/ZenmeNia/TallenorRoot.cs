@@ -1,0 +1,41 @@
+using Game;
+using strange.extensions.context.impl;
+using strange.extensions.injector.impl;
+using TabTale;
+using UnityEngine;
+
+namespace ZenmeNia
+{
+    // The root context: binds the models, controls and signals that the game injects.
+    public class TallenorRoot : Context
+    {
+        private static TallenorRoot s_Root;
+
+        public TallenorRoot(MonoBehaviour view)
+            : base(view)
+        {
+            s_Root = this;
+        }
+
+        internal static InjectionBinder Binder
+        {
+            get { return s_Root.injectionBinder; }
+        }
+
+        public static T GetInstance<T>(object name = null)
+        {
+            return s_Root.injectionBinder.GetInstance<T>(name);
+        }
+
+        protected override void mapBindings()
+        {
+            injectionBinder.Bind<GameGlobalData>().ToSingleton();
+            injectionBinder.Bind<GameGLDControl>().ToSingleton();
+            injectionBinder.Bind<GameRecordStateModel>().ToSingleton();
+            injectionBinder.Bind<TallenorGlobalRecordModel>().ToSingleton();
+            injectionBinder.Bind<TallenorStoreControl>().ToSingleton();
+            injectionBinder.Bind<TallenorRoleControl>().ToSingleton();
+            injectionBinder.Bind<IModalityManager>().To<ModalityManager>().ToSingleton();
+        }
+    }
+}

@@ -1,0 +1,90 @@
+// Stand-in for the publisher's SDK (TabTale) modality manager: Add opens a modal's popup view from its view description
+// (Resources/Popups/<path>) on a canvas of its own, kept over scene loads, and fires the handle's CloseCompleteEvent
+// once that view has been destroyed.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TabTale
+{
+    public enum IModalMaskType
+    {
+        Masked,
+        NonMasked
+    }
+
+    public interface IModalHandle
+    {
+        event Action<IModalHandle> CloseCompleteEvent;
+
+        string PrefabPath { get; }
+    }
+
+    public class AppModalHandle : IModalHandle
+    {
+        public AppModalHandle(string prefabPath, IModalMaskType maskType)
+        {
+            PrefabPath = prefabPath;
+            MaskType = maskType;
+        }
+
+        public event Action<IModalHandle> CloseCompleteEvent;
+
+        public string PrefabPath { get; private set; }
+
+        public IModalMaskType MaskType { get; private set; }
+
+        internal void RaiseCloseComplete()
+        {
+            CloseCompleteEvent?.Invoke(this);
+        }
+    }
+
+    public interface IModalityManager
+    {
+        IModalHandle Add(IModalHandle handle, bool showImmediately, bool queue);
+    }
+
+    public class ModalityManager : IModalityManager
+    {
+        private ModalCanvas m_Canvas;
+
+        public IModalHandle Add(IModalHandle handle, bool showImmediately, bool queue)
+        {
+            GameObject prefab = Resources.Load<GameObject>("Popups/" + handle.PrefabPath);
+            if (prefab == null)
+            {
+                Debug.LogError("Modal view not found: " + handle.PrefabPath);
+                return handle;
+            }
+            if (m_Canvas == null)
+            {
+                GameObject canvas = new GameObject("ModalCanvas", typeof(Canvas));
+                UnityEngine.Object.DontDestroyOnLoad(canvas);
+                m_Canvas = canvas.AddComponent<ModalCanvas>();
+            }
+            GameObject view = UnityEngine.Object.Instantiate(prefab, m_Canvas.transform);
+            view.name = prefab.name;
+            m_Canvas.m_Open.Add(new KeyValuePair<GameObject, IModalHandle>(view, handle));
+            return handle;
+        }
+    }
+
+    // Watches the open modal views and reports each one closed once it is gone.
+    public class ModalCanvas : MonoBehaviour
+    {
+        internal readonly List<KeyValuePair<GameObject, IModalHandle>> m_Open = new List<KeyValuePair<GameObject, IModalHandle>>();
+
+        private void Update()
+        {
+            foreach (var open in m_Open.ToArray())
+            {
+                if (open.Key == null)
+                {
+                    m_Open.Remove(open);
+                    (open.Value as AppModalHandle)?.RaiseCloseComplete();
+                }
+            }
+        }
+    }
+}

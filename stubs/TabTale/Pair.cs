@@ -1,0 +1,16 @@
+// Stand-in for the publisher's SDK (TabTale): Pair, a mutable two-value holder.
+namespace TabTale
+{
+    public class Pair<T1, T2>
+    {
+        public Pair(T1 first, T2 second)
+        {
+            First = first;
+            Second = second;
+        }
+
+        public T1 First { get; set; }
+
+        public T2 Second { get; set; }
+    }
+}
