@@ -29,6 +29,19 @@ namespace UnityEngine
     {
     }
 
+    public class AudioClip : Object
+    {
+    }
+
+    // No sound device here: a played clip is written to the log.
+    public class AudioSource : Behaviour
+    {
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            Debug.Log("[Audio] " + (clip != null ? clip.name : "(none)"));
+        }
+    }
+
     public struct Ray
     {
         public Vector3 origin;

@@ -1,0 +1,19 @@
+using Game;
+using UnityEngine;
+
+namespace ZenmeNia
+{
+    // Plays the game's sounds, loaded by id from Resources/Audio.
+    public static class TallenorAudio
+    {
+        public static void PlaySound(TallenorAudioID audioId, bool loop = false)
+        {
+            AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("Audio/" + audioId), Vector3.zero);
+        }
+
+        public static void PlayOnTarget(GameObject target, TallenorAudioID audioId)
+        {
+            AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("Audio/" + audioId), target.transform.position);
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace ZenmeNia
+{
+    // The base of the game's popups. Registered with the context in Awake (its [Inject] members set); Start then runs
+    // OnRegister, AddListeners, Init and ShowPopup. Clicks on its child buttons reach OnButtonClickWithButtonName by the
+    // button's name; the close button's reach CloseBtnClick. ClosePopup destroys the popup.
+    public class TallenorGenericPopupBase : strange.extensions.mediation.impl.View
+    {
+        public const string CloseButtonName = "CloseButton";
+
+        protected TallenorMainController m_MainController;
+
+        private readonly List<KeyValuePair<Button, UnityAction>> m_ButtonCalls = new List<KeyValuePair<Button, UnityAction>>();
+
+        protected override void Awake()
+        {
+            base.Awake();
+            m_MainController = TallenorMainController.Instance;
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+            OnRegister();
+            AddListeners();
+            Init();
+            ShowPopup();
+        }
+
+        protected override void OnDestroy()
+        {
+            RemoveListeners();
+            OnUnRegister();
+            base.OnDestroy();
+        }
+
+        protected virtual void OnRegister()
+        {
+        }
+
+        protected virtual void OnUnRegister()
+        {
+        }
+
+        protected virtual void AddListeners()
+        {
+            foreach (Button button in GetComponentsInChildren<Button>(true))
+            {
+                string buttonName = button.name;
+                UnityAction call = () => OnButtonClickWithButtonName(buttonName);
+                button.onClick.AddListener(call);
+                m_ButtonCalls.Add(new KeyValuePair<Button, UnityAction>(button, call));
+            }
+        }
+
+        protected virtual void RemoveListeners()
+        {
+            foreach (KeyValuePair<Button, UnityAction> buttonCall in m_ButtonCalls)
+            {
+                buttonCall.Key.onClick.RemoveListener(buttonCall.Value);
+            }
+            m_ButtonCalls.Clear();
+        }
+
+        protected virtual void Init()
+        {
+        }
+
+        protected virtual void ShowPopup()
+        {
+            OnShowFinished();
+        }
+
+        protected virtual void OnShowFinished()
+        {
+        }
+
+        protected virtual void OnButtonClickWithButtonName(string buttonName)
+        {
+            if (buttonName == CloseButtonName)
+            {
+                CloseBtnClick();
+            }
+        }
+
+        protected virtual void CloseBtnClick()
+        {
+            ClosePopup();
+        }
+
+        protected virtual void ClosePopup()
+        {
+            Destroy(gameObject);
+        }
+
+        // The device's back button: closes the popup, as its close button would.
+        protected virtual bool OnBackButtonPress()
+        {
+            CloseBtnClick();
+            return true;
+        }
+    }
+}

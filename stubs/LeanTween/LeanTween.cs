@@ -1,0 +1,194 @@
+// Stand-in for LeanTween: tweens that really run over the engine stand-in's frames, from the value at their first frame
+// to their end value, with the easing asked for, and then call their completion (setOnComplete or the onComplete field).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public enum LeanTweenType
+{
+    linear,
+    easeInQuad,
+    easeOutQuad,
+    easeInOutQuad,
+    easeOutCubic,
+    easeInOutSine,
+    easeOutElastic
+}
+
+public class LTDescr
+{
+    public Action onComplete;
+
+    internal GameObject m_Target;
+    internal float m_Duration;
+    internal float m_Elapsed;
+    internal LeanTweenType m_Ease = LeanTweenType.linear;
+    internal Func<Action<float>> m_Begin;
+    internal Action<float> m_Apply;
+
+    public LTDescr setEase(LeanTweenType ease)
+    {
+        m_Ease = ease;
+        return this;
+    }
+
+    public LTDescr setOnComplete(Action action)
+    {
+        onComplete = action;
+        return this;
+    }
+
+    internal float Eased(float t)
+    {
+        switch (m_Ease)
+        {
+            case LeanTweenType.easeInQuad: return t * t;
+            case LeanTweenType.easeOutQuad: return t * (2f - t);
+            case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
+            case LeanTweenType.easeOutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
+            case LeanTweenType.easeInOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
+            case LeanTweenType.easeOutElastic: return t >= 1f ? 1f : (float)(Math.Pow(2, -10 * t) * Math.Sin((t - 0.075) * (2 * Math.PI) / 0.3) + 1);
+            default: return t;
+        }
+    }
+}
+
+public static class LeanTween
+{
+    private static readonly List<LTDescr> s_Tweens = new List<LTDescr>();
+    private static LeanTweenRunner s_Runner;
+
+    static LeanTween()
+    {
+        EngineHost.Resetting += s_Tweens.Clear;
+    }
+
+    // begin reads the starting value on the tween's first frame and returns how to set the value at an eased time.
+    private static LTDescr Add(GameObject target, float time, Func<Action<float>> begin)
+    {
+        if (s_Runner == null)
+        {
+            GameObject runner = new GameObject("~LeanTween");
+            UnityEngine.Object.DontDestroyOnLoad(runner);
+            s_Runner = runner.AddComponent<LeanTweenRunner>();
+        }
+        LTDescr tween = new LTDescr { m_Target = target, m_Duration = time, m_Begin = begin };
+        s_Tweens.Add(tween);
+        return tween;
+    }
+
+    internal static void Update(float deltaTime)
+    {
+        foreach (LTDescr tween in s_Tweens.ToArray())
+        {
+            if (!s_Tweens.Contains(tween))
+            {
+                continue;
+            }
+            if (tween.m_Target == null)
+            {
+                s_Tweens.Remove(tween);
+                continue;
+            }
+            if (tween.m_Apply == null)
+            {
+                tween.m_Apply = tween.m_Begin();
+            }
+            tween.m_Elapsed += deltaTime;
+            float t = tween.m_Duration <= 0f ? 1f : Mathf.Clamp01(tween.m_Elapsed / tween.m_Duration);
+            tween.m_Apply(t >= 1f ? 1f : tween.Eased(t));
+            if (t >= 1f)
+            {
+                s_Tweens.Remove(tween);
+                tween.onComplete?.Invoke();
+            }
+        }
+    }
+
+    private static Vector3 Lerp(Vector3 from, Vector3 to, float t)
+    {
+        return Vector3.LerpUnclamped(from, to, t);
+    }
+
+    public static LTDescr moveLocal(GameObject go, Vector3 to, float time)
+    {
+        return Add(go, time, () =>
+        {
+            Vector3 from = go.transform.localPosition;
+            return t => go.transform.localPosition = Lerp(from, to, t);
+        });
+    }
+
+    public static LTDescr moveLocalX(GameObject go, float to, float time)
+    {
+        return Add(go, time, () =>
+        {
+            Vector3 from = go.transform.localPosition;
+            return t => go.transform.localPosition = new Vector3(from.x + (to - from.x) * t, go.transform.localPosition.y, go.transform.localPosition.z);
+        });
+    }
+
+    public static LTDescr move(GameObject go, Vector3 to, float time)
+    {
+        return Add(go, time, () =>
+        {
+            Vector3 from = go.transform.position;
+            return t => go.transform.position = Lerp(from, to, t);
+        });
+    }
+
+    public static LTDescr scale(GameObject go, Vector3 to, float time)
+    {
+        return Add(go, time, () =>
+        {
+            Vector3 from = go.transform.localScale;
+            return t => go.transform.localScale = Lerp(from, to, t);
+        });
+    }
+
+    public static LTDescr rotate(GameObject go, Vector3 to, float time)
+    {
+        return Add(go, time, () =>
+        {
+            Vector3 from = go.transform.eulerAngles;
+            return t => go.transform.eulerAngles = Lerp(from, to, t);
+        });
+    }
+
+    // The colour of the UI graphic on the object.
+    public static LTDescr color(RectTransform rect, Color to, float time)
+    {
+        return Add(rect.gameObject, time, () =>
+        {
+            Graphic graphic = rect.GetComponent<Graphic>();
+            Color from = graphic.color;
+            return t => graphic.color = Color.Lerp(from, to, t);
+        });
+    }
+
+    // The alpha of the UI graphic on the object.
+    public static LTDescr alpha(RectTransform rect, float to, float time)
+    {
+        return Add(rect.gameObject, time, () =>
+        {
+            Graphic graphic = rect.GetComponent<Graphic>();
+            float from = graphic.color.a;
+            return t => graphic.color = new Color(graphic.color.r, graphic.color.g, graphic.color.b, from + (to - from) * t);
+        });
+    }
+
+    // Drops every tween of the object, without their completions.
+    public static void cancel(GameObject go)
+    {
+        s_Tweens.RemoveAll(tween => tween.m_Target == (object)go);
+    }
+}
+
+public class LeanTweenRunner : MonoBehaviour
+{
+    private void Update()
+    {
+        LeanTween.Update(Time.deltaTime);
+    }
+}
