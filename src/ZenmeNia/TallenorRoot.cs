@@ -36,6 +36,12 @@ namespace ZenmeNia
             injectionBinder.Bind<TallenorStoreControl>().ToSingleton();
             injectionBinder.Bind<TallenorRoleControl>().ToSingleton();
             injectionBinder.Bind<IModalityManager>().To<ModalityManager>().ToSingleton();
+            injectionBinder.Bind<ISocialService>().To<SocialService>().ToSingleton();
+            injectionBinder.Bind<NetworkCheck>().ToSingleton();
+            injectionBinder.Bind<LeaderboardConfigModel>().ToSingleton();
+            injectionBinder.Bind<AchievementsConfigModel>().ToSingleton();
+            injectionBinder.Bind<RequestShowLeaderboardSignal>().ToSingleton();
+            injectionBinder.Bind<RequestShowAchievementsSignal>().ToSingleton();
         }
     }
 }
