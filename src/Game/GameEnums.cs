@@ -21,6 +21,31 @@ namespace Game
         Contest
     }
 
+    // The game's UI buttons; the map has one a building, entering its scene (GameMapData).
+    public enum TallenorUIButtonID
+    {
+        NULL = 0,
+        Map_Btn_PersonalStylist,
+        Map_Btn_DressupCasual,
+        Map_Btn_DressupDesigner,
+        Map_Btn_DressupDesigner2,
+        Map_Btn_DressupParty,
+        Map_Btn_DressupSummer,
+        Map_Btn_DressupUrban,
+        Map_Btn_MakeupEyes,
+        Map_Btn_MakeupFace,
+        Map_Btn_Hairsalon,
+        Map_Btn_NailSalon,
+        Map_Btn_Contest
+    }
+
+    // The touch gestures that GameTouchControl installs.
+    public enum TallenorGestureType
+    {
+        Tap,
+        Drag
+    }
+
     public enum TallenorStoreID
     {
         NoAds,

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace ZenmeNia
 {
@@ -21,6 +23,32 @@ namespace ZenmeNia
             foreach (KeyValuePair<K, V> pair in dictionary)
             {
                 action(pair.Key, pair.Value);
+            }
+        }
+
+        public static void SetLocal_X(this Transform transform, float x)
+        {
+            Vector3 position = transform.localPosition;
+            position.x = x;
+            transform.localPosition = position;
+        }
+
+        public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
+        {
+            T component = gameObject.GetComponent<T>();
+            return component != null ? component : gameObject.AddComponent<T>();
+        }
+
+        // Plays the clip (the default one when no name is given) and ends when it has played; at once if it can't.
+        public static IEnumerator WaitForPlay(this Animation animation, string clipName = null)
+        {
+            if (!animation.Play(clipName))
+            {
+                yield break;
+            }
+            while (animation.isPlaying)
+            {
+                yield return null;
             }
         }
     }

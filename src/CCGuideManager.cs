@@ -1,0 +1,27 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// The guide hand that shows the player where to tap, made under a UI parent.
+public class CCGuideManager : MonoBehaviour
+{
+    public static CCGuideManager Create(Transform parent)
+    {
+        GameObject hand = new GameObject("GuideHand", typeof(Image));
+        hand.GetComponent<Image>().raycastTarget = false;
+        hand.transform.SetParent(parent, false);
+        hand.SetActive(false);
+        return hand.AddComponent<CCGuideManager>();
+    }
+
+    // Shows the hand clicking at a world point.
+    public void ShowHandClick(Vector3 worldPos)
+    {
+        transform.position = worldPos;
+        gameObject.SetActive(true);
+    }
+
+    public void HideHandClick()
+    {
+        gameObject.SetActive(false);
+    }
+}
