@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ZenmeNia;
-using Prime31;
-using FullInspector;
 using UnityEngine.UI;
 using strange.extensions.context.impl;
 using TabTale;

@@ -35,6 +35,8 @@ namespace ZenmeNia
             injectionBinder.Bind<TallenorGlobalRecordModel>().ToSingleton();
             injectionBinder.Bind<TallenorStoreControl>().ToSingleton();
             injectionBinder.Bind<TallenorRoleControl>().ToSingleton();
+            injectionBinder.Bind<GameMapData>().ToSingleton();
+            injectionBinder.Bind<GameMapBtnClickSignal>().ToSingleton();
             injectionBinder.Bind<IModalityManager>().To<ModalityManager>().ToSingleton();
             injectionBinder.Bind<ISocialService>().To<SocialService>().ToSingleton();
             injectionBinder.Bind<NetworkCheck>().ToSingleton();
