@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace ZenmeNia
 {
@@ -22,6 +23,11 @@ namespace ZenmeNia
             {
                 action(pair.Key, pair.Value);
             }
+        }
+
+        public static void SetWidth(this RectTransform rect, float width)
+        {
+            rect.sizeDelta = new Vector2(width, rect.sizeDelta.y);
         }
     }
 }

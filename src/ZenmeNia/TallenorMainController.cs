@@ -27,6 +27,8 @@ namespace ZenmeNia
 
         public static TallenorPluginManager PluginManager { get; private set; }
 
+        public static TallenorAdsControl AdsControl { get; private set; }
+
         private EventSystem m_EventSystem;
         private TallenorSceneModuleBase m_SceneModule;
         private TallenorGlobalRecordModel m_GlobalRecordModel;
@@ -48,6 +50,8 @@ namespace ZenmeNia
 
             context = new TallenorRoot(this).Start();
             TallenorRoot.GetInstance<GameGLDControl>().Init();
+            AdsControl = TallenorRoot.GetInstance<TallenorAdsControl>();
+            AdsControl.Init();
             m_GlobalRecordModel = TallenorRoot.GetInstance<TallenorGlobalRecordModel>();
             m_GlobalRecordModel.StartSession();
         }

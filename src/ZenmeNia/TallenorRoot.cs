@@ -36,6 +36,17 @@ namespace ZenmeNia
             injectionBinder.Bind<TallenorStoreControl>().ToSingleton();
             injectionBinder.Bind<TallenorRoleControl>().ToSingleton();
             injectionBinder.Bind<IModalityManager>().To<ModalityManager>().ToSingleton();
+            injectionBinder.Bind<TallenorDressStateModel>().ToSingleton();
+            injectionBinder.Bind<TallenorAdsControl>().ToSingleton();
+
+            injectionBinder.Bind<GoldUpdateSignal>().ToSingleton();
+            injectionBinder.Bind<DailyProgressSignal>().ToSingleton();
+            injectionBinder.Bind<DailyProgressStateUpdateSignal>().ToSingleton();
+            injectionBinder.Bind<ControlRewardItem>().ToSingleton();
+            injectionBinder.Bind<GenerCoinGroundSignal>().ToSingleton();
+            injectionBinder.Bind<UpdateRvStatusSignal>().ToSingleton();
+            injectionBinder.Bind<RequestRewardedAdsSignal>().ToSingleton();
+            injectionBinder.Bind<RewardedAdResultSignal>().ToSingleton();
         }
     }
 }

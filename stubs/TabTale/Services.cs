@@ -2,6 +2,9 @@
 // - Analytics: the analytics sink behind TallenorFlurry. It prints each event with its parameters to the log.
 // - Store: in-app purchases. Nothing is bought; only a test's own call marks a product bought.
 // - Notifications: local notifications. It records the registration.
+// - RewardedAds: rewarded videos. There is no video: it is not ready and a request gets no result, unless a test's own
+//   call makes a video ready, which is then watched to the end whenever it is shown.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -51,6 +54,45 @@ namespace TabTale
         {
             Registrations++;
             Debug.Log("[Notifications] registered");
+        }
+    }
+
+    public static class RewardedAds
+    {
+        private static bool s_Ready;
+
+        static RewardedAds()
+        {
+            EngineHost.Resetting += () =>
+            {
+                s_Ready = false;
+                ReadyChanged = null;
+            };
+        }
+
+        // Raised when a video becomes ready or stops being ready.
+        public static event Action ReadyChanged;
+
+        public static bool IsReady
+        {
+            get { return s_Ready; }
+        }
+
+        // Shows the video; onFinished gets whether it was watched to the end. With no video nothing is shown or called.
+        public static void Show(Action<bool> onFinished)
+        {
+            if (s_Ready)
+            {
+                Debug.Log("[RewardedAds] video shown");
+                onFinished(true);
+            }
+        }
+
+        // For tests only: a video is ready, and is watched to the end when shown.
+        public static void MakeVideoReadyForTest()
+        {
+            s_Ready = true;
+            ReadyChanged?.Invoke();
         }
     }
 }
