@@ -499,12 +499,11 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
         else if(AfterSelectGift)
         {
             Debug.LogErrorFormat ("rv isAllOpen : {0}",AllBoxIsOpen());
-            // The button is shown again only if it is hidden and some box is still closed.
+            // While the button is hidden and some box is still closed, UpdateHelpText shows it again, unless no-ads
+            // or the bag is bought.
             if (!mShowRvButton.gameObject.activeSelf && !AllBoxIsOpen())
             {
                 UpdateHelpText();
-                mShowRvButton.handleClick = true;
-                ShowButton(mShowRvButton);
             }
         }
     }
