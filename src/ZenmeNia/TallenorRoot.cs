@@ -42,6 +42,17 @@ namespace ZenmeNia
             injectionBinder.Bind<AchievementsConfigModel>().ToSingleton();
             injectionBinder.Bind<RequestShowLeaderboardSignal>().ToSingleton();
             injectionBinder.Bind<RequestShowAchievementsSignal>().ToSingleton();
+            injectionBinder.Bind<TallenorDressStateModel>().ToSingleton();
+            injectionBinder.Bind<TallenorAdsControl>().ToSingleton();
+
+            injectionBinder.Bind<GoldUpdateSignal>().ToSingleton();
+            injectionBinder.Bind<DailyProgressSignal>().ToSingleton();
+            injectionBinder.Bind<DailyProgressStateUpdateSignal>().ToSingleton();
+            injectionBinder.Bind<ControlRewardItem>().ToSingleton();
+            injectionBinder.Bind<GenerCoinGroundSignal>().ToSingleton();
+            injectionBinder.Bind<UpdateRvStatusSignal>().ToSingleton();
+            injectionBinder.Bind<RequestRewardedAdsSignal>().ToSingleton();
+            injectionBinder.Bind<RewardedAdResultSignal>().ToSingleton();
         }
     }
 }
