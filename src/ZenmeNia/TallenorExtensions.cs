@@ -51,5 +51,10 @@ namespace ZenmeNia
                 yield return null;
             }
         }
+
+        public static void SetWidth(this RectTransform rect, float width)
+        {
+            rect.sizeDelta = new Vector2(width, rect.sizeDelta.y);
+        }
     }
 }
