@@ -299,11 +299,6 @@ namespace UnityEngine
         {
             get { return m_Playing != null && Time.time < m_EndTime - 1e-4f; }
         }
-
-        public bool IsPlaying(string name)
-        {
-            return isPlaying && m_Playing.name == name;
-        }
     }
 
     public class ParticleSystem : Component
