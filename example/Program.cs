@@ -1,13 +1,16 @@
 // The host: does Unity's part and no more. It makes the saved-state folder, creates the object with
 // TallenorMainController, runs frames and reads typed commands from standard input, one a line:
-//   scene <TallenorSceneID>   click <object name>   tap <x> <y>   drag <x1> <y1> <x2> <y2>   wait <seconds>   quit
-// What the game logs is printed. The saved state goes to the folder given as the first argument, or to
-// ~/.local/share/styling-game.
+//   scene <TallenorSceneID>   click <object name>   tap <x> <y>   drag <x1> <y1> <x2> <y2>   wait <seconds>
+//   look <object name>   quit
+// What the game logs is printed; look prints what the screen would show of an object. The saved state goes to the
+// folder given as the first argument, or to ~/.local/share/styling-game.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using Game;
 using UnityEngine;
+using UnityEngine.UI;
 using ZenmeNia;
 
 public static class Program
@@ -51,8 +54,11 @@ public static class Program
                     case "wait":
                         EngineHost.Run(Number(words[1]));
                         break;
+                    case "look":
+                        Console.WriteLine(Look(string.Join(" ", words, 1, words.Length - 1)));
+                        break;
                     default:
-                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, wait <seconds>, quit");
+                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, wait <seconds>, look <name>, quit");
                         break;
                 }
             }
@@ -63,6 +69,31 @@ public static class Program
         }
         EngineHost.Quit();
         return 0;
+    }
+
+    // There is no renderer: whether the object is active, its text if it has one, and its active children.
+    private static string Look(string objectName)
+    {
+        GameObject go = EngineHost.FindObject(objectName);
+        if (go == null)
+        {
+            return "look " + objectName + ": no such object";
+        }
+        string line = "look " + objectName + ": " + (go.activeInHierarchy ? "active" : "inactive");
+        Text text = go.GetComponent<Text>();
+        if (text != null)
+        {
+            line += ", text \"" + text.text + "\"";
+        }
+        List<string> children = new List<string>();
+        foreach (Transform child in go.transform)
+        {
+            if (child.gameObject.activeSelf)
+            {
+                children.Add(child.name);
+            }
+        }
+        return line + ", children: " + (children.Count > 0 ? string.Join(", ", children) : "none");
     }
 
     private static float Number(string word)

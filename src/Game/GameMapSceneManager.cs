@@ -35,11 +35,18 @@ namespace Game
             StartCoroutine(OnFirstFlow());
         }
 
-        // While the flow is not over: the age gate, the daily bonus, then the lock onto the next step's building, each
-        // after the one before has closed. After it: the daily bonus when today's gift is there.
+        // Each time: the age gate, which signs a stored age in at once. While the flow is not over: the daily bonus,
+        // then the lock onto the next step's building, each after the one before has closed. After it: the daily bonus
+        // when today's gift is there.
         private IEnumerator OnFirstFlow()
         {
             GameGLDSceneUnit sceneUnit = GldControl.SceneUnit;
+            bool ageGateOpens = !TallenorGcGpgsService.Instance.AgeGateAgeSelected;
+            TallenorGcGpgsService.Instance.ShowAgeGatePopup();
+            if (ageGateOpens)
+            {
+                yield return WaitForPopupClosed();
+            }
             if (sceneUnit.IsFirstFlowOver)
             {
                 if (DailyBonusData.Instance.DailyGiftAvailable)
@@ -47,11 +54,6 @@ namespace Game
                     TallenorMainController.ShowPopup(DailyBonusPopupName);
                 }
                 yield break;
-            }
-            if (!TallenorGcGpgsService.Instance.AgeGateAgeSelected)
-            {
-                TallenorGcGpgsService.Instance.ShowAgeGatePopup();
-                yield return WaitForPopupClosed();
             }
             if (!sceneUnit.IsFirstFlowStateCompleted(GameGLDFirstFlowState.DailyBonus))
             {

@@ -1,6 +1,7 @@
 // Stand-ins for the publisher's SDK (TabTale) game-services parts:
 // - ISocialService / SocialService: the sign-in service (leaderboards and achievements) is not rebuilt. The stand-in
-//   records each call in Calls and the log, and signs in on Init (IsAuthenticated, then onAuthenticateEvent).
+//   records each call in Calls and the log, and signs in on Init (IsAuthenticated, then onAuthenticateEvent); scores and
+//   achievement progress are taken only while signed in, else dropped with a log line.
 // - LeaderboardConfigModel, AchievementsConfigModel: the ids of the game's leaderboards and achievements by name, read
 //   from the game's config table Resources/Config/GameServices.json.
 // - NetworkCheck and the show-leaderboard/achievements request signals, as the game injects them.
@@ -61,12 +62,25 @@ namespace TabTale
 
         public void SetPlayerScore(string leaderboardId, int score)
         {
-            Record("SetPlayerScore " + leaderboardId + " " + score);
+            RecordSignedIn("SetPlayerScore " + leaderboardId + " " + score);
         }
 
         public void ReportProgress(string achievementId, int progress)
         {
-            Record("ReportProgress " + achievementId + " " + progress);
+            RecordSignedIn("ReportProgress " + achievementId + " " + progress);
+        }
+
+        // Scores and progress are taken only from a signed-in player, as the service does; otherwise dropped.
+        private void RecordSignedIn(string call)
+        {
+            if (IsAuthenticated)
+            {
+                Record(call);
+            }
+            else
+            {
+                Debug.Log("[Social] dropped (not signed in): " + call);
+            }
         }
     }
 

@@ -197,6 +197,13 @@ namespace UnityEngine
             return taken;
         }
 
+        // The live object of that name: the last active one, else the last one; null when there is none.
+        public static GameObject FindObject(string objectName)
+        {
+            List<GameObject> named = LiveObjects().Where(go => go.name == objectName).ToList();
+            return named.LastOrDefault(go => go.activeInHierarchy) ?? named.LastOrDefault();
+        }
+
         private static bool ExecuteUp<T>(GameObject target, Action<T> action)
         {
             for (Transform t = target.transform; t != null; t = t.parent)

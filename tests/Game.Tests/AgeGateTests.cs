@@ -77,6 +77,24 @@ namespace Game.Tests
             Assert.Equal(signedIn, Social.Calls.Contains("Init"));
         }
 
+        [Theory]
+        [InlineData(14, true)]
+        [InlineData(10, false)]
+        public void EachStartOfTheMapSignsAStoredAgeIn(int age, bool signedIn)
+        {
+            TestGame.Start();
+            TallenorRoot.GetInstance<GameRecordStateModel>().SetData("GameAgeGateAgeKey", age);
+            TestGame.Restart();
+            EngineHost.Run(5.1f);
+
+            Assert.Equal(0, OpenPopups);
+            Assert.Equal(signedIn, Social.Calls.Contains("Init"));
+            TallenorRoot.GetInstance<GameRecordStateModel>().SetData("GameCenterDailyGiftDays", 6);
+            int sum;
+            GameCenterData.Instance.DailyGiftCompleteTimes(out sum);
+            Assert.Equal(signedIn, Social.Calls.Contains("ReportProgress achievement.daily_gift_7 100"));
+        }
+
         [Fact]
         public void GameServicesGetTheConfiguredIds()
         {

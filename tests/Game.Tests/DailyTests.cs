@@ -119,6 +119,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMapsGoldReadoutShowsTheCoinsAsTheyLandAndTheSavedTotal()
+        {
+            TestGame.Start();
+            TallenorRoot.GetInstance<GameRecordStateModel>().SetData("GameAgeGateAgeKey", 20);
+            EngineHost.Run(5.5f);
+            Text gold = GameObject.Find("MapCanvas/GoldBar/GoldText").GetComponent<Text>();
+            Assert.Equal("0", gold.text);
+
+            EngineHost.Click("GiftItem1");
+            EngineHost.Run(0.3f);
+            Assert.Equal("0", gold.text);
+            EngineHost.Run(1.2f);
+            Assert.Equal(Coins.ToString(), gold.text);
+
+            int coins = Coins;
+            TestGame.Restart();
+            Assert.Equal(coins.ToString(), GameObject.Find("MapCanvas/GoldBar/GoldText").GetComponent<Text>().text);
+        }
+
+        [Fact]
         public void OpenAllOnDayFiveGrantsEveryBoxAsOneClaim()
         {
             TestGame.Start();
@@ -127,6 +147,8 @@ namespace Game.Tests
             PlayerPrefs.SetInt(ClaimDayKey, 4);
             GameRecordStateModel records = TallenorRoot.GetInstance<GameRecordStateModel>();
             records.SetData("GameCenterDailyGiftDays", 6);
+            records.SetData("GameAgeGateAgeKey", 20);
+            TallenorGcGpgsService.Instance.AuthenticateGcGpgs();
             OpenPopup();
 
             Assert.True(EngineHost.Click("OpenAllItem"));
