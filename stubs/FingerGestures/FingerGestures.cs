@@ -1,5 +1,6 @@
 // Stand-in for FingerGestures (the touch-gesture library): the tap and drag recognisers, components that read the
-// host's pointer (Input, fed by EngineHost.SetPointer / Tap / Drag) each frame and report their gestures to OnGesture.
+// host's pointer (Input, fed by EngineHost.SetPointer / Tap / Drag) each frame and report their gestures to OnGesture,
+// and the finger down and up events.
 using System;
 using UnityEngine;
 
@@ -19,6 +20,20 @@ public class Gesture
 }
 
 public class TapGesture : Gesture
+{
+}
+
+// A finger went down or up, where it was, in screen pixels.
+public class FingerEvent
+{
+    public Vector2 Position;
+}
+
+public class FingerDownEvent : FingerEvent
+{
+}
+
+public class FingerUpEvent : FingerEvent
 {
 }
 

@@ -77,6 +77,7 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
+        public RenderTexture targetTexture;
 
         // The first enabled camera tagged MainCamera.
         public static Camera main

@@ -161,11 +161,51 @@ namespace UnityEngine
         // such active object).
         public static bool Click(string objectName)
         {
+            GameObject target = UITarget("click", objectName);
+            if (target == null)
+            {
+                return false;
+            }
+            PointerEventData data = new PointerEventData(EventSystem.current) { position = s_PointerPosition, pointerPress = target };
+            bool taken = ExecuteUp<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            taken |= ExecuteUp<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            taken |= ExecuteUp<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+            Step();
+            return taken;
+        }
+
+        // A drag of the active UI object of that name by a screen offset over some frames, delivered as the EventSystem
+        // would: begin, then a drag each frame, then end, to the nearest handlers up the tree. No click follows it.
+        public static bool DragObject(string objectName, Vector2 offset, int frames = 10)
+        {
+            GameObject target = UITarget("drag", objectName);
+            if (target == null)
+            {
+                return false;
+            }
+            PointerEventData data = new PointerEventData(EventSystem.current) { position = s_PointerPosition, pointerPress = target };
+            bool taken = ExecuteUp<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
+            data.delta = offset / frames;
+            for (int i = 0; i < frames; i++)
+            {
+                data.position += data.delta;
+                taken |= ExecuteUp<IDragHandler>(target, h => h.OnDrag(data));
+                Step();
+            }
+            taken |= ExecuteUp<IEndDragHandler>(target, h => h.OnEndDrag(data));
+            Step();
+            return taken;
+        }
+
+        // The active object of that name that UI input can reach; null, said in the log, when touch is off, raycasts
+        // are blocked above it or there is none.
+        private static GameObject UITarget(string command, string objectName)
+        {
             EventSystem system = EventSystem.current;
             if (system == null || !system.isActiveAndEnabled)
             {
-                Debug.Log("click " + objectName + ": touch is off");
-                return false;
+                Debug.Log(command + " " + objectName + ": touch is off");
+                return null;
             }
             GameObject target = null;
             foreach (GameObject go in s_Objects)
@@ -177,24 +217,19 @@ namespace UnityEngine
             }
             if (target == null)
             {
-                Debug.Log("click " + objectName + ": no such active object");
-                return false;
+                Debug.Log(command + " " + objectName + ": no such active object");
+                return null;
             }
             for (Transform t = target.transform; t != null; t = t.parent)
             {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
                 if (group != null && !group.blocksRaycasts)
                 {
-                    Debug.Log("click " + objectName + ": raycasts are blocked");
-                    return false;
+                    Debug.Log(command + " " + objectName + ": raycasts are blocked");
+                    return null;
                 }
             }
-            PointerEventData data = new PointerEventData(system) { position = s_PointerPosition, pointerPress = target };
-            bool taken = ExecuteUp<IPointerDownHandler>(target, h => h.OnPointerDown(data));
-            taken |= ExecuteUp<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-            taken |= ExecuteUp<IPointerClickHandler>(target, h => h.OnPointerClick(data));
-            Step();
-            return taken;
+            return target;
         }
 
         private static bool ExecuteUp<T>(GameObject target, Action<T> action)

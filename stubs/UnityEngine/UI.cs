@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events): graphics that hold
-// their values without drawing, buttons with onClick, and the pointer handlers that EngineHost.Click delivers to.
+// their values without drawing, buttons with onClick, the pointer and drag handlers that EngineHost.Click and
+// EngineHost.DragObject deliver to, a scroll rect that moves its content with a drag, and a grid layout.
 using System;
 using System.Collections.Generic;
 
@@ -97,6 +98,21 @@ namespace UnityEngine.EventSystems
     {
         void OnPointerUp(PointerEventData eventData);
     }
+
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
 }
 
 namespace UnityEngine.UI
@@ -122,6 +138,16 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
+
+        // No art here: a sprite has no size to take.
+        public void SetNativeSize()
+        {
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
     }
 
     public class Text : MaskableGraphic
@@ -153,6 +179,53 @@ namespace UnityEngine.UI
             if (isActiveAndEnabled && interactable)
             {
                 m_OnClick.Invoke();
+            }
+        }
+    }
+
+    // Moves its content with a drag, along the axes it scrolls on.
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        public RectTransform content;
+        public bool horizontal = true;
+        public bool vertical = true;
+
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && content != null)
+            {
+                content.localPosition += new Vector3(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f, 0f);
+            }
+        }
+
+        public void OnEndDrag(PointerEventData eventData)
+        {
+        }
+    }
+
+    // Places its active children in cells, row by row from the top left, as many columns as its width holds.
+    public class GridLayoutGroup : UIBehaviour
+    {
+        public RectOffset padding = new RectOffset();
+        public Vector2 cellSize = new Vector2(100f, 100f);
+        public Vector2 spacing;
+
+        private void LateUpdate()
+        {
+            float width = ((RectTransform)transform).sizeDelta.x;
+            int columns = Math.Max(1, (int)((width - padding.left - padding.right + spacing.x) / (cellSize.x + spacing.x)));
+            int i = 0;
+            foreach (Transform child in transform)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    child.localPosition = new Vector3(padding.left - width / 2f + (i % columns) * (cellSize.x + spacing.x) + cellSize.x / 2f, -(padding.top + (i / columns) * (cellSize.y + spacing.y) + cellSize.y / 2f), 0f);
+                    i++;
+                }
             }
         }
     }
