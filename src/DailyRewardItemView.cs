@@ -166,15 +166,23 @@ public class DailyRewardItemView : GameView, IPointerClickHandler
         });
     }
 
-    // A dress item of the role's catalogue that the player doesn't own yet, or null when there is none.
+    // A dress item of the role's catalogue that the player doesn't own yet (neither free nor unlocked), or null when
+    // there is none.
     private string NewDressId()
     {
         List<string> ids = new List<string>();
         foreach (TallenorRoleDressSceneHolder sceneHolder in roleControl.CurRole.Dress.DressHolder.sceneHolders)
         {
-            foreach (List<string> items in sceneHolder.items.Values)
+            foreach (List<TallenorRoleDressItemHolder> items in sceneHolder.items.Values)
             {
-                ids.AddRange(items.FindAll(id => !dressStateModel.IsItemPurchased(id) && !ids.Contains(id)));
+                foreach (TallenorRoleDressItemHolder item in items)
+                {
+                    bool free = item.lockType == TallenorLockType.Non && item.price <= 0;
+                    if (!free && !dressStateModel.IsItemPurchased(item.id) && !ids.Contains(item.id))
+                    {
+                        ids.Add(item.id);
+                    }
+                }
             }
         }
         return TallenorData.GetRandomItem(ids);

@@ -1,5 +1,4 @@
 using ZenmeNia;
-using ZenmeNiaEditor;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -36,7 +36,10 @@ namespace Game
         Map_Btn_MakeupFace,
         Map_Btn_Hairsalon,
         Map_Btn_NailSalon,
-        Map_Btn_Contest
+        Map_Btn_Contest,
+        Common_Back,
+        Common_Next,
+        Common_Complete
     }
 
     // The touch gestures that GameTouchControl installs.
@@ -51,7 +54,8 @@ namespace Game
         NoAds,
         RedBag,
         GoldSealedRedBag,
-        FullVersion
+        FullVersion,
+        AllItems
     }
 
     public enum TallenorAudioID
@@ -59,7 +63,16 @@ namespace Game
         Coins_Drop,
         Fireworks,
         Box_Open,
-        Open_Coins
+        Open_Coins,
+        Button_Click_03,
+        Button_Click_07,
+        Contest_Cards_In
+    }
+
+    public enum GameRoleID
+    {
+        Tallenor,
+        Stylist
     }
 
     [Flags]

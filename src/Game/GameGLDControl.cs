@@ -91,6 +91,7 @@ namespace Game
         public List<string> NewRewardDressItems = new List<string>();
         public List<string> NewRewardDressSceneIds = new List<string>();
         public int MainRoleCurrency;
+        public GameGLDRolePropData CurrPropData;
         public bool ClientNewFlag;
         // Timer id -> the time its target is reached, in ticks.
         public Dictionary<string, long> TimerTargets = new Dictionary<string, long>();

@@ -34,7 +34,14 @@ namespace Game
         }
     }
 
-    // The player's role profile: the coins.
+    // The prop the player's role holds: the prop role and its dress item.
+    public class GameGLDRolePropData
+    {
+        public string PropId;
+        public string PropItemId;
+    }
+
+    // The player's role profile: the coins and the prop held.
     public class GameGLDRoleProfileUnit : GameGLDControlUnitBase
     {
         public GameGLDRoleProfileUnit(GameGLDControl owner)
@@ -45,7 +52,7 @@ namespace Game
         public void IncreaseMainRoleCurrency(int amount, bool saveToDB = true, string reason = null)
         {
             GLDStateModel.MainRoleCurrency += amount;
-            Debug.Log(string.Format("Coins +{0} ({1}): {2}", amount, reason, GLDStateModel.MainRoleCurrency));
+            Debug.Log(string.Format("Coins {0:+0;-0} ({1}): {2}", amount, reason, GLDStateModel.MainRoleCurrency));
             if (saveToDB)
             {
                 GLDStateModel.SaveState();
@@ -55,6 +62,16 @@ namespace Game
         public bool IsMainRoleCurrencySufficient(int amount)
         {
             return GLDStateModel.MainRoleCurrency >= amount;
+        }
+
+        public GameGLDRolePropData CurrPropData
+        {
+            get { return GLDStateModel.CurrPropData; }
+            set
+            {
+                GLDStateModel.CurrPropData = value;
+                GLDStateModel.SaveState();
+            }
         }
     }
 

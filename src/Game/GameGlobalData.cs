@@ -26,6 +26,18 @@ namespace Game
             return sceneId == TallenorSceneID.Hairsalon && !IsPurchased(TallenorStoreID.FullVersion);
         }
 
+        // The config id of a role: its model (Role/<id>) and its dress in the dress catalogue.
+        public string GetRoleConfigID(GameRoleID roleId)
+        {
+            return "role_" + roleId.ToString().ToLower();
+        }
+
+        // In the B version a scene's category stays locked until its unlock key, the category id, is bought.
+        public bool IsLockCategory(TallenorSceneID sceneId, string categoryId)
+        {
+            return !TallenorRoot.GetInstance<TallenorDressStateModel>().IsItemPurchased(categoryId);
+        }
+
         public static string GetFlurrySceneName(TallenorSceneID sceneId)
         {
             return sceneId.ToString();

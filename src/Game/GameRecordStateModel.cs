@@ -38,6 +38,11 @@ namespace Game
             return Records.ContainsKey(key);
         }
 
+        public string GetString(string key)
+        {
+            return Records.GetValue(key);
+        }
+
         public int GetInt(string key)
         {
             int value;

@@ -28,6 +28,24 @@ namespace Game
     {
     }
 
+    // A dress-up item was put on or taken off.
+    public class TallenorDressupItemBtnClickSignal : Signal<TallenorDressupItemButton>
+    {
+    }
+
+    // A finger went down on or up from the screen, or dragged it.
+    public class DownEventSignal : Signal<FingerDownEvent>
+    {
+    }
+
+    public class UpEventSignal : Signal<FingerUpEvent>
+    {
+    }
+
+    public class DragGestureSignal : Signal<DragGesture>
+    {
+    }
+
     // Whether a rewarded video is ready may have changed.
     public class UpdateRvStatusSignal : Signal
     {

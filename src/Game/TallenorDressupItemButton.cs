@@ -238,10 +238,10 @@ namespace Game
         private bool justOne = true;
         private void OnRealClick()
         {
-            AdviceContorl.m_AdviceControl.Baffle(false, 3);
+            AdviceContorl.m_AdviceControl?.Baffle(false, 3);
             if (justOne)
             {
-                AdviceContorl.m_AdviceControl.State = m_ButtonState.m_LabelState;
+                AdviceContorl.m_AdviceControl?.State = m_ButtonState.m_LabelState;
             }
             if (AdviceContorl.m_AdviceControl != null)
             {
@@ -255,17 +255,17 @@ namespace Game
                 justOne = false;
                 if (m_ButtonState.m_LabelState == TallenorLockableStateControl.LabelState.GetFree)
                 {
-                    AdviceContorl.m_AdviceControl.Baffle(true, 1);
+                    AdviceContorl.m_AdviceControl?.Baffle(true, 1);
                 }
                 if (m_ButtonState.m_LabelState == TallenorLockableStateControl.LabelState.Price &&
                         gldControl.RoleProfileUnit.IsMainRoleCurrencySufficient(m_DressItemData.price))
                 {
-                    AdviceContorl.m_AdviceControl.Baffle(true, 1);
+                    AdviceContorl.m_AdviceControl?.Baffle(true, 1);
                 }
             }
             else
             {
-                AdviceContorl.m_AdviceControl.Baffle(false, 1);
+                AdviceContorl.m_AdviceControl?.Baffle(false, 1);
                 TallenorAudio.PlaySound(TallenorAudioID.Button_Click_03);
                 // The select mark doubles as the worn flag, so the tap toggles: hidden means wear,
                 // shown means remove.

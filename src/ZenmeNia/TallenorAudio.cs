@@ -11,7 +11,7 @@ namespace ZenmeNia
             AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("Audio/" + audioId), Vector3.zero);
         }
 
-        public static void PlayOnTarget(GameObject target, TallenorAudioID audioId)
+        public static void PlayOnTarget(GameObject target, TallenorAudioID audioId, bool loop = false)
         {
             AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("Audio/" + audioId), target.transform.position);
         }

@@ -18,9 +18,44 @@ namespace ZenmeNia
             return prefab != null ? Object.Instantiate(prefab) : new GameObject(path);
         }
 
-        public static T InstantiateOrCreate<T>(string path, Transform parent) where T : Component
+        public static T InstantiateOrCreate<T>(string path, Transform parent = null) where T : Component
         {
             return InstantiateOrCreateInChildren<T>(path, parent, TransStayOption.Local, false);
+        }
+
+        // A copy of the prefab under the parent, keeping the prefab's local place; null, said in the log, when the
+        // prefab isn't there.
+        public static GameObject Instantiate(string path, Transform parent)
+        {
+            GameObject prefab = Resources.Load<GameObject>(path);
+            if (prefab == null)
+            {
+                Debug.LogError("TallenorLoad: no prefab " + path);
+                return null;
+            }
+            return Object.Instantiate(prefab, parent);
+        }
+
+        public static T Instantiate<T>(string path, Transform parent) where T : Component
+        {
+            GameObject copy = Instantiate(path, parent);
+            return copy == null ? null : copy.GetComponentInChildren<T>(true);
+        }
+
+        public static void SetParent(GameObject target, Transform parent, TransStayOption option = TransStayOption.Local)
+        {
+            target.transform.SetParent(parent, false);
+            if (option == TransStayOption.Non)
+            {
+                ResetLocal(target.transform);
+            }
+        }
+
+        private static void ResetLocal(Transform target)
+        {
+            target.localPosition = Vector3.zero;
+            target.localRotation = Quaternion.identity;
+            target.localScale = Vector3.one;
         }
 
         // The T in the copy or its children (inactive ones too when includeInactive); a new object with T when the
@@ -37,9 +72,7 @@ namespace ZenmeNia
             GameObject copy = Object.Instantiate(prefab, parent);
             if (option == TransStayOption.Non)
             {
-                copy.transform.localPosition = Vector3.zero;
-                copy.transform.localRotation = Quaternion.identity;
-                copy.transform.localScale = Vector3.one;
+                ResetLocal(copy.transform);
             }
             return copy.GetComponentInChildren<T>(includeInactive);
         }

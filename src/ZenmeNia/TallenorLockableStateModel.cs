@@ -14,8 +14,16 @@ namespace ZenmeNia
         public abstract TallenorLockableStateData Create();
     }
 
+    // Which lockable items the player owns, by key.
+    public interface ITallenorLockStateModel
+    {
+        bool IsItemPurchased(string key);
+
+        void SetItemPurchased(string key);
+    }
+
     // Which lockable items of a group the player owns; saved under the state's name.
-    public class TallenorLockableStateModel<T> where T : TallenorLockableStateData, new()
+    public class TallenorLockableStateModel<T> : ITallenorLockStateModel where T : TallenorLockableStateData, new()
     {
         private T m_Data;
 

@@ -1,13 +1,21 @@
+using System;
 using System.Collections.Generic;
-using LitJson;
+using Game;
 using UnityEngine;
 
 namespace ZenmeNia
 {
-    // The game's roles; CurRole is the player's character, kept over scene loads.
+    // The game's roles. CurRole is the player's character, kept over scene loads and hidden until a scene shows it; the
+    // stylist, rivals and props are temporary roles. A role's model is the view Role/<config id>.
     public class TallenorRoleControl
     {
         private TallenorRoleEntity m_CurRole;
+
+        [Inject]
+        public TallenorAssetControl assetControl { get; set; }
+
+        [Inject]
+        public GameGlobalData globalData { get; set; }
 
         public TallenorRoleEntity CurRole
         {
@@ -15,64 +23,127 @@ namespace ZenmeNia
             {
                 if (m_CurRole == null)
                 {
-                    GameObject role = new GameObject("MainRole");
-                    role.SetActive(false);
-                    Object.DontDestroyOnLoad(role);
-                    m_CurRole = role.AddComponent<TallenorRoleEntity>();
-                    m_CurRole.Dress = new TallenorRoleDress(TallenorRoleDressHolder.Load("Config/RoleDress"));
+                    m_CurRole = CreateTempRole(globalData.GetRoleConfigID(GameRoleID.Tallenor), "MainRole", null);
+                    m_CurRole.gameObject.SetActive(false);
+                    UnityEngine.Object.DontDestroyOnLoad(m_CurRole.gameObject);
                 }
                 return m_CurRole;
             }
+        }
+
+        // A role of the given config, named and placed under the parent, dressed from the config's role dress.
+        public TallenorRoleEntity CreateTempRole(string roleConfigId, string name, Transform parent)
+        {
+            TallenorRoleEntity role = TallenorLoad.InstantiateOrCreate<TallenorRoleEntity>("Role/" + roleConfigId, parent);
+            role.name = name;
+            role.Dress = new TallenorRoleDress(role, assetControl.ConfigHolder, assetControl.ConfigHolder.GetRoleDressHolder(roleConfigId));
+            return role;
         }
     }
 
     public class TallenorRoleEntity : MonoBehaviour
     {
+        private TallenorRoleAnimation m_Animation;
+
         public TallenorRoleDress Dress { get; set; }
+
+        public TallenorRoleAnimation Animation
+        {
+            get
+            {
+                if (m_Animation == null)
+                {
+                    m_Animation = gameObject.GetOrAddComponent<TallenorRoleAnimation>();
+                }
+                return m_Animation;
+            }
+        }
     }
 
+    // A role's dress part: the items it wears, each loaded as a model under the role (the view role/dress/<id>, or a
+    // blank placeholder). Putting an item on takes off the worn items that cover a part in common with it.
     public class TallenorRoleDress
     {
-        public TallenorRoleDress(TallenorRoleDressHolder dressHolder)
+        private readonly TallenorRoleEntity m_Role;
+        private readonly TallenorDressConfigHolder m_ConfigHolder;
+        private readonly List<TallenorDressModelSet> m_DressItems = new List<TallenorDressModelSet>();
+
+        public TallenorRoleDress(TallenorRoleEntity role, TallenorDressConfigHolder configHolder, TallenorRoleDressHolder dressHolder)
         {
+            m_Role = role;
+            m_ConfigHolder = configHolder;
             DressHolder = dressHolder;
         }
 
         public TallenorRoleDressHolder DressHolder { get; private set; }
-    }
 
-    // The dress catalogue of a role: its scene groups, each with item ids by category.
-    public class TallenorRoleDressHolder
-    {
-        public string id;
-        public List<TallenorRoleDressSceneHolder> sceneHolders = new List<TallenorRoleDressSceneHolder>();
+        // True while an item's model is being loaded; models load at once here.
+        public bool DressIsLoading { get; private set; }
 
-        public static TallenorRoleDressHolder Load(string path)
+        public bool ItemIsDressed(string itemId)
         {
-            return JsonMapper.ToObject<TallenorRoleDressHolder>(Resources.Load<TextAsset>(path).text);
+            return GetDressItem(itemId) != null;
         }
 
-        public List<TallenorRoleDressSceneHolder> GetSceneHoldersContainItem(string itemId)
+        public TallenorDressModelSet GetDressItem(string itemId)
         {
-            return sceneHolders.FindAll(sceneHolder => sceneHolder.ContainsItem(itemId));
+            return m_DressItems.Find(item => item.ItemHolder.id == itemId);
         }
-    }
 
-    public class TallenorRoleDressSceneHolder
-    {
-        public string id;
-        public Dictionary<string, List<string>> items = new Dictionary<string, List<string>>();
-
-        public bool ContainsItem(string itemId)
+        public void AddDressItem(string itemId, Action<TallenorDressModelSet> onLoaded)
         {
-            foreach (List<string> categoryItems in items.Values)
+            DressIsLoading = true;
+            TallenorDressItemHolder holder = m_ConfigHolder.GetItemHolder(itemId);
+            m_DressItems.FindAll(item => item.ItemHolder.IsCoverLayerConflicted(holder)).ForEach(TakeOff);
+            GameObject model = TallenorLoad.InstantiateOrCreate("role/dress/" + itemId);
+            model.transform.SetParent(m_Role.transform, false);
+            TallenorDressModelSet modelSet = new TallenorDressModelSet(holder, model);
+            m_DressItems.Add(modelSet);
+            DressIsLoading = false;
+            Debug.Log(m_Role.name + " wears " + itemId);
+            if (onLoaded != null)
             {
-                if (categoryItems.Contains(itemId))
-                {
-                    return true;
-                }
+                onLoaded(modelSet);
             }
-            return false;
         }
+
+        public void RemoveDressItem(string itemId, Action onRemoved)
+        {
+            TallenorDressModelSet modelSet = GetDressItem(itemId);
+            if (modelSet != null)
+            {
+                TakeOff(modelSet);
+            }
+            if (onRemoved != null)
+            {
+                onRemoved();
+            }
+        }
+
+        private void TakeOff(TallenorDressModelSet modelSet)
+        {
+            m_DressItems.Remove(modelSet);
+            UnityEngine.Object.Destroy(modelSet.Model);
+            Debug.Log(m_Role.name + " takes off " + modelSet.ItemHolder.id);
+        }
+    }
+
+    // A worn item's model and its renderers (a blank one where the model has none).
+    public class TallenorDressModelSet
+    {
+        public TallenorDressModelSet(TallenorDressItemHolder itemHolder, GameObject model)
+        {
+            ItemHolder = itemHolder;
+            Model = model;
+            ItemRenderers = new List<SkinnedMeshRenderer>(model.GetComponentsInChildren<SkinnedMeshRenderer>(true));
+            if (ItemRenderers.Count == 0)
+            {
+                ItemRenderers.Add(model.AddComponent<SkinnedMeshRenderer>());
+            }
+        }
+
+        public TallenorDressItemHolder ItemHolder { get; private set; }
+        public GameObject Model { get; private set; }
+        public List<SkinnedMeshRenderer> ItemRenderers { get; private set; }
     }
 }

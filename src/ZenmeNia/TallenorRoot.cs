@@ -46,6 +46,7 @@ namespace ZenmeNia
             injectionBinder.Bind<RequestShowAchievementsSignal>().ToSingleton();
             injectionBinder.Bind<TallenorDressStateModel>().ToSingleton();
             injectionBinder.Bind<TallenorAdsControl>().ToSingleton();
+            injectionBinder.Bind<TallenorAssetControl>().ToSingleton();
 
             injectionBinder.Bind<GoldUpdateSignal>().ToSingleton();
             injectionBinder.Bind<DailyProgressSignal>().ToSingleton();
@@ -55,6 +56,8 @@ namespace ZenmeNia
             injectionBinder.Bind<UpdateRvStatusSignal>().ToSingleton();
             injectionBinder.Bind<RequestRewardedAdsSignal>().ToSingleton();
             injectionBinder.Bind<RewardedAdResultSignal>().ToSingleton();
+            injectionBinder.Bind<TallenorUIButtonClickSignal>().ToSingleton();
+            injectionBinder.Bind<TallenorDressupItemBtnClickSignal>().ToSingleton();
         }
     }
 }

@@ -1,0 +1,110 @@
+using TabTale;
+using ZenmeNia;
+
+namespace Game
+{
+    // The base of the styling scenes (dress-up, nail, hair): the scene's styling area, the role shown once the scene
+    // starts (initCharacter), the UI buttons (Back to the map, Next or Complete to the next styling area suggested) and
+    // the scene's end (PlayEnd, when the scene is left).
+    public class GameGenericSceneBase : GameView
+    {
+        [Inject]
+        public GameGLDControl gldControl { get; set; }
+        [Inject]
+        public TallenorUIButtonClickSignal uiButtonClickSignal { get; set; }
+
+        protected TallenorMainController m_MainController;
+
+        private GameGLDStylingSceneType m_StylingSceneType;
+
+        // Whether marking the area completed also takes the new flag off the client waiting in the stylist's office.
+        public bool CancelClientNewFlagAutomatically { get; set; }
+
+        protected TallenorSceneID BackSceneID
+        {
+            get { return TallenorSceneID.Map; }
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+            m_MainController = TallenorMainController.Instance;
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+            initCharacter();
+        }
+
+        protected override void OnDestroy()
+        {
+            PlayEnd();
+            base.OnDestroy();
+        }
+
+        protected override void AddListeners()
+        {
+            base.AddListeners();
+            uiButtonClickSignal.AddListener(OnUIButtonClick);
+        }
+
+        protected override void RemoveListeners()
+        {
+            uiButtonClickSignal.RemoveListener(OnUIButtonClick);
+            base.RemoveListeners();
+        }
+
+        protected void SetStyingSceneType(GameGLDStylingSceneType stylingSceneType)
+        {
+            m_StylingSceneType = stylingSceneType;
+        }
+
+        protected virtual void initCharacter()
+        {
+        }
+
+        protected virtual void PlayEnd()
+        {
+        }
+
+        protected void MarkStylingSceneCompleted()
+        {
+            gldControl.SceneUnit.SetStylingSceneCompleted(m_StylingSceneType, true, CancelClientNewFlagAutomatically);
+        }
+
+        private void OnUIButtonClick(TallenorUINormalButton button)
+        {
+            OnButtonClickWithButtonId(button, button.ButtonID);
+            OnButtonClickWithButtonName(button, button.name);
+        }
+
+        protected virtual void OnButtonClickWithButtonId(TallenorUINormalButton button, TallenorUIButtonID buttonId)
+        {
+            switch (buttonId)
+            {
+                case TallenorUIButtonID.Common_Back:
+                    OnBackButtonClick();
+                    break;
+                case TallenorUIButtonID.Common_Next:
+                case TallenorUIButtonID.Common_Complete:
+                    EnterNextScene();
+                    break;
+            }
+        }
+
+        protected virtual void OnButtonClickWithButtonName(TallenorUINormalButton button, string buttonName)
+        {
+        }
+
+        protected virtual void OnBackButtonClick()
+        {
+            TallenorMainController.EnterScene(BackSceneID);
+        }
+
+        protected virtual void EnterNextScene()
+        {
+            TallenorMainController.EnterScene(gldControl.SceneUnit.GetSuggestedNextSceneId(m_StylingSceneType));
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using UnityEngine;
+
+namespace ZenmeNia
+{
+    // A role's animation part: plays the clips of its animator controller (the asset Animator/<name>) with their voice,
+    // reports each finished after its length (m_OnFinishAnimation; a looping clip plays on), and with auto-switch on asks
+    // the scene's animation data for the next clip whenever one finishes.
+    public class TallenorRoleAnimation : MonoBehaviour
+    {
+        public Action<CCAnimationData> m_OnFinishAnimation;
+
+        private Animator m_Animator;
+        private ISceneAnimationData m_SceneAnimData;
+        private bool m_AutoSwitch;
+        private float m_EndTime = float.PositiveInfinity;
+
+        public CCAnimationData CurrAnimData { get; private set; }
+
+        public Animator animator
+        {
+            get
+            {
+                if (m_Animator == null)
+                {
+                    m_Animator = gameObject.GetOrAddComponent<Animator>();
+                }
+                return m_Animator;
+            }
+        }
+
+        public void SetAnimatorController(string controllerName)
+        {
+            animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animator/" + controllerName);
+        }
+
+        public void SetAnimationData(ISceneAnimationData sceneAnimData)
+        {
+            m_SceneAnimData = sceneAnimData;
+        }
+
+        public void SetAutoSwithEnable(bool enable)
+        {
+            m_AutoSwitch = enable;
+        }
+
+        // Plays the scene's next clip, if it has one.
+        public void SwitchAnimation()
+        {
+            CCAnimationData next = m_SceneAnimData != null ? m_SceneAnimData.GetNextAnimData() : null;
+            if (next != null)
+            {
+                Play(next);
+            }
+        }
+
+        public void Play(CCAnimationData animData)
+        {
+            CurrAnimData = animData;
+            animator.Play(animData.AnimName);
+            if (!string.IsNullOrEmpty(animData.AudioName))
+            {
+                AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>(animData.AudioName), transform.position);
+            }
+            m_EndTime = animData.WrapMode == WrapMode.Loop ? float.PositiveInfinity : Time.time + GetAnimatinClipLength(animData);
+        }
+
+        // The clip's length in the controller; 0 for a clip it doesn't have.
+        public float GetAnimatinClipLength(CCAnimationData animData)
+        {
+            RuntimeAnimatorController controller = animator.runtimeAnimatorController;
+            AnimationClip clip = controller == null ? null : Array.Find(controller.animationClips, c => c.name == animData.AnimName);
+            return clip == null ? 0f : clip.length;
+        }
+
+        private void Update()
+        {
+            if (Time.time < m_EndTime - 1e-4f)
+            {
+                return;
+            }
+            m_EndTime = float.PositiveInfinity;
+            if (m_OnFinishAnimation != null)
+            {
+                m_OnFinishAnimation(CurrAnimData);
+            }
+            if (m_AutoSwitch)
+            {
+                SwitchAnimation();
+            }
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using Game;
+using strange.extensions.signal.impl;
+using TabTale;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace ZenmeNia
+{
+    // A UI button was clicked; the listeners read its ButtonID and name.
+    public class TallenorUIButtonClickSignal : Signal<TallenorUINormalButton>
+    {
+    }
+
+    // A UI button of the game: a click, while handleClick, runs OnClick, which tells the game.
+    public class TallenorUINormalButton : GameView, IPointerClickHandler
+    {
+        public TallenorUIButtonID ButtonID;
+        public bool handleClick = true;
+
+        [Inject]
+        public TallenorUIButtonClickSignal uiButtonClickSignal { get; set; }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (handleClick)
+            {
+                OnClick();
+            }
+        }
+
+        protected virtual void OnClick()
+        {
+            uiButtonClickSignal.Dispatch(this);
+        }
+    }
+
+    // A UI button of a group of which one is selected: its main image and a mark shown while it is the selected one.
+    public class TallenorUISelectableButton : TallenorUINormalButton
+    {
+        [SerializeField]
+        private Image m_MainImage;
+        [SerializeField]
+        private GameObject m_SelectedMark;
+
+        private bool m_IsSelected;
+
+        public Image MainImage
+        {
+            get { return m_MainImage; }
+        }
+
+        public bool IsSelected
+        {
+            get { return m_IsSelected; }
+            set
+            {
+                m_IsSelected = value;
+                m_SelectedMark.SetActive(value);
+            }
+        }
+    }
+}
