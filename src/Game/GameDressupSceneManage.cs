@@ -122,10 +122,12 @@ namespace Game
             string sceneId = m_DressupData.GetSceneID(GlobalData.CurSceneID);
             TallenorRoleDressSceneHolder sceneHolder = m_Role.Dress.DressHolder.sceneHolders.Find(holder => holder.id == sceneId);
             string flurryKeyPrefix = GameGlobalData.GetFlurrySceneName(GlobalData.CurSceneID) + "_" + category.CategoryID;
-            foreach (TallenorRoleDressItemHolder item in sceneHolder.GetItemHolders(category.CategoryID))
+            List<TallenorRoleDressItemHolder> items = sceneHolder.GetItemHolders(category.CategoryID);
+            foreach (TallenorRoleDressItemHolder item in items)
             {
                 TallenorDressupItemButton.Create(category.m_ItemPrefabsPath, item, m_ItemScroll.GridGroup.transform, flurryKeyPrefix);
             }
+            Debug.Log("Dress-up " + category.CategoryID + ": " + string.Join(", ", items.ConvertAll(item => item.id)));
         }
 
         private void ShowCategoryButton(TallenorUISelectableButton button, bool selected)
