@@ -71,7 +71,8 @@ public static class Program
         return 0;
     }
 
-    // There is no renderer: whether the object is active, its text if it has one, and its active children.
+    // There is no renderer: whether the object is active, its text if it has one, a role's clip, turn and dress, and its
+    // active children.
     private static string Look(string objectName)
     {
         GameObject go = EngineHost.FindObject(objectName);
@@ -84,6 +85,11 @@ public static class Program
         if (text != null)
         {
             line += ", text \"" + text.text + "\"";
+        }
+        TallenorRoleEntity role = go.GetComponent<TallenorRoleEntity>();
+        if (role != null)
+        {
+            line += ", playing " + (role.Animation.CurrAnimData != null ? role.Animation.CurrAnimData.AnimName : "nothing") + ", turned " + Math.Round(go.transform.eulerAngles.y) + "°, wearing " + string.Join(" ", role.Dress.GetAllDressIds());
         }
         List<string> children = new List<string>();
         foreach (Transform child in go.transform)

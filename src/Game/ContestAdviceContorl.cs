@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
-using strange.extensions.mediation.api;
-using strange.extensions.signal.api;
-using strange.extensions.injector.api;
 using ZenmeNia;
 using TabTale;
 

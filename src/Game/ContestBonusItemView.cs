@@ -2,9 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
-using strange.extensions.mediation.api;
-using strange.extensions.signal.api;
-using strange.extensions.injector.api;
 using ZenmeNia;
 using TabTale;
 

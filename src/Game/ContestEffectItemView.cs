@@ -2,7 +2,6 @@ using UnityEngine;
 using TabTale;
 using ZenmeNia;
 using UnityEngine.UI;
-using DG.Tweening;
 using GamePersonalUIDressLever;
 
 namespace Game
@@ -31,7 +30,8 @@ namespace Game
         private bool m_IsPurchased;
         private bool m_IsTouch;
 
-        private GameGLDTimerID m_TimerId;
+        // None unless the pack has a timer: a bought product finishes this timer.
+        private GameGLDTimerID m_TimerId = GameGLDTimerID.None;
         private TallenorStoreID m_StoreId;
 
         [Inject]
@@ -63,8 +63,8 @@ namespace Game
                 InitStore();
             }
 
-            // Only Glam and Spotlights have a cooldown timer; for other packs m_TimerId stays at
-            // its default value.
+            // Only Glam and Spotlights have a cooldown timer; for other packs m_TimerId stays
+            // None.
             if(type == ContestEffectPackType.Glam || type == ContestEffectPackType.Spotlights)
             {
                 m_TimerId = m_TimeUnitCd.GetComponent<ContestGLDTimerView>().m_TimeId;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ZenmeNia;
-using GameDataEditor;
 using TabTale;
 using UnityEngine;
 

@@ -8,5 +8,14 @@ namespace Game
         public static string player_photo_03 = "voice/player@photo_03";
         public static string player_dress_clothes = "voice/player@dress_clothes";
         public static string player_dress_shoes = "voice/player@dress_shoes";
+        public static string player_pose_01 = "voice/player@pose_01";
+        public static string player_pose_02 = "voice/player@pose_02";
+        public static string player_pose_03 = "voice/player@pose_03";
+        public static string player_vote_select = "voice/player@vote_select";
+        public static string player_vote_win = "voice/player@vote_win";
+        public static string player_lose01 = "voice/player@lose01";
+        public static string player_lose02 = "voice/player@lose02";
+        public static string player_congratulate01 = "voice/player@congratulate01";
+        public static string player_congratulate02 = "voice/player@congratulate02";
     }
 }

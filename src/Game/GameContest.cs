@@ -4,12 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using ZenmeNia;
 using TabTale;
-using TabTaleAnalytics;
 
 using Debug = ZenmeNia.TallenorDebug;
 using LitJson;
-using strange.extensions.promise.api;
-using strange.extensions.promise.impl;
 using strange.extensions.signal.impl;
 
 namespace Game
@@ -145,6 +142,9 @@ namespace Game
     public class FansCreateAddStarSignal : Signal<int,int,System.Action<int>> { }
     public class ContestRotateSingal : Signal<bool> { }
 
+    // FansAddStarControl needs GameMoveStar and CCCollider, which come with the mini-games ([contest-2]); until then it
+    // stays out of the build.
+#if CONTEST_MINIGAMES
     public class FansAddStarControl : GameView
     {
         #region - Inject -
@@ -302,4 +302,5 @@ namespace Game
         #endregion
 
     }
+#endif
 }

@@ -55,7 +55,11 @@ namespace Game
         RedBag,
         GoldSealedRedBag,
         FullVersion,
-        AllItems
+        AllItems,
+        Vip,
+        Contest_Laser,
+        ItemBundle1_1,
+        Contest_Theme_Vip
     }
 
     public enum TallenorAudioID
@@ -108,7 +112,13 @@ namespace Game
 
     public enum GameGLDTimerID
     {
-        SpecialDelivery
+        SpecialDelivery,
+        ContestNormalOne,
+        ContestNormalTwo,
+        ContestVip,
+        ContestGlam,
+        ContestSpotlights,
+        None
     }
 
     public enum GameGLDContestPlaceChanceType
@@ -118,5 +128,45 @@ namespace Game
         WinMiniGame,
         UsingIAP,
         UsingSpecialDelivery
+    }
+
+    // The contest's four stages (theme cards): Free is always open, the others wait for their timer.
+    public enum GameGLDContestType
+    {
+        Free,
+        NormalOne,
+        NormalTwo,
+        Vip
+    }
+
+    // Which model types the contest's themes are rolled from.
+    public enum GameGLDContestCategoryType
+    {
+        None,
+        Free,
+        Catwalk,
+        Capture
+    }
+
+    public enum GameGLDMiniGameType
+    {
+        Contest
+    }
+
+    // The stylist's side remarks in the contest.
+    public enum AsideType
+    {
+        ContestReady
+    }
+
+    // The personal stylist scene's elements (the roles, props and set pieces it animates).
+    public enum GamePersonalSceneElementID
+    {
+    }
+
+    // The special animations of the personal stylist scene's elements.
+    public enum GamePersonalElementAnimID
+    {
+        Prop_Pet_Walk_Loop
     }
 }

@@ -95,6 +95,8 @@ namespace Game
         public bool ClientNewFlag;
         // Timer id -> the time its target is reached, in ticks.
         public Dictionary<string, long> TimerTargets = new Dictionary<string, long>();
+        // Mini-game type -> how many the player has finished.
+        public Dictionary<string, int> MiniGameFinishCounts = new Dictionary<string, int>();
 
         public static GameGLDStateModel Load()
         {

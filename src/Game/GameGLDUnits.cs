@@ -32,6 +32,16 @@ namespace Game
                 GLDStateModel.SaveState();
             }
         }
+
+        // A role's makeup and skin colour back to none: the makeup scenes ([makeup]) paint them, and until they are in
+        // the build no role has any to reset.
+        public void ResetRoleMakeup(TallenorRoleEntity role, bool saveToDB)
+        {
+        }
+
+        public void ResetRoleSkinColor(TallenorRoleEntity role, bool saveToDB)
+        {
+        }
     }
 
     // The prop the player's role holds: the prop role and its dress item.
@@ -73,6 +83,21 @@ namespace Game
                 GLDStateModel.SaveState();
             }
         }
+
+        // The prop the role holds (CurrPropData) put on it, with its config; null when there is none. The props' configs
+        // come with the personal stylist's scene ([personal]); until then no prop is put on.
+        public TallenorRoleEntity AddPropItemToRole(TallenorRoleEntity role, out GamePersonalPropData propData)
+        {
+            propData = null;
+            return null;
+        }
+
+        // A hair of the catalogue's, at random.
+        public void AddRandomHairToRole(TallenorRoleEntity role)
+        {
+            List<TallenorDressItemHolder> hairs = TallenorRoot.GetInstance<TallenorAssetControl>().ConfigHolder.GetCategoryHolder("hair").itemHolders;
+            role.Dress.AddDressItem(TallenorData.GetRandomItem(hairs).id, null);
+        }
     }
 
     public class GameGLDTimerData : ITallenorTimerData
@@ -100,7 +125,12 @@ namespace Game
         {
             m_TimerDurations = new Dictionary<GameGLDTimerID, TimeSpan>
             {
-                { GameGLDTimerID.SpecialDelivery, TimeSpan.FromHours(2) }
+                { GameGLDTimerID.SpecialDelivery, TimeSpan.FromHours(2) },
+                { GameGLDTimerID.ContestNormalOne, TimeSpan.FromHours(1) },
+                { GameGLDTimerID.ContestNormalTwo, TimeSpan.FromHours(2) },
+                { GameGLDTimerID.ContestVip, TimeSpan.FromHours(4) },
+                { GameGLDTimerID.ContestGlam, TimeSpan.FromMinutes(30) },
+                { GameGLDTimerID.ContestSpotlights, TimeSpan.FromHours(1) }
             };
         }
 
@@ -108,7 +138,18 @@ namespace Game
         {
             long target;
             bool timing = GLDStateModel.TimerTargets.TryGetValue(timerId.ToString(), out target);
-            return new GameGLDTimerData { IsTiming = timing, TargetTime = timing ? new DateTime(target) : DateTime.MaxValue };
+            // A timer never started reads as reached.
+            return new GameGLDTimerData { IsTiming = timing, TargetTime = timing ? new DateTime(target) : DateTime.MinValue };
+        }
+
+        // Reached now.
+        public void FinishTimer(GameGLDTimerID timerId, bool saveToDB)
+        {
+            GLDStateModel.TimerTargets[timerId.ToString()] = DateTime.Now.Ticks;
+            if (saveToDB)
+            {
+                GLDStateModel.SaveState();
+            }
         }
 
         public void StartTimer(GameGLDTimerID timerId)
@@ -124,13 +165,50 @@ namespace Game
             : base(owner)
         {
         }
+
+        // How many of the mini-games of that type the player has finished.
+        public int GetMiniGameFinishCount(GameGLDMiniGameType type)
+        {
+            return GLDStateModel.MiniGameFinishCounts.GetValue(type.ToString());
+        }
     }
 
+    // The contest's rewards: the coins a stage pays, the bonus an effect pack adds.
     public class GameGLDContestUnit : GameGLDControlUnitBase
     {
+        private Dictionary<GameGLDContestType, int> m_BasicRewardCoins;
+        private Dictionary<ContestEffectPackType, float> m_SpecialFXBonusRatios;
+
         public GameGLDContestUnit(GameGLDControl owner)
             : base(owner)
         {
+        }
+
+        public override void InitConfig()
+        {
+            m_BasicRewardCoins = new Dictionary<GameGLDContestType, int>
+            {
+                { GameGLDContestType.Free, 100 },
+                { GameGLDContestType.NormalOne, 200 },
+                { GameGLDContestType.NormalTwo, 300 },
+                { GameGLDContestType.Vip, 1000 }
+            };
+            m_SpecialFXBonusRatios = new Dictionary<ContestEffectPackType, float>
+            {
+                { ContestEffectPackType.Glam, 0.1f },
+                { ContestEffectPackType.Spotlights, 0.2f },
+                { ContestEffectPackType.Super, 0.3f }
+            };
+        }
+
+        public int GetContestBasicRewardCoinNum(GameGLDContestType contestType)
+        {
+            return m_BasicRewardCoins.GetValue(contestType);
+        }
+
+        public float GetSpecialFXBonusRatio(ContestEffectPackType packType)
+        {
+            return m_SpecialFXBonusRatios.GetValue(packType);
         }
     }
 }

@@ -20,9 +20,14 @@ namespace Game
         // Whether marking the area completed also takes the new flag off the client waiting in the stylist's office.
         public bool CancelClientNewFlagAutomatically { get; set; }
 
+        // The scene that sent the player here to come back to (the contest getting ready), else the map.
         protected TallenorSceneID BackSceneID
         {
-            get { return TallenorSceneID.Map; }
+            get
+            {
+                TallenorSceneID backToSceneId = TallenorRoot.GetInstance<GameGlobalData>().BackToSceneID;
+                return backToSceneId != TallenorSceneID.None ? backToSceneId : TallenorSceneID.Map;
+            }
         }
 
         protected override void Awake()

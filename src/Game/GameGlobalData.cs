@@ -15,6 +15,9 @@ namespace Game
 
         public TallenorSceneID FrontSceneID { get; set; }
 
+        // Where the styling scenes' back button returns to, when not the map.
+        public TallenorSceneID BackToSceneID { get; set; }
+
         public bool IsPurchased(TallenorStoreID productId)
         {
             return StoreControl.IsPurchased(productId);
@@ -41,6 +44,12 @@ namespace Game
         public static string GetFlurrySceneName(TallenorSceneID sceneId)
         {
             return sceneId.ToString();
+        }
+
+        // The scene's name for analytics with whether it is locked.
+        public static string GetSceneStateName(TallenorSceneID sceneId, bool isLock)
+        {
+            return GetFlurrySceneName(sceneId) + (isLock ? "_Locked" : "_Unlocked");
         }
     }
 }

@@ -60,4 +60,13 @@ namespace Game
     public class RewardedAdResultSignal : Signal<bool, GameElementData>
     {
     }
+
+    // The stylist's side remark of that type is shown, or hidden again.
+    public class AsideShowSignal : Signal<AsideType>
+    {
+    }
+
+    public class AsideHideSignal : Signal<bool>
+    {
+    }
 }

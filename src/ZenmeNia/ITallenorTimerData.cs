@@ -4,5 +4,6 @@ namespace ZenmeNia
     {
         bool IsTiming { get; }
         bool IsTargetReached { get; }
+        System.DateTime TargetTime { get; }
     }
 }

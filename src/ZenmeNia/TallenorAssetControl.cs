@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -121,11 +122,34 @@ namespace ZenmeNia
         }
     }
 
-    // A role's dress: its scene groups.
+    // A role's dress: the items it wears from the start, and its scene groups.
     public class TallenorRoleDressHolder
     {
         public string id;
+        public List<string> defaultItems = new List<string>();
         public List<TallenorRoleDressSceneHolder> sceneHolders = new List<TallenorRoleDressSceneHolder>();
+
+        // A random outfit from one of the scene groups: an item of each category in a random order, skipping one whose
+        // parts are covered already (a dress or a top and a bottom); accessories only when asked for.
+        public List<string> GetRandomSuitItemIds(List<string> sceneIds, bool withAccessories)
+        {
+            string sceneId = TallenorData.GetRandomItem(sceneIds);
+            TallenorRoleDressSceneHolder scene = sceneHolders.Find(holder => holder.id == sceneId);
+            List<string> categoryIds = scene.items.Keys.OrderBy(categoryId => UnityEngine.Random.value).ToList();
+            List<string> itemIds = new List<string>();
+            TallenorDressCoverLayer covered = TallenorDressCoverLayer.None;
+            foreach (string categoryId in categoryIds)
+            {
+                TallenorRoleDressItemHolder item = TallenorData.GetRandomItem(scene.GetItemHolders(categoryId));
+                if ((categoryId == "accessories" && !withAccessories) || item == null || (item.LinkedDressItemHolder.CoverLayer & covered) != TallenorDressCoverLayer.None)
+                {
+                    continue;
+                }
+                covered |= item.LinkedDressItemHolder.CoverLayer;
+                itemIds.Add(item.id);
+            }
+            return itemIds;
+        }
 
         public List<TallenorRoleDressSceneHolder> GetSceneHoldersContainItem(string itemId)
         {

@@ -26,6 +26,14 @@ namespace ZenmeNia
             }
         }
 
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (T item in items)
+            {
+                action(item);
+            }
+        }
+
         public static void SetLocal_X(this Transform transform, float x)
         {
             Vector3 position = transform.localPosition;
@@ -50,6 +58,11 @@ namespace ZenmeNia
             {
                 yield return null;
             }
+        }
+
+        public static Vector2 GetSize(this RectTransform rect)
+        {
+            return rect.sizeDelta;
         }
 
         public static void SetWidth(this RectTransform rect, float width)

@@ -7,7 +7,7 @@ namespace ZenmeNia
 {
     // The base of the game's popups. Registered with the context in Awake (its [Inject] members set); Start then runs
     // OnRegister, AddListeners, Init and ShowPopup. Clicks on its child buttons reach OnButtonClickWithButtonName by the
-    // button's name; the close button's reach CloseBtnClick. ClosePopup destroys the popup.
+    // button's name; the close button's reach CloseBtnClick. ClosePopup destroys the popup, which runs Clean.
     public class TallenorGenericPopupBase : strange.extensions.mediation.impl.View
     {
         public const string CloseButtonName = "CloseButton";
@@ -33,6 +33,7 @@ namespace ZenmeNia
 
         protected override void OnDestroy()
         {
+            Clean();
             RemoveListeners();
             OnUnRegister();
             base.OnDestroy();
@@ -70,6 +71,11 @@ namespace ZenmeNia
         {
         }
 
+        // Frees what the popup made for itself, as it closes.
+        protected virtual void Clean()
+        {
+        }
+
         protected virtual void ShowPopup()
         {
             OnShowFinished();
@@ -103,5 +109,10 @@ namespace ZenmeNia
             CloseBtnClick();
             return true;
         }
+    }
+
+    // A popup has closed: its name.
+    public class TallenorPopupClosedSignal : strange.extensions.signal.impl.Signal<string>
+    {
     }
 }

@@ -18,9 +18,17 @@ namespace ZenmeNia
             return prefab != null ? Object.Instantiate(prefab) : new GameObject(path);
         }
 
-        public static T InstantiateOrCreate<T>(string path, Transform parent = null) where T : Component
+        // A copy of the prefab under the parent (a new object of that name where the prefab isn't there).
+        public static GameObject InstantiateOrCreate(string path, Transform parent, TransStayOption option)
         {
-            return InstantiateOrCreateInChildren<T>(path, parent, TransStayOption.Local, false);
+            GameObject copy = InstantiateOrCreate(path);
+            SetParent(copy, parent, option);
+            return copy;
+        }
+
+        public static T InstantiateOrCreate<T>(string path, Transform parent = null, TransStayOption option = TransStayOption.Local) where T : Component
+        {
+            return InstantiateOrCreateInChildren<T>(path, parent, option, false);
         }
 
         // A copy of the prefab under the parent, keeping the prefab's local place; null, said in the log, when the
@@ -34,6 +42,16 @@ namespace ZenmeNia
                 return null;
             }
             return Object.Instantiate(prefab, parent);
+        }
+
+        public static GameObject Instantiate(string path, Transform parent, TransStayOption option)
+        {
+            GameObject copy = Instantiate(path, parent);
+            if (copy != null && option == TransStayOption.Non)
+            {
+                ResetLocal(copy.transform);
+            }
+            return copy;
         }
 
         public static T Instantiate<T>(string path, Transform parent) where T : Component

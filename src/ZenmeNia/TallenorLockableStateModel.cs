@@ -27,7 +27,7 @@ namespace ZenmeNia
     {
         private T m_Data;
 
-        private T Data
+        protected T Data
         {
             get
             {
@@ -50,8 +50,13 @@ namespace ZenmeNia
             if (!IsItemPurchased(key))
             {
                 Data.purchasedItems.Add(key);
-                TallenorStorage.Save(Data.GetStateName(), Data);
+                Save();
             }
+        }
+
+        protected void Save()
+        {
+            TallenorStorage.Save(Data.GetStateName(), Data);
         }
     }
 }

@@ -15,7 +15,8 @@ namespace ZenmeNia
     {
         private static readonly Dictionary<TallenorSceneID, Type> s_SceneModules = new Dictionary<TallenorSceneID, Type>
         {
-            { TallenorSceneID.NailSalon, typeof(NailSceneModule) }
+            { TallenorSceneID.NailSalon, typeof(NailSceneModule) },
+            { TallenorSceneID.Contest, typeof(ContestSceneModule) }
         };
 
         public static TallenorMainController Instance { get; private set; }
@@ -28,6 +29,8 @@ namespace ZenmeNia
         public static TallenorPluginManager PluginManager { get; private set; }
 
         public static TallenorAdsControl AdsControl { get; private set; }
+
+        public static TallenorFingerControl FingerControl { get; private set; }
 
         private EventSystem m_EventSystem;
         private TallenorSceneModuleBase m_SceneModule;
@@ -47,6 +50,7 @@ namespace ZenmeNia
             Canvas_UI = new GameObject("Canvas_UI", typeof(Canvas), typeof(CanvasGroup));
             Canvas_UI.transform.SetParent(transform);
             PluginManager = new TallenorPluginManager();
+            FingerControl = gameObject.AddComponent<TallenorFingerControl>();
 
             context = new TallenorRoot(this).Start();
             TallenorRoot.GetInstance<GameGLDControl>().Init();
@@ -93,9 +97,11 @@ namespace ZenmeNia
             SceneManager.LoadScene(sceneId.ToString());
         }
 
+        // Opens the popup of that name; once it has closed, TallenorPopupClosedSignal tells its name.
         public static void ShowPopup(string popupName)
         {
-            TallenorRoot.GetInstance<IModalityManager>().Add(new AppModalHandle(popupName, IModalMaskType.Masked), true, false);
+            IModalHandle handle = TallenorRoot.GetInstance<IModalityManager>().Add(new AppModalHandle(popupName, IModalMaskType.Masked), true, false);
+            handle.CloseCompleteEvent += closed => TallenorRoot.GetInstance<TallenorPopupClosedSignal>().Dispatch(popupName);
         }
     }
 }

@@ -1,11 +1,12 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace ZenmeNia
 {
     // A role's animation part: plays the clips of its animator controller (the asset Animator/<name>) with their voice,
-    // reports each finished after its length (m_OnFinishAnimation; a looping clip plays on), and with auto-switch on asks
-    // the scene's animation data for the next clip whenever one finishes.
+    // blended in when cross-fading is on, reports each finished after its length (m_OnFinishAnimation; a looping clip
+    // plays on), and with auto-switch on asks the scene's animation data for the next clip whenever one finishes.
     public class TallenorRoleAnimation : MonoBehaviour
     {
         public Action<CCAnimationData> m_OnFinishAnimation;
@@ -13,9 +14,15 @@ namespace ZenmeNia
         private Animator m_Animator;
         private ISceneAnimationData m_SceneAnimData;
         private bool m_AutoSwitch;
+        private bool m_CrossEnable;
         private float m_EndTime = float.PositiveInfinity;
 
         public CCAnimationData CurrAnimData { get; private set; }
+
+        public ISceneAnimationData SceneAnimData
+        {
+            get { return m_SceneAnimData; }
+        }
 
         public Animator animator
         {
@@ -44,6 +51,12 @@ namespace ZenmeNia
             m_AutoSwitch = enable;
         }
 
+        // Whether a clip blends in from the one before, or starts at once.
+        public void SetCrossEnable(bool enable)
+        {
+            m_CrossEnable = enable;
+        }
+
         // Plays the scene's next clip, if it has one.
         public void SwitchAnimation()
         {
@@ -57,12 +70,33 @@ namespace ZenmeNia
         public void Play(CCAnimationData animData)
         {
             CurrAnimData = animData;
-            animator.Play(animData.AnimName);
+            if (m_CrossEnable)
+            {
+                animator.CrossFade(animData.AnimName, 0.2f);
+            }
+            else
+            {
+                animator.Play(animData.AnimName);
+            }
             if (!string.IsNullOrEmpty(animData.AudioName))
             {
                 AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>(animData.AudioName), transform.position);
             }
             m_EndTime = animData.WrapMode == WrapMode.Loop ? float.PositiveInfinity : Time.time + GetAnimatinClipLength(animData);
+        }
+
+        // Plays the clip and ends when it has played.
+        public IEnumerator StartPlay(CCAnimationData animData)
+        {
+            Play(animData);
+            yield return new WaitForSeconds(GetAnimatinClipLength(animData));
+        }
+
+        // Stops playing: no clip is reported finished, none follows.
+        public void Stop()
+        {
+            CurrAnimData = null;
+            m_EndTime = float.PositiveInfinity;
         }
 
         // The clip's length in the controller; 0 for a clip it doesn't have.

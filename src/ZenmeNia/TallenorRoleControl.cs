@@ -31,12 +31,17 @@ namespace ZenmeNia
             }
         }
 
-        // A role of the given config, named and placed under the parent, dressed from the config's role dress.
-        public TallenorRoleEntity CreateTempRole(string roleConfigId, string name, Transform parent)
+        // A role of the given config, named and placed under the parent, dressed from the config's role dress: wearing its
+        // default items (its hair) unless dressDefault is false.
+        public TallenorRoleEntity CreateTempRole(string roleConfigId, string name, Transform parent, bool dressDefault = true)
         {
             TallenorRoleEntity role = TallenorLoad.InstantiateOrCreate<TallenorRoleEntity>("Role/" + roleConfigId, parent);
             role.name = name;
             role.Dress = new TallenorRoleDress(role, assetControl.ConfigHolder, assetControl.ConfigHolder.GetRoleDressHolder(roleConfigId));
+            if (dressDefault && role.Dress.DressHolder != null)
+            {
+                role.Dress.AddDressItem(role.Dress.DressHolder.defaultItems);
+            }
             return role;
         }
     }
@@ -44,8 +49,21 @@ namespace ZenmeNia
     public class TallenorRoleEntity : MonoBehaviour
     {
         private TallenorRoleAnimation m_Animation;
+        private TallenorRoleShadow m_Shadow;
 
         public TallenorRoleDress Dress { get; set; }
+
+        public TallenorRoleShadow Shadow
+        {
+            get
+            {
+                if (m_Shadow == null)
+                {
+                    m_Shadow = new TallenorRoleShadow(transform);
+                }
+                return m_Shadow;
+            }
+        }
 
         public TallenorRoleAnimation Animation
         {
@@ -57,6 +75,24 @@ namespace ZenmeNia
                 }
                 return m_Animation;
             }
+        }
+    }
+
+    // A role's shadow on the floor: a flat object under it, as large as ShadowSize.
+    public class TallenorRoleShadow
+    {
+        private readonly Transform m_Shadow;
+
+        public TallenorRoleShadow(Transform role)
+        {
+            m_Shadow = new GameObject("Shadow").transform;
+            m_Shadow.SetParent(role, false);
+        }
+
+        public Vector3 ShadowSize
+        {
+            get { return m_Shadow.localScale; }
+            set { m_Shadow.localScale = value; }
         }
     }
 
@@ -105,6 +141,26 @@ namespace ZenmeNia
             {
                 onLoaded(modelSet);
             }
+        }
+
+        public void AddDressItem(List<string> itemIds)
+        {
+            itemIds.ForEach(itemId => AddDressItem(itemId, null));
+        }
+
+        public void RemoveDressItem(List<string> itemIds)
+        {
+            itemIds.ForEach(itemId => RemoveDressItem(itemId, null));
+        }
+
+        public List<string> GetAllDressIds()
+        {
+            return m_DressItems.ConvertAll(item => item.ItemHolder.id);
+        }
+
+        public List<TallenorDressModelSet> GetDressItemsByCategory(string categoryId)
+        {
+            return m_DressItems.FindAll(item => item.ItemHolder.ParentHolder.id == categoryId);
         }
 
         public void RemoveDressItem(string itemId, Action onRemoved)

@@ -58,6 +58,10 @@ namespace ZenmeNia
             injectionBinder.Bind<RewardedAdResultSignal>().ToSingleton();
             injectionBinder.Bind<TallenorUIButtonClickSignal>().ToSingleton();
             injectionBinder.Bind<TallenorDressupItemBtnClickSignal>().ToSingleton();
+            injectionBinder.Bind<ContestData>().ToSingleton();
+            injectionBinder.Bind<DragGestureSignal>().ToSingleton();
+            injectionBinder.Bind<TallenorPopupClosedSignal>().ToSingleton();
+            injectionBinder.Bind<TallenorStoreUpdateStateSignal>().ToSingleton();
         }
     }
 }

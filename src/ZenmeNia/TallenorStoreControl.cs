@@ -10,4 +10,9 @@ namespace ZenmeNia
             return TabTale.Store.IsPurchased(productId.ToString());
         }
     }
+
+    // What the player has bought may have changed.
+    public class TallenorStoreUpdateStateSignal : strange.extensions.signal.impl.Signal
+    {
+    }
 }

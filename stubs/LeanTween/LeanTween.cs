@@ -26,6 +26,29 @@ public class LTDescr
     internal LeanTweenType m_Ease = LeanTweenType.linear;
     internal Func<Action<float>> m_Begin;
     internal Action<float> m_Apply;
+    internal float m_Delay;
+    internal bool m_PingPong;
+    internal bool m_OrientToPath;
+
+    public LTDescr setDelay(float delay)
+    {
+        m_Delay = delay;
+        return this;
+    }
+
+    // Runs to the end value and back, over and over, until cancelled.
+    public LTDescr setLoopPingPong()
+    {
+        m_PingPong = true;
+        return this;
+    }
+
+    // A path tween turns the object to face the way it moves.
+    public LTDescr setOrientToPath(bool orient)
+    {
+        m_OrientToPath = orient;
+        return this;
+    }
 
     public LTDescr setEase(LeanTweenType ease)
     {
@@ -91,11 +114,22 @@ public static class LeanTween
                 s_Tweens.Remove(tween);
                 continue;
             }
+            if (tween.m_Delay > 0f)
+            {
+                tween.m_Delay -= deltaTime;
+                continue;
+            }
             if (tween.m_Apply == null)
             {
                 tween.m_Apply = tween.m_Begin();
             }
             tween.m_Elapsed += deltaTime;
+            if (tween.m_PingPong)
+            {
+                float phase = tween.m_Duration <= 0f ? 0f : tween.m_Elapsed / tween.m_Duration % 2f;
+                tween.m_Apply(tween.Eased(phase <= 1f ? phase : 2f - phase));
+                continue;
+            }
             float t = tween.m_Duration <= 0f ? 1f : Mathf.Clamp01(tween.m_Elapsed / tween.m_Duration);
             tween.m_Apply(t >= 1f ? 1f : tween.Eased(t));
             if (t >= 1f)
@@ -136,6 +170,42 @@ public static class LeanTween
             Vector3 from = go.transform.position;
             return t => go.transform.position = Lerp(from, to, t);
         });
+    }
+
+    // Along the path's points, at an even speed over its length.
+    public static LTDescr move(GameObject go, Vector3[] path, float time)
+    {
+        LTDescr tween = null;
+        tween = Add(go, time, () => t =>
+        {
+            float length = 0f;
+            for (int i = 1; i < path.Length; i++)
+            {
+                length += Vector3.Distance(path[i - 1], path[i]);
+            }
+            float left = length * t;
+            for (int i = 1; i < path.Length; i++)
+            {
+                float segment = Vector3.Distance(path[i - 1], path[i]);
+                if (left <= segment || i == path.Length - 1)
+                {
+                    if (tween.m_OrientToPath && segment > 0f)
+                    {
+                        go.transform.rotation = Quaternion.LookRotation(path[i] - path[i - 1]);
+                    }
+                    go.transform.position = Vector3.Lerp(path[i - 1], path[i], segment > 0f ? left / segment : 1f);
+                    return;
+                }
+                left -= segment;
+            }
+        });
+        return tween;
+    }
+
+    // Calls back after the time.
+    public static LTDescr delayedCall(GameObject go, float time, Action callback)
+    {
+        return Add(go, time, () => t => { }).setOnComplete(callback);
     }
 
     public static LTDescr scale(GameObject go, Vector3 to, float time)

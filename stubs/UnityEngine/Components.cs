@@ -75,6 +75,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
+        public float farClipPlane = 1000f;
+        public Color backgroundColor;
         public bool orthographic;
         public float orthographicSize = 5f;
         public RenderTexture targetTexture;
@@ -171,6 +173,11 @@ namespace UnityEngine
 
         internal override float Intersect(Ray ray, out Vector3 localHit)
         {
+            return IntersectBox(ray, center, size, out localHit);
+        }
+
+        internal float IntersectBox(Ray ray, Vector3 center, Vector3 size, out Vector3 localHit)
+        {
             ToLocal(ray, out Vector3 o, out Vector3 d);
             Vector3 min = center - size * 0.5f;
             Vector3 max = center + size * 0.5f;
@@ -198,6 +205,18 @@ namespace UnityEngine
             }
             localHit = o + d * near;
             return near <= far && near >= 0f ? near : -1f;
+        }
+    }
+
+    // An upright capsule, hit as the box around it.
+    public class CapsuleCollider : BoxCollider
+    {
+        public float radius = 0.5f;
+        public float height = 2f;
+
+        internal override float Intersect(Ray ray, out Vector3 localHit)
+        {
+            return IntersectBox(ray, center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f), out localHit);
         }
     }
 
@@ -289,6 +308,12 @@ namespace UnityEngine
             m_Playing = found;
             m_EndTime = Time.time + found.length;
             return true;
+        }
+
+        // No blending here: the clip plays at once.
+        public void CrossFade(string animation, float fadeLength)
+        {
+            Play(animation);
         }
 
         public void Stop()

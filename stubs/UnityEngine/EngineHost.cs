@@ -481,6 +481,7 @@ namespace UnityEngine
                     co.m_ResumeTime = Time.time + wait.m_Seconds;
                 }
                 co.m_Wait = current ?? co;
+                co.m_WaitFrame = Time.frameCount;
                 return;
             }
         }
@@ -513,7 +514,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    ready = true;
+                    // A frame's wait (yield null) ends in the frame after the one it began in.
+                    ready = Time.frameCount > co.m_WaitFrame;
                 }
                 if (ready)
                 {

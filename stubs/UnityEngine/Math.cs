@@ -153,6 +153,19 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
 
+        // The rotation that turns forward to the direction, keeping up as up (yaw, then pitch); identity for a zero one.
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            if (forward.sqrMagnitude < 1e-10f)
+            {
+                return identity;
+            }
+            Vector3 f = forward.normalized;
+            float yaw = (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg;
+            float pitch = -(float)Math.Asin(Mathf.Clamp(f.y, -1f, 1f)) * Mathf.Rad2Deg;
+            return Euler(pitch, yaw, 0f);
+        }
+
         // Unity's order: around z, then x, then y.
         public static Quaternion Euler(Vector3 euler)
         {
@@ -292,6 +305,11 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
+        }
+
+        public bool Contains(Vector2 point)
+        {
+            return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
         }
 
         public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }

@@ -500,6 +500,7 @@ namespace UnityEngine
         internal bool m_Done;
         internal object m_Wait;
         internal float m_ResumeTime;
+        internal int m_WaitFrame;
     }
 
     public sealed class WaitForSeconds : YieldInstruction

@@ -45,8 +45,13 @@ namespace UnityEngine
         }
     }
 
+    public class Material : Object
+    {
+    }
+
     public class Renderer : Component
     {
+        public Material[] materials = new Material[0];
     }
 
     public class SkinnedMeshRenderer : Renderer
@@ -58,13 +63,25 @@ namespace UnityEngine
         public AnimationClip[] animationClips = new AnimationClip[0];
     }
 
+    // The rig the animator drives; there is none here.
+    public class Avatar : Object
+    {
+    }
+
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
+        public Avatar avatar;
 
         [NonSerialized] private string m_State;
 
         public void Play(string stateName)
+        {
+            m_State = stateName;
+        }
+
+        // No blending here: the state is taken at once.
+        public void CrossFade(string stateName, float transitionDuration)
         {
             m_State = stateName;
         }

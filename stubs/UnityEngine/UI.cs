@@ -125,6 +125,12 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public bool raycastTarget = true;
 
+        // The canvas the graphic is drawn on.
+        public Canvas canvas
+        {
+            get { return GetComponentInParent<Canvas>(); }
+        }
+
         public RectTransform rectTransform
         {
             get { return (RectTransform)transform; }
@@ -168,6 +174,11 @@ namespace UnityEngine.UI
 
         [NonSerialized] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
+        // The calls set in the view, as Unity's inspector sets them, run before the ones added in code: the public
+        // method of that name on the target object's behaviours.
+        public GameObject[] m_CallTargets = new GameObject[0];
+        public string[] m_CallMethods = new string[0];
+
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
@@ -178,6 +189,18 @@ namespace UnityEngine.UI
         {
             if (isActiveAndEnabled && interactable)
             {
+                for (int i = 0; i < m_CallTargets.Length; i++)
+                {
+                    foreach (MonoBehaviour b in m_CallTargets[i].GetComponents<MonoBehaviour>())
+                    {
+                        System.Reflection.MethodInfo method = b.GetType().GetMethod(m_CallMethods[i], Type.EmptyTypes);
+                        if (method != null)
+                        {
+                            method.Invoke(b, null);
+                            break;
+                        }
+                    }
+                }
                 m_OnClick.Invoke();
             }
         }

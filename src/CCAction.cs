@@ -1,0 +1,21 @@
+using UnityEngine;
+
+// Tweens of an object's place and turn, eased.
+public static class CCAction
+{
+    public static LTDescr RotateTo(GameObject go, Vector3 eulerAngles, float time, LeanTweenType ease)
+    {
+        return LeanTween.rotate(go, eulerAngles, time).setEase(ease);
+    }
+
+    public static LTDescr Move(GameObject go, Vector3 position, float time, LeanTweenType ease)
+    {
+        return LeanTween.move(go, position, time).setEase(ease);
+    }
+
+    public static LTDescr MoveLocalZ(GameObject go, float z, float time, LeanTweenType ease)
+    {
+        Vector3 local = go.transform.localPosition;
+        return LeanTween.moveLocal(go, new Vector3(local.x, local.y, z), time).setEase(ease);
+    }
+}
