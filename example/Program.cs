@@ -1,7 +1,7 @@
 // The host: does Unity's part and no more. It makes the saved-state folder, creates the object with
 // TallenorMainController, runs frames and reads typed commands from standard input, one a line:
 //   scene <TallenorSceneID>   click <object name>   tap <x> <y>   drag <x1> <y1> <x2> <y2>   wait <seconds>
-//   look <object name>   quit
+//   look <object name>   anim <animation picker> [<type>] <count>   seed <number> (the random picks that follow)   quit
 // What the game logs is printed; look prints what the screen would show of an object. The saved state goes to the
 // folder given as the first argument, or to ~/.local/share/styling-game.
 using System;
@@ -57,8 +57,14 @@ public static class Program
                     case "look":
                         Console.WriteLine(Look(string.Join(" ", words, 1, words.Length - 1)));
                         break;
+                    case "seed":
+                        UnityEngine.Random.InitState(int.Parse(words[1]));
+                        break;
+                    case "anim":
+                        Console.WriteLine(Anim(words));
+                        break;
                     default:
-                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, wait <seconds>, look <name>, quit");
+                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, wait <seconds>, look <name>, anim <picker> [<type>] <count>, seed <n>, quit");
                         break;
                 }
             }
@@ -89,7 +95,9 @@ public static class Program
         TallenorRoleEntity role = go.GetComponent<TallenorRoleEntity>();
         if (role != null)
         {
-            line += ", playing " + (role.Animation.CurrAnimData != null ? role.Animation.CurrAnimData.AnimName : "nothing") + ", turned " + Math.Round(go.transform.eulerAngles.y) + "°, wearing " + string.Join(" ", role.Dress.GetAllDressIds());
+            line += ", playing " + (role.Animation.CurrAnimData != null ? role.Animation.CurrAnimData.AnimName : "nothing") + ", turned " + Math.Round(go.transform.eulerAngles.y) + "°";
+            List<string> dress = role.Dress.GetAllDressIds();
+            line += dress.Count > 0 ? ", wearing " + string.Join(" ", dress) : "";
         }
         List<string> children = new List<string>();
         foreach (Transform child in go.transform)
@@ -100,6 +108,20 @@ public static class Program
             }
         }
         return line + ", children: " + (children.Count > 0 ? string.Join(", ", children) : "none");
+    }
+
+    // The clips an animation picker gives one after another: anim CoverPage 5, anim Advice 3, anim Contest Catwalk 4.
+    private static string Anim(string[] words)
+    {
+        Type type = typeof(ContestAnimationData).Assembly.GetType("Game." + words[1] + "AnimationData") ?? throw new ArgumentException(words[1]);
+        object[] args = words.Length > 3 ? new[] { Enum.Parse(type.GetConstructors()[0].GetParameters()[0].ParameterType, words[2]) } : new object[0];
+        ISceneAnimationData picker = (ISceneAnimationData)Activator.CreateInstance(type, args);
+        List<string> clips = new List<string>();
+        for (int i = int.Parse(words[words.Length - 1]); i > 0; i--)
+        {
+            clips.Add(picker.GetNextAnimData().AnimName);
+        }
+        return "anim " + string.Join(" ", words, 1, words.Length - 1) + ": " + string.Join(", ", clips);
     }
 
     private static float Number(string word)

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using TabTale;
 using UnityEngine;
 using UnityEngine.UI;
@@ -93,6 +94,7 @@ namespace Game
         private IEnumerator OnShowThemes()
         {
             contestData.contestSaveData.ChangeAllThemes(contestData.CurCategoryType);
+            Debug.Log("Contest stages: " + string.Join(", ", contestData.contestSaveData.CurrentThemeDict.Select(stage => stage.Key + " " + stage.Value)));
             contestData.currentStep = ContestStep.Theme;
             m_ThemePanel.SetActive(true);
             yield return null;
