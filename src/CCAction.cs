@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Tweens of an object's place and turn, eased.
+// Eased tweens of an object.
 public static class CCAction
 {
     public static LTDescr RotateTo(GameObject go, Vector3 eulerAngles, float time, LeanTweenType ease)

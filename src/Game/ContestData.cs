@@ -82,7 +82,7 @@ namespace Game
         // A contest was just finished: the map plays its fireworks once on the way back.
         public static bool IsFinish { get; set; }
 
-        // The player left the get-ready popup for a styling scene, whose back returns to the contest.
+        // A contest is being prepared: the styling scenes lead back to it.
         public static bool InReady { get; set; }
 
         [Inject]

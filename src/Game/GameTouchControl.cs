@@ -5,10 +5,12 @@ using ZenmeNia;
 
 namespace Game
 {
-    // An object's touch gestures: installs the gesture recognisers on it and hands their gestures on; a gesture of
-    // lower priority only while no higher one has taken the touch.
+    // An object's touch gestures: installs the gesture recognisers on it and hands their gestures on, while it is enabled
+    // or ForceEnable holds them on; a gesture of lower priority only while no higher one has taken the touch.
     public class GameTouchControl : MonoBehaviour
     {
+        public bool ForceEnable { get; set; }
+
         private readonly Dictionary<TallenorGestureType, GestureRecognizer> m_Recognizers = new Dictionary<TallenorGestureType, GestureRecognizer>();
         // (higher, lower) pairs.
         private readonly List<KeyValuePair<TallenorGestureType, TallenorGestureType>> m_Priorities = new List<KeyValuePair<TallenorGestureType, TallenorGestureType>>();
@@ -27,7 +29,7 @@ namespace Game
             m_Recognizers[gestureType] = recognizer;
             ((GestureRecognizerTS<T>)recognizer).OnGesture += gesture =>
             {
-                if (!IsOvertaken(gestureType))
+                if ((enabled || ForceEnable) && !IsOvertaken(gestureType))
                 {
                     handler(gesture);
                 }

@@ -44,6 +44,12 @@ namespace ZenmeNia
             return Object.Instantiate(prefab, parent);
         }
 
+        public static T Instantiate<T>(string path, Transform parent) where T : Component
+        {
+            GameObject copy = Instantiate(path, parent);
+            return copy == null ? null : copy.GetComponentInChildren<T>(true);
+        }
+
         public static GameObject Instantiate(string path, Transform parent, TransStayOption option)
         {
             GameObject copy = Instantiate(path, parent);
@@ -52,12 +58,6 @@ namespace ZenmeNia
                 ResetLocal(copy.transform);
             }
             return copy;
-        }
-
-        public static T Instantiate<T>(string path, Transform parent) where T : Component
-        {
-            GameObject copy = Instantiate(path, parent);
-            return copy == null ? null : copy.GetComponentInChildren<T>(true);
         }
 
         public static void SetParent(GameObject target, Transform parent, TransStayOption option = TransStayOption.Local)

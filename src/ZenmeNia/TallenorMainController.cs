@@ -30,7 +30,8 @@ namespace ZenmeNia
 
         public static TallenorAdsControl AdsControl { get; private set; }
 
-        public static TallenorFingerControl FingerControl { get; private set; }
+        // The touch gestures that the scenes listen to.
+        public static GameTouchControl FingerControl { get; private set; }
 
         private EventSystem m_EventSystem;
         private TallenorSceneModuleBase m_SceneModule;
@@ -50,7 +51,6 @@ namespace ZenmeNia
             Canvas_UI = new GameObject("Canvas_UI", typeof(Canvas), typeof(CanvasGroup));
             Canvas_UI.transform.SetParent(transform);
             PluginManager = new TallenorPluginManager();
-            FingerControl = gameObject.AddComponent<TallenorFingerControl>();
 
             context = new TallenorRoot(this).Start();
             TallenorRoot.GetInstance<GameGLDControl>().Init();
@@ -58,6 +58,11 @@ namespace ZenmeNia
             AdsControl.Init();
             m_GlobalRecordModel = TallenorRoot.GetInstance<TallenorGlobalRecordModel>();
             m_GlobalRecordModel.StartSession();
+
+            // The touch gestures that the scenes listen to.
+            GameTouchControl touchControl = gameObject.AddComponent<GameTouchControl>();
+            touchControl.EnabledGesture<DragGesture>(TallenorGestureType.Drag, TallenorRoot.GetInstance<DragGestureSignal>().Dispatch);
+            FingerControl = touchControl;
         }
 
         private void Start()

@@ -14,7 +14,7 @@ namespace ZenmeNia
         private Animator m_Animator;
         private ISceneAnimationData m_SceneAnimData;
         private bool m_AutoSwitch;
-        private bool m_CrossEnable;
+        private bool m_CrossEnable = true;
         private float m_EndTime = float.PositiveInfinity;
 
         public CCAnimationData CurrAnimData { get; private set; }
@@ -51,12 +51,6 @@ namespace ZenmeNia
             m_AutoSwitch = enable;
         }
 
-        // Whether a clip blends in from the one before, or starts at once.
-        public void SetCrossEnable(bool enable)
-        {
-            m_CrossEnable = enable;
-        }
-
         // Plays the scene's next clip, if it has one.
         public void SwitchAnimation()
         {
@@ -65,6 +59,12 @@ namespace ZenmeNia
             {
                 Play(next);
             }
+        }
+
+        // Whether a clip fades in from the one playing.
+        public void SetCrossEnable(bool enable)
+        {
+            m_CrossEnable = enable;
         }
 
         public void Play(CCAnimationData animData)
