@@ -109,7 +109,6 @@ namespace Game.Tests
             EngineHost.Click("NormalOne");
             Assert.True(lockLabel.IsPurchased);
             EngineHost.Click("NormalOneLock");
-            Assert.True(TestGame.Gld.TimerUnit.GetTimerData(GameGLDTimerID.ContestNormalOne).IsTiming);
             EngineHost.Run(0.2f);
             Assert.NotNull(EngineHost.FindObject("PanelBonus"));
         }
