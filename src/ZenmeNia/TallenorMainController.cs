@@ -15,7 +15,8 @@ namespace ZenmeNia
     {
         private static readonly Dictionary<TallenorSceneID, Type> s_SceneModules = new Dictionary<TallenorSceneID, Type>
         {
-            { TallenorSceneID.NailSalon, typeof(NailSceneModule) }
+            { TallenorSceneID.NailSalon, typeof(NailSceneModule) },
+            { TallenorSceneID.Contest, typeof(ContestSceneModule) }
         };
 
         public static TallenorMainController Instance { get; private set; }
@@ -28,6 +29,9 @@ namespace ZenmeNia
         public static TallenorPluginManager PluginManager { get; private set; }
 
         public static TallenorAdsControl AdsControl { get; private set; }
+
+        // The touch gestures that the scenes listen to.
+        public static GameTouchControl FingerControl { get; private set; }
 
         private EventSystem m_EventSystem;
         private TallenorSceneModuleBase m_SceneModule;
@@ -54,6 +58,11 @@ namespace ZenmeNia
             AdsControl.Init();
             m_GlobalRecordModel = TallenorRoot.GetInstance<TallenorGlobalRecordModel>();
             m_GlobalRecordModel.StartSession();
+
+            // The touch gestures that the scenes listen to.
+            GameTouchControl touchControl = gameObject.AddComponent<GameTouchControl>();
+            touchControl.EnabledGesture<DragGesture>(TallenorGestureType.Drag, TallenorRoot.GetInstance<DragGestureSignal>().Dispatch);
+            FingerControl = touchControl;
         }
 
         private void Start()
@@ -93,9 +102,11 @@ namespace ZenmeNia
             SceneManager.LoadScene(sceneId.ToString());
         }
 
+        // Opens the popup of that name; once it has closed, TallenorPopupClosedSignal tells its name.
         public static void ShowPopup(string popupName)
         {
-            TallenorRoot.GetInstance<IModalityManager>().Add(new AppModalHandle(popupName, IModalMaskType.Masked), true, false);
+            IModalHandle handle = TallenorRoot.GetInstance<IModalityManager>().Add(new AppModalHandle(popupName, IModalMaskType.Masked), true, false);
+            handle.CloseCompleteEvent += closed => TallenorRoot.GetInstance<TallenorPopupClosedSignal>().Dispatch(popupName);
         }
     }
 }
