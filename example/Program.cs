@@ -1,7 +1,7 @@
 // The host: does Unity's part and no more. It makes the saved-state folder, creates the object with
 // TallenorMainController, runs frames and reads typed commands from standard input, one a line:
 //   scene <TallenorSceneID>   click <object name>   tap <x> <y>   drag <x1> <y1> <x2> <y2>   wait <seconds>
-//   look <object name>   quit
+//   dragui <object name> <x> <y>   look <object name>   quit
 // What the game logs is printed; look prints what the screen would show of an object. The saved state goes to the
 // folder given as the first argument, or to ~/.local/share/styling-game.
 using System;
@@ -51,6 +51,9 @@ public static class Program
                     case "drag":
                         EngineHost.Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
                         break;
+                    case "dragui":
+                        DragUI(string.Join(" ", words, 1, words.Length - 3), new Vector2(Number(words[words.Length - 2]), Number(words[words.Length - 1])));
+                        break;
                     case "wait":
                         EngineHost.Run(Number(words[1]));
                         break;
@@ -58,7 +61,7 @@ public static class Program
                         Console.WriteLine(Look(string.Join(" ", words, 1, words.Length - 1)));
                         break;
                     default:
-                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, wait <seconds>, look <name>, quit");
+                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, dragui <name> <x> <y>, wait <seconds>, look <name>, quit");
                         break;
                 }
             }
@@ -94,6 +97,20 @@ public static class Program
             }
         }
         return line + ", children: " + (children.Count > 0 ? string.Join(", ", children) : "none");
+    }
+
+    // A finger on the UI object, as the UI camera shows it, drags it onto the screen point.
+    private static void DragUI(string objectName, Vector2 to)
+    {
+        GameObject go = EngineHost.FindObject(objectName);
+        if (go == null)
+        {
+            Console.WriteLine("dragui " + objectName + ": no such object");
+            return;
+        }
+        Vector2 from = TallenorMainController.UICamera.WorldToScreenPoint(go.transform.position);
+        EngineHost.SetPointer(from, false);
+        EngineHost.DragObject(objectName, to - from);
     }
 
     private static float Number(string word)

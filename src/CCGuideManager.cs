@@ -24,4 +24,23 @@ public class CCGuideManager : MonoBehaviour
     {
         gameObject.SetActive(false);
     }
+
+    // Shows the finger moving from one point to another, over and over while loop, else once.
+    public void ShowFinger(Vector3 from, Vector3 to, bool loop)
+    {
+        LeanTween.cancel(gameObject);
+        transform.position = from;
+        gameObject.SetActive(true);
+        LeanTween.move(gameObject, to, 1f).setOnComplete(() =>
+        {
+            if (loop)
+            {
+                ShowFinger(from, to, true);
+            }
+            else
+            {
+                HideHandClick();
+            }
+        });
+    }
 }

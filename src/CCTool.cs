@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZenmeNia;
 
 // Small helpers shared by the scenes.
 public static class CCTool
@@ -11,5 +12,18 @@ public static class CCTool
         {
             particle.Play();
         }
+    }
+
+    // Where the UI camera shows a point of the UI, on the screen in pixels.
+    public static Vector3 GetUIToScreenPos(Vector3 uiWorldPos)
+    {
+        return TallenorMainController.UICamera.WorldToScreenPoint(uiWorldPos);
+    }
+
+    // The point of the UI over the point of the scene that the main camera shows.
+    public static Vector3 GetSceneToUIWorldPos(Vector3 scenePos)
+    {
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(scenePos);
+        return TallenorMainController.UICamera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 0f));
     }
 }

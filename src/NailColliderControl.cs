@@ -61,10 +61,9 @@ public class NailColliderControl : TabTale.GameView
         , "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/Bip001 R Finger4/ring_10"
     };
     /// <summary>
-    /// Unlike the other paths this one starts below the root bone, so it resolves only when the
-    /// bone root passed in sits at that level.
+    /// The wrist bone the bracelet is put on, below the same root as the other paths.
     /// </summary>
-    private string accessory_path = "Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/accessories_001";
+    private string accessory_path = "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/accessories_001";
     
     /// <summary>
     /// Rebuilds the dictionary from scratch; call Clear first or earlier collider objects stay in

@@ -33,7 +33,7 @@ public class NailItemButton : TallenorScrollDragButton {
 
     public bool EnableMove {
         get {
-            return m_EnableDrag;
+            return m_EnableMove;
         }
         set {
             m_EnableMove = value;

@@ -229,7 +229,7 @@ public class NailUIControl : GameView
     private NailItemButton AddItemButton(NailCategory category, int textureIndex, int sortIndex)
     {
         var data = new NailItemData(category, textureIndex, sortIndex);
-        var button = NailItemButton.Create(data, m_ItemScroll.GridGroup.transform);
+        var button = NailItemButton.Create(data, m_ItemScroll.GridGroup.transform, false);
         button.onItemFinished = OnItemFinished;
         button.onItemWork = OnItemWork;
         button.SetControl(m_GuideControl, m_Role, m_NailControl);

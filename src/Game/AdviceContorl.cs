@@ -277,8 +277,8 @@ namespace Game
             {
                 m_CurRole.Animation.Play(AdviceAnimationData.CA_YES);
                 float leanthTime = m_CurRole.Animation.GetAnimatinClipLength(AdviceAnimationData.CA_YES);
-                // Yielding a float only waits one frame, not the clip length.
-                yield return leanthTime;
+                // Waits for the praise clip to play out.
+                yield return new WaitForSeconds(leanthTime);
             }
             UpdateCategoryList(CurShow);
             yield return new WaitForSeconds(2);

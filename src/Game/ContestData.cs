@@ -5,5 +5,8 @@ namespace Game
     {
         // A contest was just finished: the map plays its fireworks once on the way back.
         public static bool IsFinish { get; set; }
+
+        // A contest is being prepared: the styling scenes lead back to it.
+        public static bool InReady { get; set; }
     }
 }

@@ -66,7 +66,16 @@ namespace Game
         Open_Coins,
         Button_Click_03,
         Button_Click_07,
-        Contest_Cards_In
+        Contest_Cards_In,
+        Button_Click_02,
+        Button_Click_04
+    }
+
+    // How a special scene (the contest) was entered.
+    public enum SceneEntryFrom
+    {
+        None,
+        From_Other
     }
 
     public enum GameRoleID

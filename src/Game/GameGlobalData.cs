@@ -8,6 +8,9 @@ namespace Game
         // This build is the A version of the product.
         public static bool IsBVersion = false;
 
+        // How the next special scene is entered.
+        public static SceneEntryFrom m_SpecialSceneEntryFrom;
+
         [Inject]
         public TallenorStoreControl StoreControl { get; set; }
 

@@ -175,7 +175,7 @@ namespace Game
             }
 
             List<GameObject> list = new List<GameObject>();
-            NailItemButton pButton = NailItemButton.Create(ShowItemData, null);
+            NailItemButton pButton = NailItemButton.Create(ShowItemData, null, true);
             pButton.EnableMove = false;
             pButton.BubbleAction = OnBubbleAction;
             pButton.transform.localPosition = new Vector3(-10, 18, 0);
@@ -185,10 +185,10 @@ namespace Game
             {
                 pButton.transform.localScale = Vector3.one * 0.9f;
             }
-            // Retries until a free suggestion is drawn, but only while locked categories remain to
-            // draw from. Once CurCategoryList is empty, a purchase-labelled button is kept as the
-            // suggestion.
-            if (CurCategoryList.Count > 0 && pButton.GetComponentInChildren<GameButtonStateControl>().m_LabelState == GameButtonStateControl.ButtonGoodsType.Purchase)
+            // Retries while the drawn item is already the player's (no label), but only while locked
+            // categories remain to draw from. Once CurCategoryList is empty, an owned item is kept
+            // as the suggestion.
+            if (CurCategoryList.Count > 0 && pButton.GetComponentInChildren<GameButtonStateControl>().m_LabelState == TallenorLockableStateControl.LabelState.None)
             {
                 Destroy(pButton.gameObject);
                 CreateThinkItem();
@@ -230,7 +230,7 @@ namespace Game
         NailItemButton AddItemButton(NailCategory category, int textureIndex, int sortIndex)
         {
             var data = new NailItemData(category, textureIndex, sortIndex);
-            var pButton = NailItemButton.Create(data, null);
+            var pButton = NailItemButton.Create(data, null, true);
             pButton.EnableMove = false;
             pButton.BubbleAction = OnBubbleAction;
             pButton.transform.localPosition = new Vector3(0, 23.5f, 0);

@@ -25,10 +25,13 @@ namespace ZenmeNia
         protected override void InitDatas()
         {
             base.InitDatas();
+            // The nail items' locks, saved as "nailStateData".
+            Bind<NailStateModel>();
         }
         protected override void CleanDatas()
         {
             base.CleanDatas();
+            Unbind<NailStateModel>();
         }
     }
 }

@@ -33,6 +33,11 @@ namespace ZenmeNia
             transform.localPosition = position;
         }
 
+        public static void AddLocal(this Transform transform, Vector3 offset)
+        {
+            transform.localPosition += offset;
+        }
+
         public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
         {
             T component = gameObject.GetComponent<T>();

@@ -42,6 +42,22 @@ namespace ZenmeNia
             return copy == null ? null : copy.GetComponentInChildren<T>(true);
         }
 
+        public static GameObject Instantiate(string path, Transform parent, TransStayOption option)
+        {
+            GameObject copy = Instantiate(path, parent);
+            if (copy != null && option == TransStayOption.Non)
+            {
+                ResetLocal(copy.transform);
+            }
+            return copy;
+        }
+
+        public static T Instantiate<T>(string path, Transform parent, TransStayOption option) where T : Component
+        {
+            GameObject copy = Instantiate(path, parent, option);
+            return copy == null ? null : copy.GetComponentInChildren<T>(true);
+        }
+
         public static void SetParent(GameObject target, Transform parent, TransStayOption option = TransStayOption.Local)
         {
             target.transform.SetParent(parent, false);

@@ -4,13 +4,17 @@ using TabTale;
 
 namespace ZenmeNia
 {
-    // How a locked item unlocks: with coins (Non too, when it has a price), a rewarded video, or a store product.
+    // How a locked item unlocks: with coins (Non too, when it has a price), a rewarded video (WatchAd), a store product
+    // (Purchase), or for nothing, whatever its price (UnlockWithFree).
     public enum TallenorLockType
     {
         Non,
         Coins,
         RV,
-        IAP
+        IAP,
+        UnlockWithFree,
+        WatchAd = RV,
+        Purchase = IAP
     }
 
     // What a lockable item is and how it unlocks.
@@ -58,6 +62,11 @@ namespace ZenmeNia
             get { return (m_ItemData.lockType == TallenorLockType.Non && m_ItemData.price <= 0) || m_StateModel.IsItemPurchased(Key); }
         }
 
+        public bool IsLocked
+        {
+            get { return !IsPurchased; }
+        }
+
         public void InitState(TallenorLockableItemData itemData, ITallenorLockStateModel stateModel)
         {
             m_ItemData = itemData;
@@ -83,7 +92,7 @@ namespace ZenmeNia
             {
                 m_LabelState = LabelState.Lock;
             }
-            else if (m_ItemData.lockType == TallenorLockType.RV || m_ItemData.price <= 0)
+            else if (m_ItemData.lockType == TallenorLockType.RV || m_ItemData.lockType == TallenorLockType.UnlockWithFree || m_ItemData.price <= 0)
             {
                 m_LabelState = LabelState.GetFree;
             }

@@ -22,6 +22,9 @@ namespace ZenmeNia
 
         public static GameObject Canvas_UI { get; private set; }
 
+        // The camera that shows the UI: one unit a pixel, the screen's centre at the origin.
+        public static Camera UICamera { get; private set; }
+
         // The scene-switch transition while it plays; scenes switch at once here, so it stays empty.
         public static GameObject sceneSwitchControl;
 
@@ -46,6 +49,10 @@ namespace ZenmeNia
             m_EventSystem = gameObject.AddComponent<EventSystem>();
             Canvas_UI = new GameObject("Canvas_UI", typeof(Canvas), typeof(CanvasGroup));
             Canvas_UI.transform.SetParent(transform);
+            UICamera = new GameObject("UICamera").AddComponent<Camera>();
+            UICamera.transform.SetParent(transform);
+            UICamera.orthographic = true;
+            UICamera.orthographicSize = Screen.height / 2f;
             PluginManager = new TallenorPluginManager();
 
             context = new TallenorRoot(this).Start();
@@ -54,6 +61,13 @@ namespace ZenmeNia
             AdsControl.Init();
             m_GlobalRecordModel = TallenorRoot.GetInstance<TallenorGlobalRecordModel>();
             m_GlobalRecordModel.StartSession();
+
+            // The touch gestures that the scenes listen to.
+            GameTouchControl touchControl = gameObject.AddComponent<GameTouchControl>();
+            touchControl.EnabledGesture<TapGesture>(TallenorGestureType.Tap, TallenorRoot.GetInstance<TapGestureSignal>().Dispatch);
+            touchControl.EnabledGesture<DragGesture>(TallenorGestureType.Drag, TallenorRoot.GetInstance<DragGestureSignal>().Dispatch);
+            gameObject.AddComponent<FingerDownDetector>().OnFingerDown += TallenorRoot.GetInstance<DownEventSignal>().Dispatch;
+            gameObject.AddComponent<FingerUpDetector>().OnFingerUp += TallenorRoot.GetInstance<UpEventSignal>().Dispatch;
         }
 
         private void Start()

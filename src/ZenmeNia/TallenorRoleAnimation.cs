@@ -13,6 +13,7 @@ namespace ZenmeNia
         private Animator m_Animator;
         private ISceneAnimationData m_SceneAnimData;
         private bool m_AutoSwitch;
+        private bool m_CrossEnable = true;
         private float m_EndTime = float.PositiveInfinity;
 
         public CCAnimationData CurrAnimData { get; private set; }
@@ -54,10 +55,29 @@ namespace ZenmeNia
             }
         }
 
+        // Whether a clip fades in from the one playing.
+        public void SetCrossEnable(bool enable)
+        {
+            m_CrossEnable = enable;
+        }
+
+        // Plays the controller's clip of that name, once.
+        public void Play(string animName)
+        {
+            Play(new CCAnimationData(animName, string.Empty));
+        }
+
         public void Play(CCAnimationData animData)
         {
             CurrAnimData = animData;
-            animator.Play(animData.AnimName);
+            if (m_CrossEnable)
+            {
+                animator.CrossFade(animData.AnimName, 0.2f);
+            }
+            else
+            {
+                animator.Play(animData.AnimName);
+            }
             if (!string.IsNullOrEmpty(animData.AudioName))
             {
                 AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>(animData.AudioName), transform.position);

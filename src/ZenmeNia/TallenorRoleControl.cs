@@ -25,6 +25,8 @@ namespace ZenmeNia
                 {
                     m_CurRole = CreateTempRole(globalData.GetRoleConfigID(GameRoleID.Tallenor), "MainRole", null);
                     m_CurRole.gameObject.SetActive(false);
+                    // Kept under a root of its own, which the scenes place.
+                    m_CurRole.transform.SetParent(new GameObject("MainRoleRoot").transform, false);
                     UnityEngine.Object.DontDestroyOnLoad(m_CurRole.gameObject);
                 }
                 return m_CurRole;
@@ -118,6 +120,12 @@ namespace ZenmeNia
             {
                 onRemoved();
             }
+        }
+
+        // Shows or hides the models of the worn items.
+        public void SetDressActive(bool active)
+        {
+            m_DressItems.ForEach(item => item.Model.SetActive(active));
         }
 
         private void TakeOff(TallenorDressModelSet modelSet)

@@ -58,6 +58,11 @@ namespace ZenmeNia
             injectionBinder.Bind<RewardedAdResultSignal>().ToSingleton();
             injectionBinder.Bind<TallenorUIButtonClickSignal>().ToSingleton();
             injectionBinder.Bind<TallenorDressupItemBtnClickSignal>().ToSingleton();
+            injectionBinder.Bind<TapGestureSignal>().ToSingleton();
+            injectionBinder.Bind<DragGestureSignal>().ToSingleton();
+            injectionBinder.Bind<DownEventSignal>().ToSingleton();
+            injectionBinder.Bind<UpEventSignal>().ToSingleton();
+            injectionBinder.Bind<ProcessBarAddSignal>().ToSingleton();
         }
     }
 }

@@ -16,6 +16,35 @@ namespace ZenmeNia
     {
         public TallenorGridGroup GridGroup;
 
+        public ScrollRect ScrollRect
+        {
+            get { return GetComponent<ScrollRect>(); }
+        }
+
+        // Fits the grid's height to its rows of buttons and puts the list back at its start.
+        public void InitSize()
+        {
+            GridLayoutGroup grid = GridGroup.GetComponent<GridLayoutGroup>();
+            RectTransform rect = (RectTransform)GridGroup.transform;
+            int columns = Mathf.Max(1, (int)((rect.sizeDelta.x - grid.padding.left - grid.padding.right + grid.spacing.x) / (grid.cellSize.x + grid.spacing.x)));
+            int rows = (rect.childCount + columns - 1) / columns;
+            rect.sizeDelta = new Vector2(rect.sizeDelta.x, grid.padding.top + grid.padding.bottom + rows * (grid.cellSize.y + grid.spacing.y));
+            UpdateGridNoAnction();
+        }
+
+        // Puts the list at its start and lays its buttons out at once, with no move.
+        public void UpdateGridNoAnction()
+        {
+            LeanTween.cancel(GridGroup.gameObject);
+            GridGroup.transform.localPosition = Vector3.zero;
+            GridGroup.GetComponent<GridLayoutGroup>().SetLayoutVertical();
+        }
+
+        public void SetGridEnable(bool enable)
+        {
+            GridGroup.GetComponent<GridLayoutGroup>().enabled = enable;
+        }
+
         // Removes every button of the list.
         public void Clear()
         {

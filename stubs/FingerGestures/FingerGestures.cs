@@ -1,6 +1,6 @@
 // Stand-in for FingerGestures (the touch-gesture library): the tap and drag recognisers, components that read the
 // host's pointer (Input, fed by EngineHost.SetPointer / Tap / Drag) each frame and report their gestures to OnGesture,
-// and the finger down and up events.
+// and the finger down and up events with the detectors that report them.
 using System;
 using UnityEngine;
 
@@ -172,6 +172,46 @@ public class DragRecognizer : GestureRecognizerTS<DragGesture>
             m_Gesture.Phase = ContinuousGesturePhase.Ended;
             RaiseEvent(m_Gesture);
             m_Gesture = null;
+        }
+    }
+}
+
+// Reports each press of a finger.
+public class FingerDownDetector : GestureRecognizer
+{
+    public event Action<FingerDownEvent> OnFingerDown;
+
+    protected override void OnPress()
+    {
+        if (OnFingerDown != null)
+        {
+            OnFingerDown(new FingerDownEvent { Position = m_StartPosition });
+        }
+    }
+
+    protected override void OnHold(Vector2 position)
+    {
+    }
+
+    protected override void OnRelease(Vector2 position)
+    {
+    }
+}
+
+// Reports each release of a finger.
+public class FingerUpDetector : GestureRecognizer
+{
+    public event Action<FingerUpEvent> OnFingerUp;
+
+    protected override void OnHold(Vector2 position)
+    {
+    }
+
+    protected override void OnRelease(Vector2 position)
+    {
+        if (OnFingerUp != null)
+        {
+            OnFingerUp(new FingerUpEvent { Position = position });
         }
     }
 }

@@ -13,6 +13,7 @@ public enum LeanTweenType
     easeInOutQuad,
     easeOutCubic,
     easeInOutSine,
+    easeOutSine,
     easeOutElastic
 }
 
@@ -48,6 +49,7 @@ public class LTDescr
             case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
             case LeanTweenType.easeOutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
             case LeanTweenType.easeInOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
+            case LeanTweenType.easeOutSine: return Mathf.Sin(t * Mathf.PI * 0.5f);
             case LeanTweenType.easeOutElastic: return t >= 1f ? 1f : (float)(Math.Pow(2, -10 * t) * Math.Sin((t - 0.075) * (2 * Math.PI) / 0.3) + 1);
             default: return t;
         }
@@ -135,6 +137,15 @@ public static class LeanTween
         {
             Vector3 from = go.transform.position;
             return t => go.transform.position = Lerp(from, to, t);
+        });
+    }
+
+    public static LTDescr moveY(GameObject go, float to, float time)
+    {
+        return Add(go, time, () =>
+        {
+            Vector3 from = go.transform.position;
+            return t => go.transform.position = new Vector3(go.transform.position.x, from.y + (to - from.y) * t, go.transform.position.z);
         });
     }
 

@@ -156,6 +156,29 @@ namespace UnityEngine
         // Where the ray meets this collider, as the distance along it; negative for a miss.
         internal abstract float Intersect(Ray ray, out Vector3 localHit);
 
+        // The texture coordinate at a local point where a ray met this collider.
+        internal virtual Vector2 TextureCoord(Vector3 localHit)
+        {
+            return Vector2.zero;
+        }
+
+        // Where the ray meets this collider, if it does within the distance.
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default(RaycastHit);
+            if (!enabled || !gameObject.activeInHierarchy)
+            {
+                return false;
+            }
+            float t = Intersect(ray, out Vector3 local);
+            if (t < 0f || t > maxDistance)
+            {
+                return false;
+            }
+            hitInfo = new RaycastHit { collider = this, distance = t, point = ray.GetPoint(t), textureCoord = TextureCoord(local) };
+            return true;
+        }
+
         // The ray in the collider's local space: the parameter along it stays the world distance.
         internal void ToLocal(Ray ray, out Vector3 origin, out Vector3 direction)
         {
@@ -171,7 +194,13 @@ namespace UnityEngine
 
         internal override float Intersect(Ray ray, out Vector3 localHit)
         {
-            ToLocal(ray, out Vector3 o, out Vector3 d);
+            return IntersectBox(this, ray, center, size, out localHit);
+        }
+
+        // Where the ray meets a box in the collider's local space.
+        internal static float IntersectBox(Collider collider, Ray ray, Vector3 center, Vector3 size, out Vector3 localHit)
+        {
+            collider.ToLocal(ray, out Vector3 o, out Vector3 d);
             Vector3 min = center - size * 0.5f;
             Vector3 max = center + size * 0.5f;
             float near = float.NegativeInfinity;
@@ -238,16 +267,11 @@ namespace UnityEngine
                 }
                 foreach (Collider c in go.GetComponents<Collider>())
                 {
-                    if (!c.enabled)
+                    if (c.Raycast(ray, out RaycastHit found, best))
                     {
-                        continue;
-                    }
-                    float t = c.Intersect(ray, out Vector3 local);
-                    if (t >= 0f && t <= best)
-                    {
-                        best = t;
+                        best = found.distance;
                         hit = true;
-                        hitInfo = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t) };
+                        hitInfo = found;
                     }
                 }
             }

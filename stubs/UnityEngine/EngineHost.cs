@@ -104,6 +104,8 @@ namespace UnityEngine
                     Call(b, "LateUpdate");
                 }
             }
+            // Destroyed objects are gone before the frame is rendered, so before its end.
+            ProcessDestroys();
             ResumeCoroutines(true);
             s_InFrame = false;
             ProcessDestroys();
@@ -174,8 +176,9 @@ namespace UnityEngine
             return taken;
         }
 
-        // A drag of the active UI object of that name by a screen offset over some frames, delivered as the EventSystem
-        // would: begin, then a drag each frame, then end, to the nearest handlers up the tree. No click follows it.
+        // A drag of the active UI object of that name by a screen offset over some frames, from where the pointer is and
+        // with the pointer held down along, delivered as the EventSystem would: begin, then a drag each frame, then end,
+        // to the nearest handlers up the tree. No click follows it.
         public static bool DragObject(string objectName, Vector2 offset, int frames = 10)
         {
             GameObject target = UITarget("drag", objectName);
@@ -184,14 +187,17 @@ namespace UnityEngine
                 return false;
             }
             PointerEventData data = new PointerEventData(EventSystem.current) { position = s_PointerPosition, pointerPress = target };
+            SetPointer(data.position, true);
             bool taken = ExecuteUp<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
             data.delta = offset / frames;
             for (int i = 0; i < frames; i++)
             {
                 data.position += data.delta;
+                SetPointer(data.position, true);
                 taken |= ExecuteUp<IDragHandler>(target, h => h.OnDrag(data));
                 Step();
             }
+            SetPointer(data.position, false);
             taken |= ExecuteUp<IEndDragHandler>(target, h => h.OnEndDrag(data));
             Step();
             return taken;

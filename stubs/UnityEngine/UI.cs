@@ -207,15 +207,39 @@ namespace UnityEngine.UI
         }
     }
 
-    // Places its active children in cells, row by row from the top left, as many columns as its width holds.
+    // Places its active children in cells, row by row from the top left, as many columns as its width holds; as in Unity,
+    // again only once its children or its cells have changed, so that a child moved by hand stays where it was put.
     public class GridLayoutGroup : UIBehaviour
     {
         public RectOffset padding = new RectOffset();
         public Vector2 cellSize = new Vector2(100f, 100f);
         public Vector2 spacing;
 
+        [NonSerialized] private string m_LaidOut;
+
         private void LateUpdate()
         {
+            if (Layout() != m_LaidOut)
+            {
+                SetLayoutVertical();
+            }
+        }
+
+        private string Layout()
+        {
+            System.Text.StringBuilder layout = new System.Text.StringBuilder();
+            layout.Append(((RectTransform)transform).sizeDelta).Append(cellSize).Append(spacing).Append(padding.left).Append(padding.right).Append(padding.top);
+            foreach (Transform child in transform)
+            {
+                layout.Append(';').Append(child.GetHashCode()).Append(child.gameObject.activeSelf);
+            }
+            return layout.ToString();
+        }
+
+        // Lays the children out now.
+        public void SetLayoutVertical()
+        {
+            m_LaidOut = Layout();
             float width = ((RectTransform)transform).sizeDelta.x;
             int columns = Math.Max(1, (int)((width - padding.left - padding.right + spacing.x) / (cellSize.x + spacing.x)));
             int i = 0;

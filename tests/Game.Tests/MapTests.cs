@@ -75,6 +75,7 @@ namespace Game.Tests
             Assert.Single(TestGame.Events("New_Client_in_Office_Impression {Office_Status: Office_locked}"));
 
             TallenorMainController.EnterScene(TallenorSceneID.NailSalon);
+            EngineHost.Step();
             TallenorMainController.EnterScene(TallenorSceneID.Map);
             EngineHost.Step();
             Assert.Equal(28.2f, CameraPos.z, 1);
@@ -136,8 +137,9 @@ namespace Game.Tests
             Assert.Equal(1, Taps);
             Assert.Equal(TallenorUIButtonID.Map_Btn_NailSalon, clicked);
             Assert.Equal(new Vector3(-6.5f, 6.6f, 20f), GameObject.Find("MapBtnParticle(Clone)").transform.position);
-            EngineHost.Run(2.1f);
+            EngineHost.Run(1.95f);
             Assert.Equal(28.2f, CameraPos.z, 3);
+            EngineHost.Run(0.1f);
             Assert.Equal(TallenorSceneID.NailSalon, TallenorRoot.GetInstance<GameGlobalData>().CurSceneID);
         }
 

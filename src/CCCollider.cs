@@ -1,0 +1,17 @@
+using UnityEngine;
+
+// Touch tests against colliders, through the main camera.
+public static class CCCollider
+{
+    // Where the ray from the main camera through the screen point meets the collider; a hit without a collider when it
+    // misses (or there is no collider).
+    public static RaycastHit GetColliderHit(Collider collider, Vector3 screenPos)
+    {
+        RaycastHit hit;
+        if (collider == null || !collider.Raycast(Camera.main.ScreenPointToRay(screenPos), out hit, Mathf.Infinity))
+        {
+            return default(RaycastHit);
+        }
+        return hit;
+    }
+}
