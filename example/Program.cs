@@ -74,7 +74,7 @@ public static class Program
         return 0;
     }
 
-    // There is no renderer: whether the object is active, its text if it has one, and its active children.
+    // There is no renderer: whether the object is active, where it is, its text if it has one, and its active children.
     private static string Look(string objectName)
     {
         GameObject go = EngineHost.FindObject(objectName);
@@ -82,7 +82,7 @@ public static class Program
         {
             return "look " + objectName + ": no such object";
         }
-        string line = "look " + objectName + ": " + (go.activeInHierarchy ? "active" : "inactive");
+        string line = "look " + objectName + ": " + (go.activeInHierarchy ? "active" : "inactive") + " at " + go.transform.position;
         Text text = go.GetComponent<Text>();
         if (text != null)
         {

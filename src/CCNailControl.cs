@@ -189,7 +189,10 @@ public class CCNailControl
         }
         for (int finger = 1; finger <= FingerCount; finger++)
         {
-            SetShape(finger, 1, true);
+            if (GetItem(NailCategory.Shape, finger).texture_index != 1)
+            {
+                SetShape(finger, 1, true);
+            }
             WipePolish(finger);
         }
         foreach (NailCategory category in Enum.GetValues(typeof(NailCategory)))
@@ -262,8 +265,8 @@ public class CCNailControl
         if (m_Polished[finger])
         {
             Debug.Log("Nail " + finger + " polish wiped");
+            m_Polished[finger] = false;
+            Modified = true;
         }
-        m_Polished[finger] = false;
-        Modified = true;
     }
 }

@@ -62,6 +62,7 @@ namespace Game
                 ShowCategoryButton(button, false);
             }
             SelectCategory(categoryButtons[0]);
+            RequestAdvice();
         }
 
         protected override void initCharacter()
@@ -128,6 +129,34 @@ namespace Game
                 TallenorDressupItemButton.Create(category.m_ItemPrefabsPath, item, m_ItemScroll.GridGroup.transform, flurryKeyPrefix);
             }
             Debug.Log("Dress-up " + category.CategoryID + ": " + string.Join(", ", items.ConvertAll(item => item.id)));
+        }
+
+        // The stylist suggests an item of the scene that the role isn't wearing (the first-time flow's Advice step); a tap on
+        // the bubble opens the item's tab and wears it from there.
+        private void RequestAdvice()
+        {
+            TallenorRoleDressSceneHolder sceneHolder = m_Role.Dress.DressHolder.sceneHolders.Find(holder => holder.id == m_DressupData.GetSceneID(GlobalData.CurSceneID));
+            List<KeyValuePair<string, TallenorRoleDressItemHolder>> items = new List<KeyValuePair<string, TallenorRoleDressItemHolder>>();
+            foreach (KeyValuePair<string, List<TallenorRoleDressItemHolder>> category in sceneHolder.items)
+            {
+                category.Value.FindAll(item => !m_Role.Dress.ItemIsDressed(item.id)).ForEach(item => items.Add(new KeyValuePair<string, TallenorRoleDressItemHolder>(category.Key, item)));
+            }
+            if (items.Count == 0)
+            {
+                return;
+            }
+            KeyValuePair<string, TallenorRoleDressItemHolder> suggested = items[Random.Range(0, items.Count)];
+            TallenorDressupCategoryData categoryData = m_DressupData.GetCategoryData(suggested.Key);
+            string flurryKeyPrefix = GameGlobalData.GetFlurrySceneName(GlobalData.CurSceneID) + "_" + suggested.Key;
+            TallenorDressupItemButton bubble = TallenorDressupItemButton.Create(categoryData.m_ItemPrefabsPath, suggested.Value, null, flurryKeyPrefix, true);
+            bubble.bubbleAction = button =>
+            {
+                SelectCategory(m_CategoryRoot.Find(suggested.Key).GetComponent<TallenorUISelectableButton>());
+                m_ItemScroll.GridGroup.transform.Find(button.name).GetComponent<TallenorDressupItemButton>().OnBubbleClick();
+            };
+            AdviceContorl.BeginAdvice(new List<GameObject> { bubble.gameObject });
+            AdviceContorl.m_AdviceControl.RequestItem = RequestAdvice;
+            AdviceContorl.m_AdviceControl.UpdateCategoryList = item => { };
         }
 
         private void ShowCategoryButton(TallenorUISelectableButton button, bool selected)
