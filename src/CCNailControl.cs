@@ -158,7 +158,7 @@ public class CCNailControl
         }
         m_Items.Remove(category.GetRVKey(index));
         UnityEngine.Object.Destroy(item.gameObject);
-        Debug.Log("Nail " + index + " takes off " + item.name);
+        Debug.Log(Place(category, index) + " takes off " + item.name);
         Modified = true;
     }
 
@@ -239,8 +239,13 @@ public class CCNailControl
         item.texture_index = textureIndex;
         m_Items[category.GetRVKey(index)] = item;
         Modified = true;
-        Debug.Log("Nail " + index + " wears " + model.name);
+        Debug.Log(Place(category, index) + " wears " + model.name);
         return item;
+    }
+
+    private static string Place(NailCategory category, int index)
+    {
+        return (category == NailCategory.Bracelets ? "Wrist " : "Nail ") + index;
     }
 
     // The nail's bone, where its touch targets sit.

@@ -85,8 +85,8 @@ namespace Game.Tests
             Assert.Equal("Bip001 L Forearm", hand.Find("hand").GetComponent<SkinnedMeshRenderer>().bones[0].parent.name);
             Assert.Null(GameObject.Find("body"));
             Assert.Equal(new[] { "nailsalon_shape", "nailsalon_polish", "nailsalon_sticker", "nailsalon_pattern", "nailsalon_rhinestone", "nailsalon_ring", "nailsalon_bracelets" },
-                Children("NailSalon/RightAnchor/RightRoot/CategoryScroll/Grid"));
-            Assert.NotNull(GameObject.Find("NailSalon/RightAnchor/RightRoot/CategoryScroll/Grid/nailsalon_shape/IconSelected"));
+                Children("NailSalon/RightAnchor/RightRoot/CategoryScroll/Tabs"));
+            Assert.NotNull(GameObject.Find("NailSalon/RightAnchor/RightRoot/CategoryScroll/Tabs/nailsalon_shape/IconSelected"));
             Assert.Equal(new[] { "nailsalon_Shape_001", "nailsalon_Shape_002", "nailsalon_Shape_003", "nailsalon_Shape_004", "nailsalon_Shape_005", "NailClearButton(Clone)" }, Children(ItemGrid));
             Assert.Equal(1, Nails.GetItem(NailCategory.Shape, 3).texture_index);
             Assert.DoesNotContain(EngineHost.Log, line => line.Contains("couldn't be loaded") || line.Contains("no prefab") || line.Contains("lost :"));
