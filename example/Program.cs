@@ -1,7 +1,8 @@
 // The host: does Unity's part and no more. It makes the saved-state folder, creates the object with
 // TallenorMainController, runs frames and reads typed commands from standard input, one a line:
 //   scene <TallenorSceneID>   click <object name>   tap <x> <y>   drag <x1> <y1> <x2> <y2>   wait <seconds>
-//   look <object name>   anim <animation picker> [<type>] <count>   seed <number> (the random picks that follow)   quit
+//   dragui <object name> <x> <y>   look <object name>   anim <animation picker> [<type>] <count>
+//   seed <number> (the random picks that follow)   quit
 // What the game logs is printed; look prints what the screen would show of an object. The saved state goes to the
 // folder given as the first argument, or to ~/.local/share/styling-game.
 using System;
@@ -51,6 +52,9 @@ public static class Program
                     case "drag":
                         EngineHost.Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
                         break;
+                    case "dragui":
+                        DragUI(string.Join(" ", words, 1, words.Length - 3), new Vector2(Number(words[words.Length - 2]), Number(words[words.Length - 1])));
+                        break;
                     case "wait":
                         EngineHost.Run(Number(words[1]));
                         break;
@@ -64,7 +68,7 @@ public static class Program
                         Console.WriteLine(Anim(words));
                         break;
                     default:
-                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, wait <seconds>, look <name>, anim <picker> [<type>] <count>, seed <n>, quit");
+                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, dragui <name> <x> <y>, wait <seconds>, look <name>, anim <picker> [<type>] <count>, seed <n>, quit");
                         break;
                 }
             }
@@ -77,8 +81,8 @@ public static class Program
         return 0;
     }
 
-    // There is no renderer: whether the object is active, its text if it has one, a role's clip, turn and dress, and its
-    // active children.
+    // There is no renderer: whether the object is active, where it is, its text if it has one, a role's clip, turn and
+    // dress, and its active children.
     private static string Look(string objectName)
     {
         GameObject go = EngineHost.FindObject(objectName);
@@ -86,7 +90,7 @@ public static class Program
         {
             return "look " + objectName + ": no such object";
         }
-        string line = "look " + objectName + ": " + (go.activeInHierarchy ? "active" : "inactive");
+        string line = "look " + objectName + ": " + (go.activeInHierarchy ? "active" : "inactive") + " at " + go.transform.position;
         Text text = go.GetComponent<Text>();
         if (text != null)
         {
@@ -122,6 +126,20 @@ public static class Program
             clips.Add(picker.GetNextAnimData().AnimName);
         }
         return "anim " + string.Join(" ", words, 1, words.Length - 1) + ": " + string.Join(", ", clips);
+    }
+
+    // A finger on the UI object, as the UI camera shows it, drags it onto the screen point.
+    private static void DragUI(string objectName, Vector2 to)
+    {
+        GameObject go = EngineHost.FindObject(objectName);
+        if (go == null)
+        {
+            Console.WriteLine("dragui " + objectName + ": no such object");
+            return;
+        }
+        Vector2 from = TallenorMainController.UICamera.WorldToScreenPoint(go.transform.position);
+        EngineHost.SetPointer(from, false);
+        EngineHost.DragObject(objectName, to - from);
     }
 
     private static float Number(string word)

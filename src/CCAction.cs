@@ -18,4 +18,11 @@ public static class CCAction
         Vector3 local = go.transform.localPosition;
         return LeanTween.moveLocal(go, new Vector3(local.x, local.y, z), time).setEase(ease);
     }
+
+    public static LTDescr MoveLocalY(GameObject target, float y, float time, LeanTweenType ease)
+    {
+        Vector3 to = target.transform.localPosition;
+        to.y = y;
+        return LeanTween.moveLocal(target, to, time).setEase(ease);
+    }
 }

@@ -60,6 +60,12 @@ namespace ZenmeNia
             return copy;
         }
 
+        public static T Instantiate<T>(string path, Transform parent, TransStayOption option) where T : Component
+        {
+            GameObject copy = Instantiate(path, parent, option);
+            return copy == null ? null : copy.GetComponentInChildren<T>(true);
+        }
+
         public static void SetParent(GameObject target, Transform parent, TransStayOption option = TransStayOption.Local)
         {
             target.transform.SetParent(parent, false);

@@ -67,6 +67,12 @@ namespace ZenmeNia
             m_CrossEnable = enable;
         }
 
+        // Plays the controller's clip of that name, once.
+        public void Play(string animName)
+        {
+            Play(new CCAnimationData(animName, string.Empty));
+        }
+
         public void Play(CCAnimationData animData)
         {
             CurrAnimData = animData;

@@ -62,6 +62,10 @@ namespace ZenmeNia
             injectionBinder.Bind<DragGestureSignal>().ToSingleton();
             injectionBinder.Bind<TallenorPopupClosedSignal>().ToSingleton();
             injectionBinder.Bind<TallenorStoreUpdateStateSignal>().ToSingleton();
+            injectionBinder.Bind<TapGestureSignal>().ToSingleton();
+            injectionBinder.Bind<DownEventSignal>().ToSingleton();
+            injectionBinder.Bind<UpEventSignal>().ToSingleton();
+            injectionBinder.Bind<ProcessBarAddSignal>().ToSingleton();
         }
     }
 }
