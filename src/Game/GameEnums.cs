@@ -178,4 +178,11 @@ namespace Game
     {
         Prop_Pet_Walk_Loop
     }
+
+    // The makeup scene's camera: far from the face or near it.
+    public enum MakeupEffectState
+    {
+        Far,
+        Near
+    }
 }

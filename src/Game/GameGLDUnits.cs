@@ -33,12 +33,13 @@ namespace Game
             }
         }
 
-        // A role's makeup and skin colour back to none: the makeup scenes ([makeup]) paint them, and until they are in
-        // the build no role has any to reset.
+        // A role's makeup back to none: what the makeup scenes painted on its face is wiped (makeup is not saved).
         public void ResetRoleMakeup(TallenorRoleEntity role, bool saveToDB)
         {
+            MakeupNewControl.ResetMakeup(role);
         }
 
+        // A role's skin colour back to its own: no makeup catalogue colours the skin, so there is none to reset.
         public void ResetRoleSkinColor(TallenorRoleEntity role, bool saveToDB)
         {
         }

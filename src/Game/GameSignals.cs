@@ -69,4 +69,9 @@ namespace Game
     public class AsideHideSignal : Signal<bool>
     {
     }
+
+    // A makeup category's tab was chosen: its items are listed.
+    public class MakeupCategoryClickSignal : Signal<MakeupCategoryButton>
+    {
+    }
 }

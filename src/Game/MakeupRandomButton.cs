@@ -192,14 +192,14 @@ namespace Game
 			// A candidate already marked selected is discarded and the pick starts again.
 			if (item.m_Selected != null && item.m_Selected.activeSelf) {
 
-				Destroy (item);
+				Destroy (item.gameObject);
 				RandomGetItemButtons ();
 				return;
 			}
 
 			// While paid categories remain, a Normal-label item is rejected and the pick is rerun.
 			if (item.LabelState == MakeupItemButton.LabelStateType.Normal && CurCategoryList.Count > 0) {
-				Destroy (item);
+				Destroy (item.gameObject);
 				RandomGetItemButtons ();
 				return;
 			}

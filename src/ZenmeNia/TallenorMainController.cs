@@ -16,6 +16,8 @@ namespace ZenmeNia
         private static readonly Dictionary<TallenorSceneID, Type> s_SceneModules = new Dictionary<TallenorSceneID, Type>
         {
             { TallenorSceneID.NailSalon, typeof(NailSceneModule) },
+            { TallenorSceneID.MakeupEyes, typeof(MakeupSceneModule<GameMakeupEyesData>) },
+            { TallenorSceneID.MakeupFace, typeof(MakeupSceneModule<GameMakeupFaceData>) },
             { TallenorSceneID.Contest, typeof(ContestSceneModule) }
         };
 

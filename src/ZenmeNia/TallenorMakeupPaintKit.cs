@@ -82,12 +82,18 @@ namespace ZenmeNia
 
         public void SetCurrentCanvasLayer(int layer)
         {
+            SetCurrentCanvas(GetLayerProperty(layer));
+        }
+
+        // Paints into the material's texture of that property (a makeup layer, say) from now on.
+        public void SetCurrentCanvas(string property)
+        {
             PaintEnd();
-            m_Canvas = m_Target.GetTexture(GetLayerProperty(layer)) as Texture2D;
+            m_Canvas = m_Target.GetTexture(property) as Texture2D;
             if (m_Canvas == null)
             {
-                m_Canvas = new Texture2D(BlankCanvasSize, BlankCanvasSize) { name = m_Target.name + GetLayerProperty(layer) };
-                m_Target.SetTexture(GetLayerProperty(layer), m_Canvas);
+                m_Canvas = new Texture2D(BlankCanvasSize, BlankCanvasSize) { name = m_Target.name + property };
+                m_Target.SetTexture(property, m_Canvas);
             }
         }
 

@@ -168,6 +168,11 @@ namespace UnityEngine
             {
                 return false;
             }
+            // A holder that takes no click up its tree passes it to what it shows, as a raycast would: its first child that does.
+            if (target.GetComponentInParent<IPointerClickHandler>() == null && target.GetComponentInChildren<IPointerClickHandler>() is Component shown)
+            {
+                target = shown.gameObject;
+            }
             PointerEventData data = new PointerEventData(EventSystem.current) { position = s_PointerPosition, pointerPress = target };
             bool taken = ExecuteUp<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             taken |= ExecuteUp<IPointerUpHandler>(target, h => h.OnPointerUp(data));
