@@ -69,24 +69,7 @@ namespace Game
         {
             base.initCharacter();
             m_Role = roleControl.CurRole;
-            m_Role.gameObject.SetActive(true);
-            m_Role.Animation.SetAnimatorController(AnimatorName);
-            m_Role.Animation.SetAnimationData(this);
-            m_Role.Animation.SetAutoSwithEnable(true);
-            m_Role.Animation.SwitchAnimation();
-        }
-
-        protected override void PlayEnd()
-        {
-            base.PlayEnd();
-            // Nothing to put back when the scene ends before it started, or after the role.
-            if (m_Role == null)
-            {
-                return;
-            }
-            m_Role.Animation.SetAutoSwithEnable(false);
-            m_Role.Animation.SetAnimationData(null);
-            m_Role.gameObject.SetActive(false);
+            ShowRole(m_Role, AnimatorName, this);
         }
 
         // Between the items' animations the role stands by.

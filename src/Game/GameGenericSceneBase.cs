@@ -16,6 +16,7 @@ namespace Game
         protected TallenorMainController m_MainController;
 
         private GameGLDStylingSceneType m_StylingSceneType;
+        private TallenorRoleEntity m_ShownRole;
 
         // Whether marking the area completed also takes the new flag off the client waiting in the stylist's office.
         public bool CancelClientNewFlagAutomatically { get; set; }
@@ -69,8 +70,27 @@ namespace Game
         {
         }
 
+        // Shows the role playing the scene's animations one after another; the scene's end hides it again.
+        protected void ShowRole(TallenorRoleEntity role, string animatorName, ISceneAnimationData animationData)
+        {
+            m_ShownRole = role;
+            role.gameObject.SetActive(true);
+            role.Animation.SetAnimatorController(animatorName);
+            role.Animation.SetAnimationData(animationData);
+            role.Animation.SetAutoSwithEnable(true);
+            role.Animation.SwitchAnimation();
+        }
+
         protected virtual void PlayEnd()
         {
+            // Nothing to put back when the scene ends before it showed its role.
+            if (m_ShownRole == null)
+            {
+                return;
+            }
+            m_ShownRole.Animation.SetAutoSwithEnable(false);
+            m_ShownRole.Animation.SetAnimationData(null);
+            m_ShownRole.gameObject.SetActive(false);
         }
 
         protected void MarkStylingSceneCompleted()

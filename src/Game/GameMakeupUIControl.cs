@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using TabTale;
 using UnityEngine;
@@ -70,9 +71,16 @@ namespace Game
             CurCategoryButton = button;
             button.SetSelected(true);
 
-            TallenorMakeupCategoryData categoryData = button.CategoryData;
+            StopAllCoroutines();
+            StartCoroutine(ListItems(button.CategoryData));
+        }
+
+        // The old items are gone by the frame's end; then the new ones are laid out.
+        private IEnumerator ListItems(TallenorMakeupCategoryData categoryData)
+        {
             m_ItemScroll.Clear();
             m_ItemButtons.Clear();
+            yield return new WaitForEndOfFrame();
             m_ItemScroll.GridGroup.SetInfo(GameMakeupFaceData.GetGridInfo(categoryData.Category));
             foreach (TallenorMakeupItemData itemData in MakeupData.GetItemList(categoryData.Category))
             {

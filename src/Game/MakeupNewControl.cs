@@ -69,27 +69,19 @@ namespace Game
         {
             base.initCharacter();
             m_Role = roleControl.CurRole;
-            m_Role.gameObject.SetActive(true);
             m_AnimationData = new MakeupAnimationData();
-            m_Role.Animation.SetAnimatorController(AnimatorName);
-            m_Role.Animation.SetAnimationData(m_AnimationData);
             // The nods pause while an item is painted on (the face held to the camera) until the clip then playing ends.
             m_Role.Animation.m_OnFinishAnimation = finished => m_AnimationData.SetEnableSwitch(true);
-            m_Role.Animation.SetAutoSwithEnable(true);
-            m_Role.Animation.SwitchAnimation();
+            ShowRole(m_Role, AnimatorName, m_AnimationData);
         }
 
         protected override void PlayEnd()
         {
             base.PlayEnd();
-            if (m_Role == null)
+            if (m_Role != null)
             {
-                return;
+                m_Role.Animation.m_OnFinishAnimation = null;
             }
-            m_Role.Animation.SetAutoSwithEnable(false);
-            m_Role.Animation.SetAnimationData(null);
-            m_Role.Animation.m_OnFinishAnimation = null;
-            m_Role.gameObject.SetActive(false);
         }
 
         // Puts the item on the role's face: a painted category lays the item's texture through its mask into the paint
