@@ -85,7 +85,8 @@ namespace Game
         }
 
         // Puts the item on the role's face: a painted category lays the item's texture through its mask into the paint
-        // layer's texture at once; eyebrow and eye colour swap the part's texture, and are remembered.
+        // layer's texture at once, under one stamp as large as the layer (the catalogue's brush and its size would paint
+        // by hand); eyebrow and eye colour swap the part's texture, and are remembered.
         public void PutOn(TallenorMakeupItemData item)
         {
             TallenorMakeupCategoryData category = MakeupData.GetCategoryData(item.Category);
