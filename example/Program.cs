@@ -77,8 +77,8 @@ public static class Program
         return 0;
     }
 
-    // There is no renderer: whether the object is active, its text if it has one, a role's clip, turn and dress, and its
-    // active children.
+    // There is no renderer: whether the object is active, its text or its image's sprite if it has one, a role's clip, turn
+    // and dress, and its active children.
     private static string Look(string objectName)
     {
         GameObject go = EngineHost.FindObject(objectName);
@@ -91,6 +91,11 @@ public static class Program
         if (text != null)
         {
             line += ", text \"" + text.text + "\"";
+        }
+        Image image = go.GetComponent<Image>();
+        if (image != null && image.sprite != null)
+        {
+            line += ", sprite " + image.sprite.name;
         }
         TallenorRoleEntity role = go.GetComponent<TallenorRoleEntity>();
         if (role != null)

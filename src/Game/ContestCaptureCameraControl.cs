@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using Object = UnityEngine.Object;
-using strange.extensions.mediation.api;
-using strange.extensions.signal.api;
-using strange.extensions.injector.api;
 using ZenmeNia;
 using TabTale;
 

@@ -4,7 +4,6 @@ using TabTale;
 using UnityEngine.EventSystems;
 using System.Collections;
 using ZenmeNia;
-using RedBlueGames.Tools.TextTyper;
 
 /// <summary>
 /// 挑戰遊戲瀑布素材
@@ -36,6 +35,7 @@ namespace Game
         private ContestMiniGameEffectType m_EffectType;
         private bool m_IsCanClick = true;
         private CCGuideManager m_GuideManager;
+        private Coroutine m_ShowCoroutine;
 
         [Inject] public GameGLDControl gldControl { get; set; }
         [Inject] public ContestData contestData { get; set; }
@@ -68,10 +68,8 @@ namespace Game
 
             // Stops the rise/fall tween so the item stays where it was hit while the effect plays.
             LeanTween.cancel(gameObject);
-            // OnShow() here builds a new enumerator, so this call does not stop the coroutine
-            // started in Start; the hidden image is what keeps the end of OnShow from scoring or
-            // destroying it.
-            StopCoroutine(OnShow());
+            // Stops the rise and fall started in Start, so the item stays where it was hit.
+            StopCoroutine(m_ShowCoroutine);
             m_MainImage.enabled = false;
 
             if(m_IsPhoto)
@@ -94,9 +92,11 @@ namespace Game
                 TallenorAudio.PlayOnTarget(gameObject, TallenorAudioID.Contest_Miss, false);
             }
 
-            // Bad and photo-less negative items end here: they give no rating and no coins.
+            // Bad and photo-less negative items end here: they give no rating and no coins, and go
+            // once their effect has played.
             if(m_IsPositive == false)
             {
+                Destroy(gameObject, 1.2f);
                 return;
             }
 
@@ -125,7 +125,7 @@ namespace Game
 
         protected override void Start ()
         {
-            StartCoroutine(OnShow());
+            m_ShowCoroutine = StartCoroutine(OnShow());
         }
 
         public void SetData(Vector3 targetPos, bool isPositive, GameObject pIcon, bool isPhoto, bool isFirst)
@@ -189,8 +189,8 @@ namespace Game
             LeanTween.moveLocalY(gameObject, POS_BTM_Y, time).setEase(LeanTweenType.easeInQuad);
             yield return new WaitForSeconds(time);
             
-            // A good item that reached the bottom untapped counts as a Miss; any other untapped
-            // item just disappears. A tapped item is left for PlayEffect to destroy.
+            // A good item that reached the bottom untapped counts as a Miss; an untapped bad item
+            // just disappears. (A tap stops this coroutine; the tapped item goes by itself.)
             if(m_EffectType == ContestMiniGameEffectType.None && m_MainImage.enabled && m_IsPositive)
             {
                 m_EffectType = ContestMiniGameEffectType.Miss;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TabTale;
 using ZenmeNia;
 using System.Collections;
-using DG.Tweening;
 
 
 namespace Game

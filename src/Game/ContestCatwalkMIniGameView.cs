@@ -2,7 +2,6 @@ using UnityEngine;
 using TabTale;
 using System.Collections;
 using ZenmeNia;
-using DG.Tweening;
 
 namespace Game
 {
@@ -19,6 +18,7 @@ namespace Game
         private int m_CatwalkItemCount;
         private int m_MissCount;
         private int m_TotalCount;
+        private Coroutine m_LoopCoroutine;
 
         [Inject] public ContestData contestData { get; set; }
         [Inject] public GameGLDControl gldControl { get; set; }
@@ -53,7 +53,7 @@ namespace Game
         {
             if(key == "ContestHowToPlay")
             {
-                StartCoroutine(OnLoop());
+                m_LoopCoroutine = StartCoroutine(OnLoop());
             }
         }
 
@@ -124,9 +124,8 @@ namespace Game
 
         private void OnFinishHander()
         {
-            // OnLoop() builds a new enumerator, so this does not stop the running loop; the step
-            // check or the stop flag does.
-            StopCoroutine(OnLoop());
+            // Stops the spawning loop, which the step check or the stop flag may not have ended.
+            StopCoroutine(m_LoopCoroutine);
 
             if(contestData.InFirstGuide)
             {

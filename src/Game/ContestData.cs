@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 using strange.extensions.signal.impl;
+using UnityEngine;
 using ZenmeNia;
 
 namespace Game
@@ -31,7 +32,9 @@ namespace Game
         Ready,
         EffectPack,
         Capture,
-        Catwalk
+        Catwalk,
+        Vote,
+        Result
     }
 
     public enum ContestStageStatus
@@ -48,6 +51,16 @@ namespace Game
         Glam,
         Spotlights,
         Super
+    }
+
+    // A mini-game item's rating; None while it is neither tapped nor missed.
+    public enum ContestMiniGameEffectType
+    {
+        None,
+        Perfect,
+        Cool,
+        Good,
+        Miss
     }
 
     // The contest's state that outlives its scene: the stages' themes (saved), the theme and effect pack chosen, the
@@ -94,6 +107,9 @@ namespace Game
         public Signal signalSelectTheme = new Signal();
         public Signal<int> signalSelectEffectPack = new Signal<int>();
         public Signal signalSceneLoadFinish = new Signal();
+        public Signal<ContestMiniGameEffectType> signalMiniGameEffect = new Signal<ContestMiniGameEffectType>();
+        public Signal signalRolePlayLoser = new Signal();
+        public Signal signalCatwalkMiniGameFinish = new Signal();
 
         public ContestThemeInfo CurThemeInfo { get; set; }
         public GameGLDContestType CurGldType { get; set; }
@@ -102,6 +118,20 @@ namespace Game
 
         // The contest scene's staging of the roles.
         public ContestRoleControl RoleControl { get; set; }
+
+        // The catwalk's spawning of items stops before the catwalk ends.
+        public bool isStopCreateMiniBtn { get; set; }
+
+        // The photo shoot's camera drifts between these two.
+        public Vector3 CameraFarPos
+        {
+            get { return new Vector3(0f, 1.5f, 3.6f); }
+        }
+
+        public Vector3 CameraNearPos
+        {
+            get { return new Vector3(0f, 1.4f, 2.8f); }
+        }
 
         // The first contest is a step of the first-time flow: the one after the stylist's advice.
         public bool InFirstGuide
@@ -137,6 +167,13 @@ namespace Game
         public ContestThemeInfo GetThemeInfoById(ContestThemeId themeId)
         {
             return s_Themes.Find(theme => theme.themeId == themeId);
+        }
+
+        // Where a mini-game item rises to, on the mini-game's view: anywhere across the screen, between the middle and the
+        // upper quarter. Both mini-games ask the same (false).
+        public Vector3 getCaptureRandomPostion(bool pIsCatwalk)
+        {
+            return new Vector3(Random.Range(-550, 551), Random.Range(0, 201), 0f);
         }
 
         // A new list each call: the roll takes the themes already given out of it.

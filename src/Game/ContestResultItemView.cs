@@ -6,8 +6,6 @@ using TabTale;
 using ZenmeNia;
 
 using UnityEngine.UI;
-using strange.extensions.promise.impl;
-using strange.extensions.promise.api;
 using strange.extensions.signal.impl;
 
 

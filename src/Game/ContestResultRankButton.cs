@@ -1,7 +1,5 @@
 using ZenmeNia;
 using strange.extensions.mediation.impl;
-using strange.extensions.promise.api;
-using strange.extensions.promise.impl;
 using strange.extensions.signal.impl;
 using TabTale;
 using UnityEngine;

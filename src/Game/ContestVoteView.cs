@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.signal.impl;
-using strange.extensions.command.impl;
 using ZenmeNia;
 using Game;
 using TabTale;

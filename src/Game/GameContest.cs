@@ -142,9 +142,6 @@ namespace Game
     public class FansCreateAddStarSignal : Signal<int,int,System.Action<int>> { }
     public class ContestRotateSingal : Signal<bool> { }
 
-    // FansAddStarControl needs GameMoveStar and CCCollider, which come with the mini-games ([contest-2]); until then it
-    // stays out of the build.
-#if CONTEST_MINIGAMES
     public class FansAddStarControl : GameView
     {
         #region - Inject -
@@ -302,5 +299,4 @@ namespace Game
         #endregion
 
     }
-#endif
 }

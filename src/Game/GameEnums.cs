@@ -70,7 +70,15 @@ namespace Game
         Open_Coins,
         Button_Click_03,
         Button_Click_07,
-        Contest_Cards_In
+        Contest_Cards_In,
+        Contest_Miss,
+        bgm_activites_music,
+        Button_Click_04,
+        Contest_Plosive,
+        Contest_Score_Raising,
+        Contest_VS_In,
+        Contest_Cheering,
+        Contest_Not_Winning
     }
 
     public enum GameRoleID
@@ -156,7 +164,8 @@ namespace Game
     // The stylist's side remarks in the contest.
     public enum AsideType
     {
-        ContestReady
+        ContestReady,
+        ContestVoteForOther
     }
 
     // The personal stylist scene's elements (the roles, props and set pieces it animates).

@@ -97,6 +97,7 @@ namespace Game
         public Dictionary<string, long> TimerTargets = new Dictionary<string, long>();
         // Mini-game type -> how many the player has finished.
         public Dictionary<string, int> MiniGameFinishCounts = new Dictionary<string, int>();
+        public GameGLDMainRoleProfile MainRoleProfile = new GameGLDMainRoleProfile();
 
         public static GameGLDStateModel Load()
         {

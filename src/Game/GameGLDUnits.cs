@@ -51,12 +51,45 @@ namespace Game
         public string PropItemId;
     }
 
-    // The player's role profile: the coins and the prop held.
+    // The player's place among all the contest's players, and how many places it rose at the last contest (a fall is
+    // negative).
+    public class GameGLDMainRoleProfile
+    {
+        public int Ranking = GameGLDRoleProfileUnit.TotalRoleCount;
+        public int RankingChange;
+    }
+
+    // The player's role profile: the coins, the prop held and the contest ranking.
     public class GameGLDRoleProfileUnit : GameGLDControlUnitBase
     {
+        // The contest's players, the player among them; a new player starts last.
+        public const int TotalRoleCount = 340;
+
+        // The places a first, second and third place move the player up.
+        private static readonly int[] s_RankingMoves = { 20, 5, -3 };
+
         public GameGLDRoleProfileUnit(GameGLDControl owner)
             : base(owner)
         {
+        }
+
+        public GameGLDMainRoleProfile MainRoleProfile
+        {
+            get { return GLDStateModel.MainRoleProfile; }
+        }
+
+        public int RoleTotalCount
+        {
+            get { return TotalRoleCount; }
+        }
+
+        // A contest placed the player (0 first): the ranking moves, within 1..TotalRoleCount.
+        public void UpdateRanking(int place)
+        {
+            int ranking = Mathf.Clamp(MainRoleProfile.Ranking - s_RankingMoves[place], 1, TotalRoleCount);
+            MainRoleProfile.RankingChange = MainRoleProfile.Ranking - ranking;
+            MainRoleProfile.Ranking = ranking;
+            GLDStateModel.SaveState();
         }
 
         public void IncreaseMainRoleCurrency(int amount, bool saveToDB = true, string reason = null)
@@ -159,8 +192,28 @@ namespace Game
         }
     }
 
+    // How the contest's mini-games spawn their items: the chance of a bad one, and the seconds between two (plus 1.2).
+    public class GameGLDMiniGameShootData
+    {
+        public float BadRatio;
+        public float IntervalTime;
+
+        public override string ToString()
+        {
+            return string.Format("bad ratio {0}, interval {1}s", BadRatio, IntervalTime);
+        }
+    }
+
+    // The contest's mini-games: how long a round lasts, how items spawn, the coins a good tap and a won vote pay, and
+    // the count of contests finished.
     public class GameGLDMiniGameUnit : GameGLDControlUnitBase
     {
+        private const float MiniGameDuration = 20f;
+        private const int TapGoodButtonCoins = 5;
+        private const int VoteOtherCoins = 10;
+
+        private static readonly GameGLDMiniGameShootData s_ShootData = new GameGLDMiniGameShootData { BadRatio = 0.3f, IntervalTime = 0.3f };
+
         public GameGLDMiniGameUnit(GameGLDControl owner)
             : base(owner)
         {
@@ -170,6 +223,32 @@ namespace Game
         public int GetMiniGameFinishCount(GameGLDMiniGameType type)
         {
             return GLDStateModel.MiniGameFinishCounts.GetValue(type.ToString());
+        }
+
+        public void AddMiniGameFinishCount(GameGLDMiniGameType type)
+        {
+            GLDStateModel.MiniGameFinishCounts[type.ToString()] = GetMiniGameFinishCount(type) + 1;
+            GLDStateModel.SaveState();
+        }
+
+        public float GetMinGameDuration()
+        {
+            return MiniGameDuration;
+        }
+
+        public GameGLDMiniGameShootData GetMinGameShootData()
+        {
+            return s_ShootData;
+        }
+
+        public int GetRewardCoinNumForTapGoodButton()
+        {
+            return TapGoodButtonCoins;
+        }
+
+        public int GetRewardCoinNumForVoteOther()
+        {
+            return VoteOtherCoins;
         }
     }
 

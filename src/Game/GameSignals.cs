@@ -69,4 +69,15 @@ namespace Game
     public class AsideHideSignal : Signal<bool>
     {
     }
+
+    // Coins dropped for the player to collect (count, total, a callback with each one's value): the fans' stars under
+    // another name, one signal.
+    public class GoldCreateAddStarSignal : FansCreateAddStarSignal
+    {
+    }
+
+    // The dropped stars still lying there fly to their target at once.
+    public class GameCollectStarSignal : Signal
+    {
+    }
 }

@@ -2,7 +2,8 @@ using Game;
 
 namespace ZenmeNia
 {
-    // The contest scene's own signals: the stylist's side remarks and the roles' turns.
+    // The contest scene's own signals: the stylist's side remarks, the roles' turns and the stars dropped in the vote (the
+    // gold stars are the fans' stars: one signal under both names).
     public class ContestSceneModule : TallenorSceneModuleBase
     {
         protected override void InitSignals()
@@ -11,6 +12,9 @@ namespace ZenmeNia
             Bind<AsideShowSignal>();
             Bind<AsideHideSignal>();
             Bind<ContestRotateSingal>();
+            Bind<GoldCreateAddStarSignal>();
+            TallenorRoot.Binder.Bind<FansCreateAddStarSignal>().ToValue(TallenorRoot.GetInstance<GoldCreateAddStarSignal>());
+            Bind<GameCollectStarSignal>();
         }
 
         protected override void CleanSignals()
@@ -19,6 +23,9 @@ namespace ZenmeNia
             Unbind<AsideShowSignal>();
             Unbind<AsideHideSignal>();
             Unbind<ContestRotateSingal>();
+            Unbind<GoldCreateAddStarSignal>();
+            Unbind<FansCreateAddStarSignal>();
+            Unbind<GameCollectStarSignal>();
         }
     }
 }

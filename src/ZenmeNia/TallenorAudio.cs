@@ -15,5 +15,16 @@ namespace ZenmeNia
         {
             AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("Audio/" + audioId), target.transform.position);
         }
+
+        // The scene's music, in place of the one playing.
+        public static void PlayBgMusic(TallenorAudioID audioId)
+        {
+            PlaySound(audioId, true);
+        }
+
+        // A looped sound on the target ends; the clips here are not heard, so there is nothing to stop.
+        public static void StopOnTarget(GameObject target)
+        {
+        }
     }
 }

@@ -41,6 +41,22 @@ namespace ZenmeNia
             transform.localPosition = position;
         }
 
+        public static void SetLocal_Y(this Transform transform, float y)
+        {
+            Vector3 position = transform.localPosition;
+            position.y = y;
+            transform.localPosition = position;
+        }
+
+        // Destroys every child.
+        public static void RemoveAllChildren(this Transform transform)
+        {
+            foreach (Transform child in transform)
+            {
+                UnityEngine.Object.Destroy(child.gameObject);
+            }
+        }
+
         public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
         {
             T component = gameObject.GetComponent<T>();

@@ -102,6 +102,17 @@ namespace ZenmeNia
             SceneManager.LoadScene(sceneId.ToString());
         }
 
+        // Stops the game's time (tweens and timed waits) until ResumeGame; touch goes on.
+        public void PauseGame()
+        {
+            Time.timeScale = 0f;
+        }
+
+        public void ResumeGame()
+        {
+            Time.timeScale = 1f;
+        }
+
         // Opens the popup of that name; once it has closed, TallenorPopupClosedSignal tells its name.
         public static void ShowPopup(string popupName)
         {

@@ -50,8 +50,21 @@ namespace ZenmeNia
     {
         private TallenorRoleAnimation m_Animation;
         private TallenorRoleShadow m_Shadow;
+        private TallenorRoleBody m_Body;
 
         public TallenorRoleDress Dress { get; set; }
+
+        public TallenorRoleBody Body
+        {
+            get
+            {
+                if (m_Body == null)
+                {
+                    m_Body = new TallenorRoleBody(transform);
+                }
+                return m_Body;
+            }
+        }
 
         public TallenorRoleShadow Shadow
         {
@@ -75,6 +88,33 @@ namespace ZenmeNia
                 }
                 return m_Animation;
             }
+        }
+    }
+
+    // The bones of a role's model that the game looks up.
+    public enum TallenorRoleBoneID
+    {
+        Body
+    }
+
+    // A role's skeleton: its bones by id, found by their path in the model.
+    public class TallenorRoleBody
+    {
+        private static readonly Dictionary<TallenorRoleBoneID, string> s_BonePaths = new Dictionary<TallenorRoleBoneID, string>
+        {
+            { TallenorRoleBoneID.Body, "Bip001/Bip001 Pelvis/Bip001 Spine" }
+        };
+
+        private readonly Transform m_Role;
+
+        public TallenorRoleBody(Transform role)
+        {
+            m_Role = role;
+        }
+
+        public Transform GetBone(TallenorRoleBoneID boneId)
+        {
+            return m_Role.Find(s_BonePaths[boneId]);
         }
     }
 

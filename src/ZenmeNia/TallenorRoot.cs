@@ -62,6 +62,7 @@ namespace ZenmeNia
             injectionBinder.Bind<DragGestureSignal>().ToSingleton();
             injectionBinder.Bind<TallenorPopupClosedSignal>().ToSingleton();
             injectionBinder.Bind<TallenorStoreUpdateStateSignal>().ToSingleton();
+            injectionBinder.Bind<TallenorUIButtonTriggerClickSignal>().ToSingleton();
         }
     }
 }

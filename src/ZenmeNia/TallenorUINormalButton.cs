@@ -12,14 +12,54 @@ namespace ZenmeNia
     {
     }
 
-    // A UI button of the game: a click, while handleClick, runs OnClick, which tells the game.
+    // The key of a button that the game clicks by itself.
+    public class TallenorUIButtonIDProperty
+    {
+        public TallenorUIButtonIDProperty(string id)
+        {
+            this.id = id;
+        }
+
+        public string id { get; private set; }
+    }
+
+    // Clicks the button whose ButtonKey it names, as if the player had.
+    public class TallenorUIButtonTriggerClickSignal : Signal<TallenorUIButtonIDProperty>
+    {
+    }
+
+    // A UI button of the game: a click, while handleClick, runs OnClick, which tells the game. A trigger with its
+    // ButtonKey clicks it too.
     public class TallenorUINormalButton : GameView, IPointerClickHandler
     {
         public TallenorUIButtonID ButtonID;
+        public string ButtonKey;
         public bool handleClick = true;
 
         [Inject]
         public TallenorUIButtonClickSignal uiButtonClickSignal { get; set; }
+        [Inject]
+        public TallenorUIButtonTriggerClickSignal uiButtonTriggerClickSignal { get; set; }
+
+        protected override void AddListeners()
+        {
+            base.AddListeners();
+            uiButtonTriggerClickSignal.AddListener(OnTriggerClick);
+        }
+
+        protected override void RemoveListeners()
+        {
+            uiButtonTriggerClickSignal.RemoveListener(OnTriggerClick);
+            base.RemoveListeners();
+        }
+
+        private void OnTriggerClick(TallenorUIButtonIDProperty property)
+        {
+            if (!string.IsNullOrEmpty(ButtonKey) && property.id == ButtonKey)
+            {
+                OnPointerClick(null);
+            }
+        }
 
         public void OnPointerClick(PointerEventData eventData)
         {

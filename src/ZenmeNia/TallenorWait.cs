@@ -15,5 +15,18 @@ namespace ZenmeNia
                 onDone();
             }
         }
+
+        // Waits the frames, then calls back (when there is a callback).
+        public static IEnumerator WaitForFrame(int frames, Action onDone)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                yield return null;
+            }
+            if (onDone != null)
+            {
+                onDone();
+            }
+        }
     }
 }

@@ -13,7 +13,8 @@ public enum LeanTweenType
     easeInOutQuad,
     easeOutCubic,
     easeInOutSine,
-    easeOutElastic
+    easeOutElastic,
+    easeOutBack
 }
 
 public class LTDescr
@@ -29,6 +30,7 @@ public class LTDescr
     internal float m_Delay;
     internal bool m_PingPong;
     internal bool m_OrientToPath;
+    internal int m_Repeat;
 
     public LTDescr setDelay(float delay)
     {
@@ -40,6 +42,13 @@ public class LTDescr
     public LTDescr setLoopPingPong()
     {
         m_PingPong = true;
+        return this;
+    }
+
+    // With ping-pong: the legs (there, back, ...) run before the tween completes.
+    public LTDescr setRepeat(int repeat)
+    {
+        m_Repeat = repeat;
         return this;
     }
 
@@ -71,6 +80,7 @@ public class LTDescr
             case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
             case LeanTweenType.easeOutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
             case LeanTweenType.easeInOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
+            case LeanTweenType.easeOutBack: return 1f + 2.70158f * (t - 1f) * (t - 1f) * (t - 1f) + 1.70158f * (t - 1f) * (t - 1f);
             case LeanTweenType.easeOutElastic: return t >= 1f ? 1f : (float)(Math.Pow(2, -10 * t) * Math.Sin((t - 0.075) * (2 * Math.PI) / 0.3) + 1);
             default: return t;
         }
@@ -124,10 +134,17 @@ public static class LeanTween
                 tween.m_Apply = tween.m_Begin();
             }
             tween.m_Elapsed += deltaTime;
-            if (tween.m_PingPong)
+            if (tween.m_PingPong && (tween.m_Repeat <= 0 || tween.m_Elapsed < tween.m_Duration * tween.m_Repeat))
             {
                 float phase = tween.m_Duration <= 0f ? 0f : tween.m_Elapsed / tween.m_Duration % 2f;
                 tween.m_Apply(tween.Eased(phase <= 1f ? phase : 2f - phase));
+                continue;
+            }
+            if (tween.m_PingPong)
+            {
+                s_Tweens.Remove(tween);
+                tween.m_Apply(tween.m_Repeat % 2 == 0 ? 0f : 1f);
+                tween.onComplete?.Invoke();
                 continue;
             }
             float t = tween.m_Duration <= 0f ? 1f : Mathf.Clamp01(tween.m_Elapsed / tween.m_Duration);
@@ -151,6 +168,15 @@ public static class LeanTween
         {
             Vector3 from = go.transform.localPosition;
             return t => go.transform.localPosition = Lerp(from, to, t);
+        });
+    }
+
+    public static LTDescr moveLocalY(GameObject go, float to, float time)
+    {
+        return Add(go, time, () =>
+        {
+            Vector3 from = go.transform.localPosition;
+            return t => go.transform.localPosition = new Vector3(go.transform.localPosition.x, from.y + (to - from.y) * t, go.transform.localPosition.z);
         });
     }
 
@@ -224,6 +250,21 @@ public static class LeanTween
             Vector3 from = go.transform.eulerAngles;
             return t => go.transform.eulerAngles = Lerp(from, to, t);
         });
+    }
+
+    public static LTDescr rotateLocal(GameObject go, Vector3 to, float time)
+    {
+        return Add(go, time, () =>
+        {
+            Vector3 from = go.transform.localEulerAngles;
+            return t => go.transform.localEulerAngles = Lerp(from, to, t);
+        });
+    }
+
+    // A number from one value to another, handed to the callback each frame.
+    public static LTDescr value(GameObject go, Action<float> callback, float from, float to, float time)
+    {
+        return Add(go, time, () => t => callback(from + (to - from) * t));
     }
 
     // The colour of the UI graphic on the object.

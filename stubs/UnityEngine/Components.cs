@@ -272,6 +272,28 @@ namespace UnityEngine
             }
             return hit;
         }
+
+        // Every active collider on the ray, among those whose layer is in the mask, in no set order.
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            foreach (GameObject go in EngineHost.LiveObjects())
+            {
+                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
+                {
+                    continue;
+                }
+                foreach (Collider c in go.GetComponents<Collider>())
+                {
+                    float t = c.enabled ? c.Intersect(ray, out Vector3 local) : -1f;
+                    if (t >= 0f && t <= maxDistance)
+                    {
+                        hits.Add(new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t) });
+                    }
+                }
+            }
+            return hits.ToArray();
+        }
     }
 
     public class AnimationClip : Object

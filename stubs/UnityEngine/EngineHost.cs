@@ -63,6 +63,7 @@ namespace UnityEngine
             Time.time = 0f;
             Time.deltaTime = 0f;
             Time.frameCount = 0;
+            Time.timeScale = 1f;
             s_PointerDown = s_PointerWasDown = false;
             Directory.CreateDirectory(dataPath);
             Application.persistentDataPath = dataPath;
@@ -84,8 +85,8 @@ namespace UnityEngine
         public static void Step()
         {
             s_InFrame = true;
-            Time.deltaTime = FrameTime;
-            Time.time += FrameTime;
+            Time.deltaTime = FrameTime * Time.timeScale;
+            Time.time += Time.deltaTime;
             Time.frameCount++;
 
             RunStarts();
@@ -683,6 +684,9 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
+
+        // 0 pauses the game's time: tweens and timed waits stand still while frames go on.
+        public static float timeScale = 1f;
     }
 
     public static class Screen
@@ -758,6 +762,12 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "unity-standin");
+
+        // A built player, never the editor.
+        public static bool isEditor
+        {
+            get { return false; }
+        }
     }
 
     // Saved key/values, kept as a JSON file in Application.persistentDataPath; written by Save and on quit.

@@ -82,6 +82,15 @@ namespace UnityEngine
             }
         }
 
+        public void SetAsFirstSibling()
+        {
+            if (m_Parent != null)
+            {
+                m_Parent.m_Children.Remove(this);
+                m_Parent.m_Children.Insert(0, this);
+            }
+        }
+
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);

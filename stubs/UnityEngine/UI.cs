@@ -144,6 +144,7 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
+        public float fillAmount = 1f;
 
         // No art here: a sprite has no size to take.
         public void SetNativeSize()

@@ -154,10 +154,6 @@ namespace Game.Tests
             EngineHost.Click("Glam");
             Assert.Equal(ContestEffectPackType.Glam, Contest.CurEffectPack);
             Assert.Equal(ContestStep.Capture, Contest.currentStep);
-            EngineHost.Run(0.2f);
-            EngineHost.Click("CloseButton");
-            EngineHost.Run(0.2f);
-            Assert.Contains("Contest: the Capture mini-game is not there yet", EngineHost.Log);
         }
 
         [Fact]
