@@ -22,7 +22,7 @@ namespace Game.Tests
         }
 
         // The started game in the contest, its stage cards shown.
-        private static void EnterContest()
+        internal static void EnterContest()
         {
             TestGame.Start();
             TallenorMainController.EnterScene(TallenorSceneID.Contest);
@@ -30,7 +30,7 @@ namespace Game.Tests
         }
 
         // A stage card chosen, and the get-ready popup closed with OK.
-        private static void ChooseAndGetReady(string card)
+        internal static void ChooseAndGetReady(string card)
         {
             EngineHost.Click(card);
             EngineHost.Run(0.2f);
