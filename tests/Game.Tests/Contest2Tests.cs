@@ -22,10 +22,14 @@ namespace Game.Tests
             get { return TestGame.Gld.GLDStateModel; }
         }
 
-        // The stage's mini-game, begun as the contest begins it: the stage, OK, the Glam pack, the how-to-play closed.
-        private static void StartMiniGame(string stage)
+        // The stage's mini-game, begun as the contest begins it (the random picks from the seed on): the stage, OK, the
+        // Glam pack, the how-to-play closed.
+        private static void StartMiniGame(string stage, int seed = 1)
         {
-            ContestTests.EnterContest();
+            TestGame.Start();
+            UnityEngine.Random.InitState(seed);
+            TallenorMainController.EnterScene(TallenorSceneID.Contest);
+            EngineHost.Run(0.2f);
             ContestTests.ChooseAndGetReady(stage);
             EngineHost.Click("Glam");
             EngineHost.Run(0.2f);
@@ -100,9 +104,9 @@ namespace Game.Tests
         }
 
         // The photo shoot played with every item tapped near its peak, one vote, the vote left early: the result shown.
-        private static void PlayToResult()
+        private static void PlayToResult(int seed = 1)
         {
-            StartMiniGame("Free");
+            StartMiniGame("Free", seed);
             PlayItems(26f, 0.9f);
             VoteLeft(1);
             EngineHost.Run(1f);
@@ -220,13 +224,15 @@ namespace Game.Tests
         [Fact]
         public void TheResultsNextEndsTheContestCountedAndTheNextRollTakesTheNextCategory()
         {
-            PlayToResult();
+            PlayToResult(5);
             Assert.Single(EngineHost.Log, line => line.StartsWith("Coins +110 (Contest_Reward)"));
             EngineHost.Click("btnResultNext");
             EngineHost.Run(3f);
             Assert.Equal(TallenorSceneID.Map, TallenorRoot.GetInstance<GameGlobalData>().CurSceneID);
             Assert.Contains("[Audio] Fireworks", EngineHost.Log);
             Assert.Equal(1, TestGame.Gld.MiniGameUnit.GetMiniGameFinishCount(GameGLDMiniGameType.Contest));
+            Assert.StartsWith("Contest: place 1, MainRole", EngineHost.Log.Last(line => line.StartsWith("Contest: place")));
+            Assert.Empty(EngineHost.Exceptions);
             Assert.Empty(State.ContestPlaceChanceStateDic);
 
             TallenorMainController.EnterScene(TallenorSceneID.Contest);
@@ -238,8 +244,7 @@ namespace Game.Tests
         [Fact]
         public void ATapRatesPerfectWithin100BelowThePeakCoolWithin200ElseGoodAndATappedItemStaysTillItGoes()
         {
-            UnityEngine.Random.InitState(7);
-            StartMiniGame("Free");
+            StartMiniGame("Free", 7);
             EngineHost.Run(2.3f);
             Transform first = EngineHost.FindObject(Item).transform;
             EngineHost.Click(Item);
@@ -280,8 +285,7 @@ namespace Game.Tests
         {
             for (int seed = 1; seed <= 6; seed++)
             {
-                StartMiniGame("Free");
-                UnityEngine.Random.InitState(seed);
+                StartMiniGame("Free", seed);
                 PlayItems(26f);
                 Assert.InRange(VoteLeft(5).Count(score => score[0] > score[1]), 2, 4);
             }
