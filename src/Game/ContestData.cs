@@ -170,8 +170,8 @@ namespace Game
         }
 
         // Where a mini-game item rises to, on the mini-game's view: anywhere across the screen, between the middle and the
-        // upper quarter. Both mini-games ask the same (false).
-        public Vector3 getCaptureRandomPostion(bool pIsCatwalk)
+        // upper quarter. The flag, false from both mini-games, changes nothing here.
+        public Vector3 getCaptureRandomPostion(bool pFlag)
         {
             return new Vector3(Random.Range(-550, 551), Random.Range(0, 201), 0f);
         }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): cameras with a plain perspective/orthographic projection, colliders
-// and Physics.Raycast (boxes and spheres around their transforms), canvases, animations that report their clip
+// and Physics.Raycast/RaycastAll (boxes and spheres around their transforms), canvases, animations that report their clip
 // finished after its length, particle systems (play/stop), art types and the inspector attributes.
 using System;
 using System.Collections.Generic;
