@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // Touch tests against colliders, through the main camera.
@@ -13,5 +14,16 @@ public static class CCCollider
             return default(RaycastHit);
         }
         return hit;
+    }
+
+    // The components T on every collider that the ray from the camera through the screen point meets.
+    public static List<T> GetComponents<T>(Camera camera, Vector3 screenPos)
+    {
+        List<T> found = new List<T>();
+        foreach (RaycastHit hit in Physics.RaycastAll(camera.ScreenPointToRay(screenPos)))
+        {
+            found.AddRange(hit.collider.GetComponents<T>());
+        }
+        return found;
     }
 }

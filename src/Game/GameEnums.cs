@@ -72,7 +72,14 @@ namespace Game
         Button_Click_07,
         Contest_Cards_In,
         Button_Click_02,
-        Button_Click_04
+        Button_Click_04,
+        Contest_Miss,
+        bgm_activites_music,
+        Contest_Plosive,
+        Contest_Score_Raising,
+        Contest_VS_In,
+        Contest_Cheering,
+        Contest_Not_Winning
     }
 
     // How a special scene (the contest) was entered.
@@ -165,7 +172,8 @@ namespace Game
     // The stylist's side remarks in the contest.
     public enum AsideType
     {
-        ContestReady
+        ContestReady,
+        ContestVoteForOther
     }
 
     // The personal stylist scene's elements (the roles, props and set pieces it animates).

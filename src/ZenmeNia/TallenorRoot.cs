@@ -66,6 +66,7 @@ namespace ZenmeNia
             injectionBinder.Bind<DownEventSignal>().ToSingleton();
             injectionBinder.Bind<UpEventSignal>().ToSingleton();
             injectionBinder.Bind<ProcessBarAddSignal>().ToSingleton();
+            injectionBinder.Bind<TallenorUIButtonTriggerClickSignal>().ToSingleton();
         }
     }
 }
