@@ -2,7 +2,8 @@
 // TallenorMainController, runs frames and reads typed commands from standard input, one a line:
 //   scene <TallenorSceneID>   click <object name>   tap <x> <y>   drag <x1> <y1> <x2> <y2>   wait <seconds>
 //   dragui <object name> <x> <y>   look <object name>   anim <animation picker> [<type>] <count>
-//   seed <number> (the random picks that follow)   quit
+//   seed <number> (the random picks that follow)   drag2 <x1> <y1> <x2> <y2> (with two fingers)
+//   hair <shape> <colour> (HairPaintTool.SetHair on the player's role)   pixel <object name> <u> <v>   quit
 // What the game logs is printed; look prints what the screen would show of an object. The saved state goes to the
 // folder given as the first argument, or to ~/.local/share/styling-game.
 using System;
@@ -52,6 +53,16 @@ public static class Program
                     case "drag":
                         EngineHost.Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
                         break;
+                    case "drag2":
+                        EngineHost.Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])), 10, 2);
+                        break;
+                    case "hair":
+                        HairPaintTool.SetHair(TallenorRoot.GetInstance<TallenorRoleControl>().CurRole, int.Parse(words[1]), int.Parse(words[2]));
+                        EngineHost.Step();
+                        break;
+                    case "pixel":
+                        Console.WriteLine(Pixel(string.Join(" ", words, 1, words.Length - 3), Number(words[words.Length - 2]), Number(words[words.Length - 1])));
+                        break;
                     case "dragui":
                         DragUI(string.Join(" ", words, 1, words.Length - 3), new Vector2(Number(words[words.Length - 2]), Number(words[words.Length - 1])));
                         break;
@@ -68,7 +79,7 @@ public static class Program
                         Console.WriteLine(Anim(words));
                         break;
                     default:
-                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, dragui <name> <x> <y>, wait <seconds>, look <name>, anim <picker> [<type>] <count>, seed <n>, quit");
+                        Console.WriteLine("commands: scene <id>, click <name>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, dragui <name> <x> <y>, wait <seconds>, look <name>, anim <picker> [<type>] <count>, seed <n>, drag2 <x1> <y1> <x2> <y2>, hair <shape> <colour>, pixel <name> <u> <v>, quit");
                         break;
                 }
             }
@@ -95,6 +106,11 @@ public static class Program
         if (text != null)
         {
             line += ", text \"" + text.text + "\"";
+        }
+        RawImage image = go.GetComponent<RawImage>();
+        if (image != null && image.texture != null)
+        {
+            line += ", showing " + image.texture.width + "x" + image.texture.height;
         }
         TallenorRoleEntity role = go.GetComponent<TallenorRoleEntity>();
         if (role != null)
@@ -126,6 +142,19 @@ public static class Program
             clips.Add(picker.GetNextAnimData().AnimName);
         }
         return "anim " + string.Join(" ", words, 1, words.Length - 1) + ": " + string.Join(", ", clips);
+    }
+
+    // The colour painted on the object's renderer (its material's layer 0) at a texture coordinate.
+    private static string Pixel(string objectName, float u, float v)
+    {
+        GameObject go = EngineHost.FindObject(objectName);
+        Renderer renderer = go != null ? go.GetComponent<Renderer>() : null;
+        Texture2D layer = renderer != null ? renderer.material.GetTexture(TallenorMakeupPaintKit.GetLayerProperty(0)) as Texture2D : null;
+        if (layer == null)
+        {
+            return "pixel " + objectName + ": nothing painted";
+        }
+        return "pixel " + objectName + " " + u + " " + v + ": " + layer.GetPixels32()[Math.Min((int)(v * layer.height), layer.height - 1) * layer.width + Math.Min((int)(u * layer.width), layer.width - 1)];
     }
 
     // A finger on the UI object, as the UI camera shows it, drags it onto the screen point.

@@ -14,4 +14,19 @@ public static class CCCollider
         }
         return hit;
     }
+
+    // Whether the touch, as the camera sees it, is on the collider.
+    public static bool IsTouchCollider(Camera camera, Collider collider)
+    {
+        RaycastHit hit;
+        return collider != null && collider.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity);
+    }
+
+    // The nearest collider under the touch, from the main camera; a hit without a collider when there is none.
+    public static RaycastHit GetTouchHit()
+    {
+        RaycastHit hit;
+        Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit);
+        return hit;
+    }
 }

@@ -1,6 +1,5 @@
 using ZenmeNia;
 using Game;
-using SimpleDataStore.Data;
 using TabTale;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using ZenmeNia;
 using Game;
-using StyleSalon.Util;
 using TabTale;
 using UnityEngine;
 using UnityEngine.EventSystems;

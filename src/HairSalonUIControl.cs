@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ZenmeNia;
 using Game;
-using StyleSalon.Util;
 using TabTale;
 using UnityEngine;
 
@@ -192,11 +191,11 @@ public class HairSalonUIControl : GameView
 					hairSalonItemButton.transform.localScale = Vector3.zero;
 					hairSalonItemButton.Bubble = true;
 					hairSalonItemButton.bubbleAction = new Action<HairSalonItemButton>(this.OnBubbleAction);
-					// Items labelled Get are dropped from the suggestions. Only the component is
-					// destroyed, so its GameObject stays under the grid.
-					if (hairSalonItemButton.m_ButtonStateControl.m_LabelState == TallenorLockableStateControl.LabelState.Get)
+					// Items already the player's (no label: the free shape) are dropped from the
+					// suggestions, their objects with them.
+					if (hairSalonItemButton.m_ButtonStateControl.m_LabelState == TallenorLockableStateControl.LabelState.None)
 					{
-						UnityEngine.Object.Destroy(hairSalonItemButton);
+						UnityEngine.Object.Destroy(hairSalonItemButton.gameObject);
 					}
 					else
 					{
@@ -337,8 +336,8 @@ public class HairSalonUIControl : GameView
 	}
 
 	/// <summary>
-	/// A shape bubble may need a tab switch first. The 1.5 s delay is used only when no switch is
-	/// needed, which is the reverse of the colour version.
+	/// A shape bubble may need a tab switch first. The 1.5 s delay gives the switched tab time to
+	/// rebuild its list, as in the colour version.
 	/// </summary>
 	private void OnBubbleAction(HairSalonItemButton button)
 	{
@@ -350,13 +349,13 @@ public class HairSalonUIControl : GameView
 				if (button.Category == hairSalonCategoryButton.category)
 				{
 					hairSalonCategoryButton.Click();
-					base.StartCoroutine(this.DoBubble(button, false));
+					base.StartCoroutine(this.DoBubble(button, true));
 				}
 			}
 		}
 		else
 		{
-			base.StartCoroutine(this.DoBubble(button, true));
+			base.StartCoroutine(this.DoBubble(button, false));
 		}
 	}
 

@@ -46,7 +46,8 @@ namespace Game
     public enum TallenorGestureType
     {
         Tap,
-        Drag
+        Drag,
+        TwoFingerDrag
     }
 
     public enum TallenorStoreID
@@ -59,7 +60,9 @@ namespace Game
         Vip,
         Contest_Laser,
         ItemBundle1_1,
-        Contest_Theme_Vip
+        Contest_Theme_Vip,
+        ProductB1,
+        ProductB2
     }
 
     public enum TallenorAudioID

@@ -1,4 +1,5 @@
 using TabTale;
+using UnityEngine;
 using ZenmeNia;
 
 namespace Game
@@ -12,10 +13,15 @@ namespace Game
         public GameGLDControl gldControl { get; set; }
         [Inject]
         public TallenorUIButtonClickSignal uiButtonClickSignal { get; set; }
+        [Inject]
+        public GameGlobalData globalData { get; set; }
+        [Inject]
+        public TallenorStoreUpdateStateSignal storeUpdateStateSignal { get; set; }
 
         protected TallenorMainController m_MainController;
 
         private GameGLDStylingSceneType m_StylingSceneType;
+        private CanvasGroup m_SceneLock;
 
         // Whether marking the area completed also takes the new flag off the client waiting in the stylist's office.
         public bool CancelClientNewFlagAutomatically { get; set; }
@@ -40,6 +46,10 @@ namespace Game
         {
             base.Start();
             initCharacter();
+            if (globalData.IsSceneLock(globalData.CurSceneID))
+            {
+                AddSceneLock();
+            }
         }
 
         protected override void OnDestroy()
@@ -71,6 +81,40 @@ namespace Game
 
         protected virtual void PlayEnd()
         {
+            if (m_SceneLock != null)
+            {
+                TallenorMainController.FingerControl.enabled = true;
+                storeUpdateStateSignal.RemoveListener(OnStoreUpdateState);
+            }
+        }
+
+        // A scene played with the full version only, while it isn't bought: the lock popup SceneLock (the offer, and Back)
+        // covers it, and the scene's own UI and touch gestures take nothing until it is bought.
+        protected virtual void AddSceneLock()
+        {
+            Debug.Log(globalData.CurSceneID + " is locked: the full version plays it");
+            TallenorMainController.ShowPopup("SceneLock");
+            m_SceneLock = gameObject.GetOrAddComponent<CanvasGroup>();
+            m_SceneLock.blocksRaycasts = false;
+            TallenorMainController.FingerControl.enabled = false;
+            storeUpdateStateSignal.AddListener(OnStoreUpdateState);
+        }
+
+        protected virtual void OnUnLock()
+        {
+            TallenorMainController.Instance.popManager.CloseAllModals();
+            m_SceneLock.blocksRaycasts = true;
+            TallenorMainController.FingerControl.enabled = true;
+            storeUpdateStateSignal.RemoveListener(OnStoreUpdateState);
+            m_SceneLock = null;
+        }
+
+        private void OnStoreUpdateState()
+        {
+            if (!globalData.IsSceneLock(globalData.CurSceneID))
+            {
+                OnUnLock();
+            }
         }
 
         protected void MarkStylingSceneCompleted()

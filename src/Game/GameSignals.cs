@@ -46,6 +46,11 @@ namespace Game
     {
     }
 
+    // Two fingers dragged the screen.
+    public class TwoFingerDragGestureSignal : Signal<DragGesture>
+    {
+    }
+
     // Whether a rewarded video is ready may have changed.
     public class UpdateRvStatusSignal : Signal
     {

@@ -22,6 +22,12 @@ namespace Game
             {
                 recognizer = gameObject.GetOrAddComponent<TapRecognizer>();
             }
+            else if (gestureType == TallenorGestureType.TwoFingerDrag)
+            {
+                DragRecognizer twoFingerDrag = gameObject.AddComponent<DragRecognizer>();
+                twoFingerDrag.RequiredFingerCount = 2;
+                recognizer = twoFingerDrag;
+            }
             else
             {
                 recognizer = gameObject.GetOrAddComponent<DragRecognizer>();

@@ -82,6 +82,12 @@ namespace ZenmeNia
             target.localScale = Vector3.one;
         }
 
+        // The T on the component's object, added there when it has none.
+        public static T GetOrAddComponent<T>(Component target) where T : Component
+        {
+            return target.gameObject.GetOrAddComponent<T>();
+        }
+
         // The T in the copy or its children (inactive ones too when includeInactive); a new object with T when the
         // prefab isn't there.
         public static T InstantiateOrCreateInChildren<T>(string path, Transform parent, TransStayOption option, bool includeInactive) where T : Component

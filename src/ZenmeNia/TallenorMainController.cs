@@ -16,7 +16,8 @@ namespace ZenmeNia
         private static readonly Dictionary<TallenorSceneID, Type> s_SceneModules = new Dictionary<TallenorSceneID, Type>
         {
             { TallenorSceneID.NailSalon, typeof(NailSceneModule) },
-            { TallenorSceneID.Contest, typeof(ContestSceneModule) }
+            { TallenorSceneID.Contest, typeof(ContestSceneModule) },
+            { TallenorSceneID.Hairsalon, typeof(HairSceneModule) }
         };
 
         public static TallenorMainController Instance { get; private set; }
@@ -39,6 +40,12 @@ namespace ZenmeNia
         private EventSystem m_EventSystem;
         private TallenorSceneModuleBase m_SceneModule;
         private TallenorGlobalRecordModel m_GlobalRecordModel;
+
+        // The popups' manager.
+        public IModalityManager popManager
+        {
+            get { return TallenorRoot.GetInstance<IModalityManager>(); }
+        }
 
         public bool TouchEnable
         {
@@ -70,6 +77,7 @@ namespace ZenmeNia
             GameTouchControl touchControl = gameObject.AddComponent<GameTouchControl>();
             touchControl.EnabledGesture<TapGesture>(TallenorGestureType.Tap, TallenorRoot.GetInstance<TapGestureSignal>().Dispatch);
             touchControl.EnabledGesture<DragGesture>(TallenorGestureType.Drag, TallenorRoot.GetInstance<DragGestureSignal>().Dispatch);
+            touchControl.EnabledGesture<DragGesture>(TallenorGestureType.TwoFingerDrag, TallenorRoot.GetInstance<TwoFingerDragGestureSignal>().Dispatch);
             gameObject.AddComponent<FingerDownDetector>().OnFingerDown += TallenorRoot.GetInstance<DownEventSignal>().Dispatch;
             gameObject.AddComponent<FingerUpDetector>().OnFingerUp += TallenorRoot.GetInstance<UpEventSignal>().Dispatch;
             FingerControl = touchControl;

@@ -60,6 +60,7 @@ namespace ZenmeNia
             injectionBinder.Bind<TallenorDressupItemBtnClickSignal>().ToSingleton();
             injectionBinder.Bind<ContestData>().ToSingleton();
             injectionBinder.Bind<DragGestureSignal>().ToSingleton();
+            injectionBinder.Bind<TwoFingerDragGestureSignal>().ToSingleton();
             injectionBinder.Bind<TallenorPopupClosedSignal>().ToSingleton();
             injectionBinder.Bind<TallenorStoreUpdateStateSignal>().ToSingleton();
             injectionBinder.Bind<TapGestureSignal>().ToSingleton();

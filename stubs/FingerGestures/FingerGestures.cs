@@ -133,9 +133,12 @@ public class TapRecognizer : GestureRecognizerTS<TapGesture>
     }
 }
 
-// A held pointer that moves past MoveTolerance: Started, Updated on each frame it moves, Ended on release.
+// A held pointer that moves past MoveTolerance: Started, Updated on each frame it moves, Ended on release; only while
+// as many fingers as RequiredFingerCount are down.
 public class DragRecognizer : GestureRecognizerTS<DragGesture>
 {
+    public int RequiredFingerCount = 1;
+
     private DragGesture m_Gesture;
 
     protected override void OnPress()
@@ -145,6 +148,10 @@ public class DragRecognizer : GestureRecognizerTS<DragGesture>
 
     protected override void OnHold(Vector2 position)
     {
+        if (Input.touchCount != RequiredFingerCount)
+        {
+            return;
+        }
         if (m_Gesture == null)
         {
             if (IsPastTolerance(position))

@@ -43,6 +43,9 @@ namespace TabTale
     public interface IModalityManager
     {
         IModalHandle Add(IModalHandle handle, bool showImmediately, bool queue);
+
+        // Closes every open modal view.
+        void CloseAllModals();
     }
 
     public class ModalityManager : IModalityManager
@@ -67,6 +70,14 @@ namespace TabTale
             view.name = prefab.name;
             m_Canvas.m_Open.Add(new KeyValuePair<GameObject, IModalHandle>(view, handle));
             return handle;
+        }
+
+        public void CloseAllModals()
+        {
+            if (m_Canvas != null)
+            {
+                m_Canvas.m_Open.ForEach(open => UnityEngine.Object.Destroy(open.Key));
+            }
         }
     }
 

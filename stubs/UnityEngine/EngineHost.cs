@@ -38,6 +38,8 @@ namespace UnityEngine
         internal static Vector2 s_PointerPosition;
         internal static bool s_PointerDown;
         internal static bool s_PointerWasDown;
+        // How many fingers the pointer is (two for a two-finger drag).
+        internal static int s_PointerFingers = 1;
 
         // Starts over: destroys every object (their OnDisable/OnDestroy run), clears time and the log, and keeps saved
         // state in the given folder.
@@ -64,6 +66,7 @@ namespace UnityEngine
             Time.deltaTime = 0f;
             Time.frameCount = 0;
             s_PointerDown = s_PointerWasDown = false;
+            s_PointerFingers = 1;
             Directory.CreateDirectory(dataPath);
             Application.persistentDataPath = dataPath;
             PlayerPrefs.Load();
@@ -147,6 +150,13 @@ namespace UnityEngine
         // A drag from one screen point to another over some frames, then release.
         public static void Drag(Vector2 from, Vector2 to, int frames = 10)
         {
+            Drag(from, to, frames, 1);
+        }
+
+        // The same with that many fingers side by side (Input.touchCount while held).
+        public static void Drag(Vector2 from, Vector2 to, int frames, int fingers)
+        {
+            s_PointerFingers = fingers;
             SetPointer(from, true);
             Step();
             for (int i = 1; i <= frames; i++)
@@ -156,6 +166,7 @@ namespace UnityEngine
             }
             SetPointer(to, false);
             Step();
+            s_PointerFingers = 1;
         }
 
         // A click on the active UI object of that name, delivered as the EventSystem would: pointer down, up and click
@@ -701,6 +712,21 @@ namespace UnityEngine
     {
         public static bool multiTouchEnabled = true;
 
+        // The fingers on the screen: the held pointer's, all at its place.
+        public static int touchCount
+        {
+            get { return EngineHost.s_PointerDown ? EngineHost.s_PointerFingers : 0; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= touchCount)
+            {
+                throw new ArgumentException("Index out of bounds.");
+            }
+            return new Touch { fingerId = index, position = EngineHost.s_PointerPosition };
+        }
+
         public static Vector3 mousePosition
         {
             get { return EngineHost.s_PointerPosition; }
@@ -761,9 +787,28 @@ namespace UnityEngine
         }
     }
 
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position;
+    }
+
+    public enum RuntimePlatform
+    {
+        LinuxPlayer,
+        IPhonePlayer,
+        Android
+    }
+
     public static class Application
     {
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "unity-standin");
+
+        // The host runs on a desktop.
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.LinuxPlayer; }
+        }
     }
 
     // Saved key/values, kept as a JSON file in Application.persistentDataPath; written by Save and on quit.

@@ -21,10 +21,16 @@ namespace UnityEngine
         public int height;
     }
 
+    public enum RenderTextureFormat
+    {
+        ARGB32
+    }
+
     public class RenderTexture : Texture
     {
         public int depth;
         public int antiAliasing = 1;
+        public RenderTextureFormat format;
 
         private RenderTexture()
         {
@@ -35,6 +41,11 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             this.depth = depth;
+        }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth)
+        {
+            this.format = format;
         }
 
         // No GPU here: there is nothing to create or free.
@@ -67,6 +78,22 @@ namespace UnityEngine
         public override string ToString()
         {
             return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
+        }
+
+        public static implicit operator Color(Color32 c)
+        {
+            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        }
+
+        // Each channel clamped to 0..1 and rounded to the nearest byte.
+        public static implicit operator Color32(Color c)
+        {
+            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+        }
+
+        private static byte ToByte(float value)
+        {
+            return (byte)Math.Round(Mathf.Clamp01(value) * 255f);
         }
     }
 
@@ -183,6 +210,7 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Transform[] bones = new Transform[0];
+        public Mesh sharedMesh;
     }
 
     // A collider of the box of its mesh's bounds; where a ray meets it gives the texture coordinate there, the box's

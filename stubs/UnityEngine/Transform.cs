@@ -244,6 +244,12 @@ namespace UnityEngine
             return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
         }
 
+        // Turns by the Euler angles, in local space.
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+        {
+            m_LocalRotation = m_LocalRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
+        }
+
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);

@@ -60,6 +60,34 @@ namespace UnityEngine.EventSystems
                 current = null;
             }
         }
+
+        // Whether the pointer is over an active UI graphic that takes raycasts: its rect (its size around its place)
+        // as its canvas's camera shows it. Graphics outside a canvas with a camera are not hit.
+        public bool IsPointerOverGameObject()
+        {
+            Vector2 pointer = EngineHost.s_PointerPosition;
+            foreach (GameObject go in EngineHost.LiveObjects())
+            {
+                UnityEngine.UI.Graphic graphic = go.GetComponent<UnityEngine.UI.Graphic>();
+                Canvas canvas = graphic != null && graphic.raycastTarget && graphic.isActiveAndEnabled ? graphic.canvas : null;
+                if (canvas == null || canvas.worldCamera == null)
+                {
+                    continue;
+                }
+                Vector2 centre = canvas.worldCamera.WorldToScreenPoint(go.transform.position);
+                Vector2 half = Vector3.Scale(((RectTransform)go.transform).sizeDelta, go.transform.lossyScale) * 0.5f;
+                if (Mathf.Abs(pointer.x - centre.x) <= half.x && Mathf.Abs(pointer.y - centre.y) <= half.y)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            return IsPointerOverGameObject();
+        }
     }
 
     public class BaseEventData
@@ -164,6 +192,11 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IRectComponent
     {
         public bool interactable = true;
+    }
+
+    // A slider: nothing reads its value yet.
+    public class Slider : Selectable
+    {
     }
 
     public class Button : Selectable, IPointerClickHandler
