@@ -7,7 +7,7 @@ using ZenmeNia;
 // The hair salon's role, on the scene's root: the player's character before the mirror, wearing its saved hair, the
 // renderer of its hair (which the colours are painted on) and the head and body colliders where painting stops. Once the
 // role stands it shows the hair panel. Whether the hair was changed (a shape picked, a stroke painted) decides on leaving
-// whether the salon counts as done, and a changed hair is kept as the role's own (SaveHair), which LoadHair puts back.
+// whether the salon counts as done; the hair is then kept as the role's own (SaveHair), which LoadHair puts back.
 public class HairSalonRoleControl : GameView, ISceneAnimationData
 {
     // A role's kept hair: its item and a copy of its painted layer, for the session.
@@ -53,15 +53,7 @@ public class HairSalonRoleControl : GameView, ISceneAnimationData
         SetPoseEnable(true);
         Role.Animation.SwitchAnimation();
         LoadHair(Role);
-        List<TallenorDressModelSet> hairs = Role.Dress.GetDressItemsByCategory("hair");
-        if (hairs.Count > 0)
-        {
-            HairRenderer = hairs[0].ItemRenderers[0];
-        }
-        else
-        {
-            SetHair(1, false);
-        }
+        HairRenderer = Role.Dress.GetDressItemsByCategory("hair")[0].ItemRenderers[0];
         hair_updated = false;
         m_UIControl.Show();
     }
@@ -92,13 +84,10 @@ public class HairSalonRoleControl : GameView, ISceneAnimationData
         return s_Standby;
     }
 
-    // On leaving: a changed hair is kept as the role's own, and the role is turned back and put away.
+    // On leaving: the hair is kept as the role's own, and the role is turned back and put away.
     public void ResetHair()
     {
-        if (hair_updated)
-        {
-            SaveHair(Role);
-        }
+        SaveHair(Role);
         hair_updated = false;
         SetPoseEnable(false);
         Role.Animation.SetAnimationData(null);
@@ -118,13 +107,15 @@ public class HairSalonRoleControl : GameView, ISceneAnimationData
         s_SavedHairs[role] = new KeyValuePair<string, Texture2D>(hairs[0].ItemHolder.id, layer != null ? Copy(layer) : null);
     }
 
-    // Puts the role's kept hair back on it, if it has one: the item, and a copy of the painted layer.
+    // Puts the role's kept hair back on it: the item, and a copy of the painted layer; a role whose hair was never kept
+    // wears its own default hair.
     public static void LoadHair(TallenorRoleEntity role)
     {
         KeyValuePair<string, Texture2D> saved;
         if (!s_SavedHairs.TryGetValue(role, out saved))
         {
-            return;
+            TallenorDressConfigHolder config = TallenorRoot.GetInstance<TallenorAssetControl>().ConfigHolder;
+            saved = new KeyValuePair<string, Texture2D>(role.Dress.DressHolder.defaultItems.Find(id => config.GetItemHolder(id).ParentHolder.id == "hair"), null);
         }
         role.Dress.AddDressItem(saved.Key, modelSet =>
         {
