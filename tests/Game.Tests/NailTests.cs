@@ -366,6 +366,8 @@ namespace Game.Tests
         public void TheDressupStylistSuggestsAnItemThatATapTakes()
         {
             TestGame.Start();
+            // The suggestion is drawn at random, and a store item (earring_01) can't be got here: the draw is made to repeat.
+            UnityEngine.Random.InitState(1);
             TallenorMainController.EnterScene(TallenorSceneID.DressupCasual);
             TestGame.Gld.RoleProfileUnit.IncreaseMainRoleCurrency(1000);
             TabTale.RewardedAds.MakeVideoReadyForTest();
