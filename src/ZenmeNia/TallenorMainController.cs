@@ -18,7 +18,9 @@ namespace ZenmeNia
             { TallenorSceneID.NailSalon, typeof(NailSceneModule) },
             { TallenorSceneID.MakeupEyes, typeof(MakeupSceneModule<GameMakeupEyesData>) },
             { TallenorSceneID.MakeupFace, typeof(MakeupSceneModule<GameMakeupFaceData>) },
-            { TallenorSceneID.Contest, typeof(ContestSceneModule) }
+            { TallenorSceneID.Contest, typeof(ContestSceneModule) },
+
+            { TallenorSceneID.Hairsalon, typeof(HairSceneModule) }
         };
 
         public static TallenorMainController Instance { get; private set; }
@@ -41,6 +43,12 @@ namespace ZenmeNia
         private EventSystem m_EventSystem;
         private TallenorSceneModuleBase m_SceneModule;
         private TallenorGlobalRecordModel m_GlobalRecordModel;
+
+        // The popups' manager.
+        public IModalityManager popManager
+        {
+            get { return TallenorRoot.GetInstance<IModalityManager>(); }
+        }
 
         public bool TouchEnable
         {
@@ -72,6 +80,7 @@ namespace ZenmeNia
             GameTouchControl touchControl = gameObject.AddComponent<GameTouchControl>();
             touchControl.EnabledGesture<TapGesture>(TallenorGestureType.Tap, TallenorRoot.GetInstance<TapGestureSignal>().Dispatch);
             touchControl.EnabledGesture<DragGesture>(TallenorGestureType.Drag, TallenorRoot.GetInstance<DragGestureSignal>().Dispatch);
+            touchControl.EnabledGesture<DragGesture>(TallenorGestureType.TwoFingerDrag, TallenorRoot.GetInstance<TwoFingerDragGestureSignal>().Dispatch);
             gameObject.AddComponent<FingerDownDetector>().OnFingerDown += TallenorRoot.GetInstance<DownEventSignal>().Dispatch;
             gameObject.AddComponent<FingerUpDetector>().OnFingerUp += TallenorRoot.GetInstance<UpEventSignal>().Dispatch;
             FingerControl = touchControl;
