@@ -191,15 +191,6 @@ public static class LeanTween
         });
     }
 
-    public static LTDescr moveLocalY(GameObject go, float to, float time)
-    {
-        return Add(go, time, () =>
-        {
-            Vector3 from = go.transform.localPosition;
-            return t => go.transform.localPosition = new Vector3(go.transform.localPosition.x, from.y + (to - from.y) * t, go.transform.localPosition.z);
-        });
-    }
-
     public static LTDescr move(GameObject go, Vector3 to, float time)
     {
         return Add(go, time, () =>
