@@ -1,9 +1,21 @@
+using Game;
 using UnityEngine;
 
 // A role's animation clip by name, with the voice played with it and how it wraps: a looping clip plays on, any other
 // reports itself finished after its length.
 public class CCAnimationData
 {
+    public CCAnimationData(string animName)
+        : this(animName, string.Empty)
+    {
+    }
+
+    // A clip with a game sound (Audio/<id>) in place of a voice.
+    public CCAnimationData(string animName, TallenorAudioID audioId)
+        : this(animName, "Audio/" + audioId)
+    {
+    }
+
     public CCAnimationData(string animName, string audioName)
         : this(animName, audioName, WrapMode.Default)
     {
@@ -19,6 +31,12 @@ public class CCAnimationData
     public string AnimName { get; private set; }
     public string AudioName { get; private set; }
     public WrapMode WrapMode { get; private set; }
+
+    // The sound played with the clip, by its path.
+    public string Audio
+    {
+        get { return AudioName; }
+    }
 }
 
 // A scene's animations for a role: the clip to play whenever the role switches animation.

@@ -17,5 +17,14 @@ namespace Game
         public static string player_lose02 = "voice/player@lose02";
         public static string player_congratulate01 = "voice/player@congratulate01";
         public static string player_congratulate02 = "voice/player@congratulate02";
+        public static string player_trying01 = "voice/player@trying01";
+        public static string player_trying02 = "voice/player@trying02";
+        public static string player_dress_nolike = "voice/player@dress_nolike";
+        public static string player02_pose = "voice/player02@pose";
+        public static string player_personal_prop_01 = "voice/player@personal_prop_01";
+        public static string player_personal_prop_02 = "voice/player@personal_prop_02";
+        public static string player_personal_prop_03 = "voice/player@personal_prop_03";
+        public static string player_personal_prop_04 = "voice/player@personal_prop_04";
+        public static string player_personal_prop_05 = "voice/player@personal_prop_05";
     }
 }

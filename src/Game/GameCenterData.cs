@@ -17,6 +17,11 @@ namespace Game
         // Different dress items worn -> the coins that achievement earns.
         private static readonly Dictionary<int, int> s_FashionDesignerRewards = new Dictionary<int, int> { { 3, 50 }, { 10, 100 }, { 30, 300 } };
 
+        private const string PersonalStylistTimesKey = "GameCenterPersonalStylistTimes";
+
+        // Special deliveries opened -> the coins that achievement earns.
+        private static readonly Dictionary<int, int> s_PersonalStylistRewards = new Dictionary<int, int> { { 1, 100 }, { 10, 200 }, { 30, 500 } };
+
         private static GameCenterData s_Instance;
 
         public static GameCenterData Instance
@@ -39,6 +44,16 @@ namespace Game
             int days = records.GetInt(DailyGiftDaysKey) + 1;
             records.SetData(DailyGiftDaysKey, days);
             return Reward("DailyGift", days, s_DailyGiftRewards, out sum);
+        }
+
+        // Counts one more special delivery opened in the personal stylist's office. When the count reaches a milestone, its
+        // achievement is reported and its coins are credited and returned in times.
+        public bool PersonalStylistTimes(out int times)
+        {
+            GameRecordStateModel records = TallenorRoot.GetInstance<GameRecordStateModel>();
+            int count = records.GetInt(PersonalStylistTimesKey) + 1;
+            records.SetData(PersonalStylistTimesKey, count);
+            return Reward("PersonalStylist", count, s_PersonalStylistRewards, out times);
         }
 
         // Counts a dress item worn for the first time. When the count of different items worn reaches a milestone, its

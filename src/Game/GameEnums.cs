@@ -39,7 +39,16 @@ namespace Game
         Map_Btn_Contest,
         Common_Back,
         Common_Next,
-        Common_Complete
+        Common_Complete,
+        // The personal stylist's buttons: a dialog's answers, the mask behind the dialogs, the lever and the evaluation.
+        Personal_Dialog_Good,
+        Personal_Dialog_Bad,
+        Personal_SceneMask,
+        Personal_DressLever,
+        Personal_DressLike,
+        Personal_DressDislike,
+        // No button (of a group, none shown).
+        None
     }
 
     // The touch gestures that GameTouchControl installs.
@@ -62,7 +71,10 @@ namespace Game
         ItemBundle1_1,
         Contest_Theme_Vip,
         ProductB1,
-        ProductB2
+        ProductB2,
+        // The store products of the personal stylist's items, in the B version and the A version.
+        Inter,
+        Intra
     }
 
     public enum TallenorAudioID
@@ -82,7 +94,11 @@ namespace Game
         Contest_Score_Raising,
         Contest_VS_In,
         Contest_Cheering,
-        Contest_Not_Winning
+        Contest_Not_Winning,
+        Box_Click,
+        Photobooth_Photo,
+        Button_Click_01,
+        Stylist_Lever
     }
 
     // How a special scene (the contest) was entered.
@@ -95,7 +111,13 @@ namespace Game
     public enum GameRoleID
     {
         Tallenor,
-        Stylist
+        Stylist,
+        // The personal stylist's props: wings, sunglasses, bag, dog, headset.
+        Prop_01,
+        Prop_02,
+        Prop_03,
+        Prop_04,
+        Prop_05
     }
 
     [Flags]
@@ -182,12 +204,54 @@ namespace Game
     // The personal stylist scene's elements (the roles, props and set pieces it animates).
     public enum GamePersonalSceneElementID
     {
+        Tallenor,
+        Stylist,
+        Bag,
+        Curtain,
+        Prop_01,
+        Prop_02,
+        Prop_03,
+        Prop_04,
+        Prop_05
     }
 
     // The special animations of the personal stylist scene's elements.
     public enum GamePersonalElementAnimID
     {
+        Tallenor_Walk,
+        Tallenor_TryingIn,
+        Tallenor_Trying,
+        Tallenor_TryingYes,
+        Tallenor_TryingNo,
+        Tallenor_TryingDislike,
+        Tallenor_Like,
+        Tallenor_Dislike,
+        Tallenor_Think,
+        Tallenor_ShowClothes,
+        Stylist_Pose,
+        Stylist_Give,
+        Stylist_Praise,
+        Stylist_Look,
+        Stylist_No,
+        Bag_Give,
+        Curtain_Close,
+        Curtain_Open,
+        Prop_Attach,
+        Prop_Pet_Walk,
         Prop_Pet_Walk_Loop
+    }
+
+    // The personal stylist's dialog flows: the first visit's, the stylist's introduction, a new client's (by the contest
+    // she comes for), a visit with some or all styling areas done, and one with nothing changed.
+    public enum GamePersonalDialogFlowType
+    {
+        FTUE,
+        FTUE_Stylist_Intro,
+        New_Photoshoot,
+        New_Catwalk,
+        Complete_Part,
+        Complete_All,
+        No_Change
     }
 
     // The makeup scene's camera: far from the face or near it.

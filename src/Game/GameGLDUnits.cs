@@ -50,6 +50,17 @@ namespace Game
     {
         public string PropId;
         public string PropItemId;
+
+        // None held.
+        public GameGLDRolePropData()
+        {
+        }
+
+        public GameGLDRolePropData(string propId, string propItemId)
+        {
+            PropId = propId;
+            PropItemId = propItemId;
+        }
     }
 
     // The player's place among all the contest's players, and how many places it rose at the last contest (a fall is
@@ -118,12 +129,38 @@ namespace Game
             }
         }
 
-        // The prop the role holds (CurrPropData) put on it, with its config; null when there is none. The props' configs
-        // come with the personal stylist's scene ([personal]); until then no prop is put on.
+        // The prop the role holds (CurrPropData) put on it, dressed in its item and bound to its bone, with its config;
+        // null when there is none.
         public TallenorRoleEntity AddPropItemToRole(TallenorRoleEntity role, out GamePersonalPropData propData)
         {
             propData = null;
-            return null;
+            GameGLDRolePropData held = CurrPropData;
+            if (held == null || string.IsNullOrEmpty(held.PropId) || string.IsNullOrEmpty(held.PropItemId))
+            {
+                return null;
+            }
+            GamePersonalPropConfigData props = TallenorRoot.GetInstance<GamePersonalConfigData>().PropData;
+            TallenorRoleEntity prop = props.AddPropToRole(held.PropId, role);
+            if (prop == null)
+            {
+                return null;
+            }
+            propData = props.GetPropData(held.PropId);
+            prop.Dress.AddDressItem(held.PropItemId, null);
+            props.BindPropInRole(prop, propData, role, true);
+            return prop;
+        }
+
+        // A hair of the catalogue's and a colour preset, each at random (both from 1), as HairPaintTool.SetHair takes them.
+        public TabTale.Pair<int, int> GetRandomHairData()
+        {
+            int shapes = TallenorRoot.GetInstance<TallenorAssetControl>().ConfigHolder.GetCategoryHolder("hair").itemHolders.Count;
+            int colours = 0;
+            while (HairColorData.Instance.GetPaintData(colours + 1) != null)
+            {
+                colours++;
+            }
+            return new TabTale.Pair<int, int>(UnityEngine.Random.Range(1, shapes + 1), UnityEngine.Random.Range(1, colours + 1));
         }
 
         // A hair of the catalogue's, at random.

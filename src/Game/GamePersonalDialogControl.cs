@@ -2,7 +2,6 @@ using UnityEngine;
 using ZenmeNia;
 using System;
 using TabTale;
-using P31RestKit;
 
 namespace Game {
     /// <summary>
@@ -20,7 +19,8 @@ namespace Game {
             base.RemoveListeners();
         }
 
-        void Init() {
+        public override void Init(GamePersonalSceneManager owner) {
+            base.Init(owner);
             this.m_DialogSceneMaskGo.SetActive(false);
         }
 

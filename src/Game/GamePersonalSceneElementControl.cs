@@ -273,7 +273,8 @@ namespace Game
             m_Client.transform.LookAt(targetPos);
             // The camera moves over the same duration as the client, so both arrive together.
             LeanTween.moveLocal(Camera.main.gameObject, cameraPos, time).setEase(LeanTweenType.easeInOutSine);
-            LeanTween.rotateLocal(m_Client.gameObject, targetPos, time).setEase(LeanTweenType.easeInExpo);
+            // Faces front again by the walk's end (the turn back from the target comes at its end).
+            LeanTween.rotateLocal(m_Client.gameObject, Vector3.zero, time).setEase(LeanTweenType.easeInExpo);
             LeanTween.moveLocal(m_Client.gameObject, targetPos, time).setEase(LeanTweenType.easeInOutSine)
                      .onComplete = () => {
                          m_Status = Status.Idle;
@@ -501,8 +502,8 @@ namespace Game
             m_BagAnim.gameObject.SetActive(true);
             PlayElementAnim(m_BagAnim, GamePersonalElementAnimID.Bag_Give);
             PlayElementAnim(m_Stylist, GamePersonalElementAnimID.Stylist_Give);
-            // 随机退场动作
-            GamePersonalElementAnimID exitAnimId = UnityEngine.Random.value < 0.5F ? GamePersonalElementAnimID.Tallenor_TryingIn_Back : GamePersonalElementAnimID.Tallenor_TryingIn_Front;
+            // 随机退场动作 (a random one of the two ways out of the fitting room)
+            GamePersonalElementAnimID exitAnimId = UnityEngine.Random.value < 0.5F ? GamePersonalElementAnimID.Tallenor_TryingYes : GamePersonalElementAnimID.Tallenor_TryingNo;
             yield return ClientSwitchDressInRoom(true, GamePersonalElementAnimID.Tallenor_TryingIn, exitAnimId);
 
             // 显示评论

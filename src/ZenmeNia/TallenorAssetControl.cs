@@ -20,7 +20,8 @@ namespace ZenmeNia
         Ears = 32,
         Eyes = 64,
         Wrist = 128,
-        Hair = 256
+        Hair = 256,
+        Back = 512
     }
 
     // The game's assets: the dress catalogue, read once from Resources/Config/DressConfig.
@@ -112,7 +113,12 @@ namespace ZenmeNia
 
         public bool IsCoverLayerConflicted(TallenorDressItemHolder other)
         {
-            return (CoverLayer & other.CoverLayer) != TallenorDressCoverLayer.None;
+            return IsCoverLayerConflicted(other.CoverLayer);
+        }
+
+        public bool IsCoverLayerConflicted(TallenorDressCoverLayer coverLayer)
+        {
+            return (CoverLayer & coverLayer) != TallenorDressCoverLayer.None;
         }
 
         // The item's icon, the sprite dress/icon/<id>.
@@ -154,6 +160,12 @@ namespace ZenmeNia
         public List<TallenorRoleDressSceneHolder> GetSceneHoldersContainItem(string itemId)
         {
             return sceneHolders.FindAll(sceneHolder => sceneHolder.ContainsItem(itemId));
+        }
+
+        // The scene groups that offer the item in that category.
+        public List<TallenorRoleDressSceneHolder> GetSceneHoldersContainItem(string categoryId, string itemId)
+        {
+            return sceneHolders.FindAll(sceneHolder => sceneHolder.GetItemHolders(categoryId).Exists(item => item.id == itemId));
         }
     }
 

@@ -11,6 +11,15 @@ namespace ZenmeNia
             AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("Audio/" + audioId), Vector3.zero);
         }
 
+        // A sound by its path under Resources; none when the path is empty.
+        public static void PlaySound(string audioPath)
+        {
+            if (!string.IsNullOrEmpty(audioPath))
+            {
+                AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>(audioPath), Vector3.zero);
+            }
+        }
+
         public static void PlayOnTarget(GameObject target, TallenorAudioID audioId, bool loop = false)
         {
             AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("Audio/" + audioId), target.transform.position);

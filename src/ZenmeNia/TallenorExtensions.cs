@@ -26,6 +26,14 @@ namespace ZenmeNia
             }
         }
 
+        public static void ForEach<K, V>(this Dictionary<K, V> dictionary, Action<V> action)
+        {
+            foreach (V value in dictionary.Values)
+            {
+                action(value);
+            }
+        }
+
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (T item in items)
@@ -62,6 +70,22 @@ namespace ZenmeNia
             }
         }
 
+        // The object and everything under it on the layer.
+        public static void SetSelfAndChildLayer(this Transform transform, int layer)
+        {
+            transform.gameObject.layer = layer;
+            foreach (Transform child in transform)
+            {
+                child.SetSelfAndChildLayer(layer);
+            }
+        }
+
+        // A copy of the object under the parent, and its T.
+        public static T Instantiate<T>(this GameObject gameObject, Transform parent) where T : Component
+        {
+            return UnityEngine.Object.Instantiate(gameObject, parent).GetComponent<T>();
+        }
+
         public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
         {
             T component = gameObject.GetComponent<T>();
@@ -79,6 +103,13 @@ namespace ZenmeNia
             {
                 yield return null;
             }
+        }
+
+        // Holds the clip's pose at the normalized time (the clip given, else the default one), without playing it: no
+        // pose is drawn here, so the animation just stops.
+        public static void Sample(this Animation animation, float normalizedTime, string clipName, bool stop = true)
+        {
+            animation.Stop();
         }
 
         public static Vector2 GetSize(this RectTransform rect)

@@ -66,6 +66,22 @@ namespace ZenmeNia
             return copy == null ? null : copy.GetComponentInChildren<T>(true);
         }
 
+        // A copy of the prefab object under the parent, and its T.
+        public static T Instantiate<T>(GameObject prefab, Transform parent, TransStayOption option = TransStayOption.Local) where T : Component
+        {
+            GameObject copy = Object.Instantiate(prefab, parent);
+            if (option == TransStayOption.Non)
+            {
+                ResetLocal(copy.transform);
+            }
+            return copy.GetComponent<T>();
+        }
+
+        public static void SetParent(Component target, Transform parent, TransStayOption option = TransStayOption.Local)
+        {
+            SetParent(target.gameObject, parent, option);
+        }
+
         public static void SetParent(GameObject target, Transform parent, TransStayOption option = TransStayOption.Local)
         {
             target.transform.SetParent(parent, false);

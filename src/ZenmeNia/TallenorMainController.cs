@@ -19,6 +19,7 @@ namespace ZenmeNia
             { TallenorSceneID.MakeupEyes, typeof(MakeupSceneModule<GameMakeupEyesData>) },
             { TallenorSceneID.MakeupFace, typeof(MakeupSceneModule<GameMakeupFaceData>) },
             { TallenorSceneID.Contest, typeof(ContestSceneModule) },
+            { TallenorSceneID.PersonalStylist, typeof(PersonalSceneModule) },
 
             { TallenorSceneID.Hairsalon, typeof(HairSceneModule) }
         };

@@ -39,6 +39,7 @@ namespace ZenmeNia
         {
             TallenorRoleEntity role = TallenorLoad.InstantiateOrCreate<TallenorRoleEntity>("Role/" + roleConfigId, parent);
             role.name = name;
+            role.roleControl = this;
             role.Dress = new TallenorRoleDress(role, assetControl.ConfigHolder, assetControl.ConfigHolder.GetRoleDressHolder(roleConfigId));
             if (dressDefault && role.Dress.DressHolder != null)
             {
@@ -55,6 +56,21 @@ namespace ZenmeNia
         private TallenorRoleBody m_Body;
 
         public TallenorRoleDress Dress { get; set; }
+
+        // The control that made the role.
+        public TallenorRoleControl roleControl { get; set; }
+
+        // The role's config: its dress holder, whose id is the role's config id.
+        public TallenorRoleDressHolder RoleHolder
+        {
+            get { return Dress.DressHolder; }
+        }
+
+        // Places the role under the parent, keeping its local place.
+        public void SetParent(Transform parent)
+        {
+            transform.SetParent(parent, false);
+        }
 
         public TallenorRoleBody Body
         {
@@ -96,7 +112,8 @@ namespace ZenmeNia
     // The bones of a role's model that the game looks up.
     public enum TallenorRoleBoneID
     {
-        Body
+        Body,
+        Root
     }
 
     // A role's skeleton: its bones by id, found by their path in the model.
@@ -104,7 +121,8 @@ namespace ZenmeNia
     {
         private static readonly Dictionary<TallenorRoleBoneID, string> s_BonePaths = new Dictionary<TallenorRoleBoneID, string>
         {
-            { TallenorRoleBoneID.Body, "Bip001/Bip001 Pelvis/Bip001 Spine" }
+            { TallenorRoleBoneID.Body, "Bip001/Bip001 Pelvis/Bip001 Spine" },
+            { TallenorRoleBoneID.Root, "Bip001" }
         };
 
         private readonly Transform m_Role;
@@ -135,6 +153,23 @@ namespace ZenmeNia
         {
             get { return m_Shadow.localScale; }
             set { m_Shadow.localScale = value; }
+        }
+
+        // What the shadow lies under: the role, or a bone of it.
+        public Transform FollowTarget
+        {
+            get { return m_Shadow.parent; }
+            set { m_Shadow.SetParent(value, false); }
+        }
+
+        // The height the shadow is kept at on the floor.
+        public float FollowFreezeY { get; private set; }
+
+        public void EnableFollowFreezeY(float y)
+        {
+            FollowFreezeY = y;
+            Vector3 position = m_Shadow.position;
+            m_Shadow.position = new Vector3(position.x, y, position.z);
         }
     }
 
@@ -185,19 +220,56 @@ namespace ZenmeNia
             }
         }
 
-        public void AddDressItem(List<string> itemIds)
+        public void AddDressItem(List<string> itemIds, Action onLoaded = null)
         {
             itemIds.ForEach(itemId => AddDressItem(itemId, null));
+            if (onLoaded != null)
+            {
+                onLoaded();
+            }
         }
 
-        public void RemoveDressItem(List<string> itemIds)
+        public void RemoveDressItem(List<string> itemIds, Action onRemoved = null)
         {
             itemIds.ForEach(itemId => RemoveDressItem(itemId, null));
+            if (onRemoved != null)
+            {
+                onRemoved();
+            }
         }
 
         public List<string> GetAllDressIds()
         {
             return m_DressItems.ConvertAll(item => item.ItemHolder.id);
+        }
+
+        public List<TallenorDressModelSet> GetAllDressItems()
+        {
+            return new List<TallenorDressModelSet>(m_DressItems);
+        }
+
+        public List<string> GetDressIdsByCategory(string categoryId)
+        {
+            return GetDressItemsByCategory(categoryId).ConvertAll(item => item.ItemHolder.id);
+        }
+
+        // The role's bone of that name, anywhere in its model; null when it has none.
+        public Transform GetBone(string boneName)
+        {
+            return string.IsNullOrEmpty(boneName) ? null : FindBone(m_Role.transform, boneName);
+        }
+
+        private static Transform FindBone(Transform parent, string boneName)
+        {
+            foreach (Transform child in parent)
+            {
+                Transform bone = child.name == boneName ? child : FindBone(child, boneName);
+                if (bone != null)
+                {
+                    return bone;
+                }
+            }
+            return null;
         }
 
         public List<TallenorDressModelSet> GetDressItemsByCategory(string categoryId)

@@ -47,6 +47,7 @@ namespace ZenmeNia
             injectionBinder.Bind<TallenorDressStateModel>().ToSingleton();
             injectionBinder.Bind<TallenorAdsControl>().ToSingleton();
             injectionBinder.Bind<TallenorAssetControl>().ToSingleton();
+            injectionBinder.Bind<GamePersonalConfigData>().ToSingleton();
 
             injectionBinder.Bind<GoldUpdateSignal>().ToSingleton();
             injectionBinder.Bind<DailyProgressSignal>().ToSingleton();

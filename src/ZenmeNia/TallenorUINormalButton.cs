@@ -63,10 +63,16 @@ namespace ZenmeNia
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (handleClick)
+            if (IsTouchEnabled)
             {
                 OnClick();
             }
+        }
+
+        // Whether a click is taken now.
+        protected virtual bool IsTouchEnabled
+        {
+            get { return handleClick; }
         }
 
         protected virtual void OnClick()

@@ -16,6 +16,25 @@ namespace ZenmeNia
             }
         }
 
+        // Waits the seconds, then calls back (when there is a callback).
+        public static IEnumerator WaitForTime(float seconds, Action onDone)
+        {
+            yield return new UnityEngine.WaitForSeconds(seconds);
+            if (onDone != null)
+            {
+                onDone();
+            }
+        }
+
+        // Waits, a frame at a time, while the condition holds.
+        public static IEnumerator WaitForFunc(Func<bool> condition)
+        {
+            while (condition())
+            {
+                yield return null;
+            }
+        }
+
         // Waits the frames, then calls back (when there is a callback).
         public static IEnumerator WaitForFrame(int frames, Action onDone)
         {

@@ -15,7 +15,8 @@ public enum LeanTweenType
     easeInOutSine,
     easeOutSine,
     easeOutElastic,
-    easeOutBack
+    easeOutBack,
+    easeInExpo
 }
 
 public class LTDescr
@@ -82,6 +83,7 @@ public class LTDescr
             case LeanTweenType.easeOutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
             case LeanTweenType.easeInOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
             case LeanTweenType.easeOutSine: return Mathf.Sin(t * Mathf.PI * 0.5f);
+            case LeanTweenType.easeInExpo: return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1f));
             case LeanTweenType.easeOutBack: return 1f + 2.70158f * (t - 1f) * (t - 1f) * (t - 1f) + 1.70158f * (t - 1f) * (t - 1f);
             case LeanTweenType.easeOutElastic: return t >= 1f ? 1f : (float)(Math.Pow(2, -10 * t) * Math.Sin((t - 0.075) * (2 * Math.PI) / 0.3) + 1);
             default: return t;
@@ -304,6 +306,15 @@ public static class LeanTween
     public static void cancel(GameObject go)
     {
         s_Tweens.RemoveAll(tween => tween.m_Target == (object)go);
+    }
+}
+
+public static class LeanTweenExt
+{
+    // LeanTween.cancel on the object.
+    public static void LeanCancel(this GameObject go)
+    {
+        LeanTween.cancel(go);
     }
 }
 

@@ -367,6 +367,11 @@ namespace UnityEngine
         {
             get { return m_Playing != null && Time.time < m_EndTime - 1e-4f; }
         }
+
+        public bool IsPlaying(string name)
+        {
+            return isPlaying && m_Playing.name == name;
+        }
     }
 
     public class ParticleSystem : Component
@@ -378,12 +383,12 @@ namespace UnityEngine
             get { return m_Playing && gameObject.activeInHierarchy; }
         }
 
-        public void Play()
+        public void Play(bool withChildren = true)
         {
             m_Playing = true;
         }
 
-        public void Stop()
+        public void Stop(bool withChildren = true)
         {
             m_Playing = false;
         }

@@ -258,6 +258,17 @@ namespace UnityEngine
             m_State = stateName;
         }
 
+        // The state at a normalized time of its clip; no pose is drawn here, so only the state is kept.
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            m_State = stateName;
+        }
+
+        // Applies the state's pose after the time; there is no pose here.
+        public void Update(float deltaTime)
+        {
+        }
+
         // No blending here: the state changes at once.
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {

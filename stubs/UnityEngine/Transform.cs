@@ -253,6 +253,16 @@ namespace UnityEngine
             return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
         }
 
+        // Turns the forward axis toward the world point, upright.
+        public void LookAt(Vector3 worldPosition)
+        {
+            Vector3 direction = worldPosition - position;
+            if (direction.sqrMagnitude > 1e-10f)
+            {
+                rotation = Quaternion.LookRotation(direction);
+            }
+        }
+
         // Turns by the Euler angles, in local space.
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
