@@ -92,8 +92,8 @@ public static class Program
         return 0;
     }
 
-    // There is no renderer: whether the object is active, where it is, its text or its image's sprite if it has one, a
-    // role's clip, turn and dress, and its active children.
+    // There is no renderer: whether the object is active, where it is, its text or its image's sprite if it has one, an
+    // animation's clip, a role's clip, turn and dress, and its active children.
     private static string Look(string objectName)
     {
         GameObject go = EngineHost.FindObject(objectName);
@@ -116,6 +116,12 @@ public static class Program
         if (rawImage != null && rawImage.texture != null)
         {
             line += ", showing " + rawImage.texture.width + "x" + rawImage.texture.height;
+        }
+        Animation animation = go.GetComponent<Animation>();
+        if (animation != null)
+        {
+            AnimationClip playing = Array.Find(animation.clips, clip => animation.IsPlaying(clip.name));
+            line += ", playing " + (playing != null ? playing.name : "nothing");
         }
         TallenorRoleEntity role = go.GetComponent<TallenorRoleEntity>();
         if (role != null)

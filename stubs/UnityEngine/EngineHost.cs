@@ -118,6 +118,7 @@ namespace UnityEngine
                 Action load = s_PendingSceneLoad;
                 s_PendingSceneLoad = null;
                 load();
+                ProcessDestroys();
             }
             s_PointerWasDown = s_PointerDown;
         }
@@ -186,9 +187,12 @@ namespace UnityEngine
                 target = shown.gameObject;
             }
             PointerEventData data = new PointerEventData(EventSystem.current) { position = s_PointerPosition, pointerPress = target };
+            // Input is handled within a frame: a scene it loads comes at the frame's end, after every listener.
+            s_InFrame = true;
             bool taken = ExecuteUp<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             taken |= ExecuteUp<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             taken |= ExecuteUp<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+            s_InFrame = false;
             Step();
             return taken;
         }
