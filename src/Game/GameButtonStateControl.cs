@@ -1,14 +1,13 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ZenmeNia;
 
 namespace Game
 {
-    // An item button's lock label (price, free or lock), which hands a click on it on to its button, and works the
-    // unlock: coins when the player has enough (debited and saved), a free item at once, a rewarded video when one is
-    // ready and watched to the end, a store item when its product is bought.
-    public class GameButtonStateControl : TallenorLockableStateControl, IPointerClickHandler
+    // An item button's lock label (price, free or lock), which works the unlock: coins when the player has enough (debited
+    // and saved), a free item at once, a rewarded video when one is ready and watched to the end, a store item when its
+    // product is bought.
+    public class GameButtonStateControl : TallenorLockableStateControl
     {
         [SerializeField]
         private GameObject m_PriceLabel;
@@ -64,14 +63,6 @@ namespace Game
                         Unlock();
                     }
                     break;
-            }
-        }
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (OnReleased != null)
-            {
-                OnReleased();
             }
         }
 

@@ -49,7 +49,7 @@ namespace ZenmeNia
 
         public string UnlockKey { get; set; }
 
-        // A click on the label, handed on to the button it labels.
+        // Called once the lock is released: the item has just been unlocked.
         public Action OnReleased { get; set; }
 
         protected string Key
@@ -80,6 +80,10 @@ namespace ZenmeNia
             m_StateModel.SetItemPurchased(Key);
             UnityEngine.Debug.Log("Unlocked " + Key);
             UpdateState();
+            if (OnReleased != null)
+            {
+                OnReleased();
+            }
         }
 
         protected virtual void UpdateState()

@@ -104,12 +104,15 @@ namespace Game.Tests
             Assert.Null(EngineHost.FindObject("PanelBonus"));
             GameButtonStateControl lockLabel = EngineHost.FindObject("NormalOneLock").GetComponent<GameButtonStateControl>();
             Assert.False(lockLabel.IsPurchased);
-
-            TabTale.RewardedAds.MakeVideoReadyForTest();
-            EngineHost.Click("NormalOne");
-            Assert.True(lockLabel.IsPurchased);
             EngineHost.Click("NormalOneLock");
             EngineHost.Run(0.2f);
+            Assert.Null(EngineHost.FindObject("PanelBonus"));
+
+            // The video's unlock chooses the stage at once.
+            TabTale.RewardedAds.MakeVideoReadyForTest();
+            EngineHost.Click("NormalOne");
+            EngineHost.Run(0.2f);
+            Assert.True(lockLabel.IsPurchased);
             Assert.NotNull(EngineHost.FindObject("PanelBonus"));
         }
 

@@ -90,7 +90,7 @@ namespace Game.Tests
             TestGame.Gld.RoleProfileUnit.IncreaseMainRoleCurrency(6);
             EngineHost.Click("top_07");
             Assert.Equal(LabelState.None, Lock("top_07").m_LabelState);
-            Assert.False(Role.Dress.ItemIsDressed("top_07"));
+            Assert.True(Role.Dress.ItemIsDressed("top_07"));
             EngineHost.Click("top_08");
             Assert.Equal(LabelState.GetFree, Lock("top_08").m_LabelState);
 
@@ -130,11 +130,12 @@ namespace Game.Tests
             Assert.Equal(LabelState.GetFree, free.m_LabelState);
             free.Work();
             Assert.True(DressState.IsItemPurchased("accessories"));
+            int coins = TestGame.Gld.GLDStateModel.MainRoleCurrency;
             GameButtonStateControl other = Lock("bracelet_01");
             other.UnlockKey = "accessories";
             other.InitState(new TallenorLockableItemData { itemId = "bracelet_01", price = 90, lockType = TallenorLockType.Coins }, DressState);
             Assert.True(other.IsPurchased);
-            Assert.Equal(0, TestGame.Gld.GLDStateModel.MainRoleCurrency);
+            Assert.Equal(coins, TestGame.Gld.GLDStateModel.MainRoleCurrency);
         }
 
         [Fact]
