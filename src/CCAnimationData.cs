@@ -24,19 +24,14 @@ public class CCAnimationData
     public CCAnimationData(string animName, string audioName, WrapMode wrapMode)
     {
         AnimName = animName;
-        AudioName = audioName;
+        Audio = audioName;
         WrapMode = wrapMode;
     }
 
     public string AnimName { get; private set; }
-    public string AudioName { get; private set; }
-    public WrapMode WrapMode { get; private set; }
-
     // The sound played with the clip, by its path.
-    public string Audio
-    {
-        get { return AudioName; }
-    }
+    public string Audio { get; private set; }
+    public WrapMode WrapMode { get; private set; }
 }
 
 // A scene's animations for a role: the clip to play whenever the role switches animation.

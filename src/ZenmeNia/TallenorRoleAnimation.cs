@@ -84,9 +84,9 @@ namespace ZenmeNia
             {
                 animator.Play(animData.AnimName);
             }
-            if (!string.IsNullOrEmpty(animData.AudioName))
+            if (!string.IsNullOrEmpty(animData.Audio))
             {
-                AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>(animData.AudioName), transform.position);
+                AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>(animData.Audio), transform.position);
             }
             m_EndTime = animData.WrapMode == WrapMode.Loop ? float.PositiveInfinity : Time.time + GetAnimatinClipLength(animData);
         }

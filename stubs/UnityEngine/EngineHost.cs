@@ -234,15 +234,8 @@ namespace UnityEngine
                 Debug.Log(command + " " + objectName + ": touch is off");
                 return null;
             }
-            GameObject target = null;
-            foreach (GameObject go in s_Objects)
-            {
-                if (go.name == objectName && go.activeInHierarchy)
-                {
-                    target = go;
-                }
-            }
-            if (target == null)
+            GameObject target = FindObject(objectName);
+            if (target == null || !target.activeInHierarchy)
             {
                 Debug.Log(command + " " + objectName + ": no such active object");
                 return null;
