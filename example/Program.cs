@@ -87,6 +87,11 @@ public static class Program
             {
                 Console.WriteLine("can't read: " + line);
             }
+            catch (Exception e)
+            {
+                // As Unity does with a script's exception: logged, and the next frame goes on.
+                Debug.LogException(e);
+            }
         }
         EngineHost.Quit();
         return 0;

@@ -225,9 +225,10 @@ namespace UnityEngine
         }
 
         // The active object of that name that UI input can reach; null, said in the log, when touch is off, raycasts
-        // are blocked above it or there is none.
+        // are blocked above it or there is none. As on a device, the objects new since the last frame have started.
         private static GameObject UITarget(string command, string objectName)
         {
+            RunStarts();
             EventSystem system = EventSystem.current;
             if (system == null || !system.isActiveAndEnabled)
             {
@@ -376,14 +377,10 @@ namespace UnityEngine
             }
         }
 
-        // A hierarchy became active or inactive: Awake/OnEnable or OnDisable down the tree, as far as objects are
-        // active themselves. Deactivation stops the coroutines of its behaviours.
+        // A hierarchy became active or inactive: Awake/OnEnable or OnDisable down the tree, as far as objects below its
+        // root are active themselves. Deactivation stops the coroutines of its behaviours.
         internal static void HierarchyActiveChanged(GameObject go, bool active)
         {
-            if (!go.m_ActiveSelf)
-            {
-                return;
-            }
             foreach (Component c in go.m_Components.ToList())
             {
                 if (!(c is Behaviour b))
@@ -408,7 +405,10 @@ namespace UnityEngine
             }
             foreach (Transform child in go.transform.m_Children.ToList())
             {
-                HierarchyActiveChanged(child.gameObject, active);
+                if (child.gameObject.m_ActiveSelf)
+                {
+                    HierarchyActiveChanged(child.gameObject, active);
+                }
             }
         }
 
