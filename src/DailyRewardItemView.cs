@@ -166,8 +166,8 @@ public class DailyRewardItemView : GameView, IPointerClickHandler
         });
     }
 
-    // A dress item of the role's catalogue that the player doesn't own yet (neither free nor unlocked), or null when
-    // there is none.
+    // A dress item of the role's catalogue that the player doesn't own yet (neither free nor unlocked) and that coins or
+    // a video unlock, not the store alone, or null when there is none.
     private string NewDressId()
     {
         List<string> ids = new List<string>();
@@ -178,7 +178,7 @@ public class DailyRewardItemView : GameView, IPointerClickHandler
                 foreach (TallenorRoleDressItemHolder item in items)
                 {
                     bool free = item.lockType == TallenorLockType.Non && item.price <= 0;
-                    if (!free && !dressStateModel.IsItemPurchased(item.id) && !ids.Contains(item.id))
+                    if (!free && item.lockType != TallenorLockType.IAP && !dressStateModel.IsItemPurchased(item.id) && !ids.Contains(item.id))
                     {
                         ids.Add(item.id);
                     }

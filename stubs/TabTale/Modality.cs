@@ -1,8 +1,9 @@
 // Stand-in for the publisher's SDK (TabTale) modality manager: Add opens a modal's popup view from its view description
 // (Resources/Popups/<path>) on a canvas of its own, kept over scene loads, and fires the handle's CloseCompleteEvent
-// once that view has been destroyed.
+// once that view has been destroyed. A masked view's mask covers what is under it from UI input.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace TabTale
@@ -65,6 +66,7 @@ namespace TabTale
                 GameObject canvas = new GameObject("ModalCanvas", typeof(Canvas));
                 UnityEngine.Object.DontDestroyOnLoad(canvas);
                 m_Canvas = canvas.AddComponent<ModalCanvas>();
+                EngineHost.CoveredBy = target => m_Canvas != null ? m_Canvas.CoveredBy(target) : null;
             }
             GameObject view = UnityEngine.Object.Instantiate(prefab, m_Canvas.transform);
             view.name = prefab.name;
@@ -85,6 +87,25 @@ namespace TabTale
     public class ModalCanvas : MonoBehaviour
     {
         internal readonly List<KeyValuePair<GameObject, IModalHandle>> m_Open = new List<KeyValuePair<GameObject, IModalHandle>>();
+
+        // The topmost open masked view, whose mask covers the screen, unless the target is in it or in a view opened
+        // after it; null when nothing covers the target.
+        internal GameObject CoveredBy(GameObject target)
+        {
+            for (int i = m_Open.Count - 1; i >= 0; i--)
+            {
+                GameObject view = m_Open[i].Key;
+                if (view != null && view.GetComponentsInChildren<Transform>(true).Contains(target.transform))
+                {
+                    return null;
+                }
+                if (view != null && (m_Open[i].Value as AppModalHandle)?.MaskType == IModalMaskType.Masked)
+                {
+                    return view;
+                }
+            }
+            return null;
+        }
 
         private void Update()
         {

@@ -25,6 +25,9 @@ namespace UnityEngine
         // Called when the engine is reset, so that stand-ins can drop their static state.
         public static event Action Resetting;
 
+        // What covers an object from UI input (the mask of a popup opened over it), or null; set by the modality stand-in.
+        public static Func<GameObject, GameObject> CoveredBy;
+
         private static readonly List<GameObject> s_Objects = new List<GameObject>();
         private static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
@@ -224,8 +227,8 @@ namespace UnityEngine
             return taken;
         }
 
-        // The active object of that name that UI input can reach; null, said in the log, when touch is off, raycasts
-        // are blocked above it or there is none. As on a device, the objects new since the last frame have started.
+        // The active object of that name that UI input can reach; null, said in the log, when touch is off, a popup's
+        // mask covers it, raycasts are blocked above it or there is none. As on a device, the objects new since the last frame have started.
         private static GameObject UITarget(string command, string objectName)
         {
             RunStarts();
@@ -239,6 +242,12 @@ namespace UnityEngine
             if (target == null || !target.activeInHierarchy)
             {
                 Debug.Log(command + " " + objectName + ": no such active object");
+                return null;
+            }
+            GameObject cover = CoveredBy?.Invoke(target);
+            if (cover != null)
+            {
+                Debug.Log(command + " " + objectName + ": under the mask of " + cover.name);
                 return null;
             }
             for (Transform t = target.transform; t != null; t = t.parent)

@@ -168,6 +168,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGiftNeverBringsAnItemThatOnlyTheStoreSells()
+        {
+            TestGame.Start();
+            TestGame.Gld.SceneUnit.SetFirstFlowStateCompleted(GameGLDFirstFlowState.DailyBonus);
+            PlayerPrefs.SetString(ClaimDateKey, Today(1));
+            PlayerPrefs.SetInt(ClaimDayKey, 4);
+            // Every item that coins or a video unlock is the player's, so the store's are all that a gift could draw.
+            TallenorDressStateModel dressState = TallenorRoot.GetInstance<TallenorDressStateModel>();
+            List<TallenorRoleDressItemHolder> items = TallenorRoot.GetInstance<TallenorRoleControl>().CurRole.Dress.DressHolder.sceneHolders.SelectMany(scene => scene.items.Values.SelectMany(list => list)).ToList();
+            items.Where(item => item.lockType != TallenorLockType.IAP).ToList().ForEach(item => dressState.SetItemPurchased(item.id));
+            OpenPopup();
+
+            EngineHost.Click("OpenAllItem");
+            EngineHost.Run(7f);
+
+            Assert.Empty(TestGame.Gld.GLDStateModel.NewRewardDressItems);
+            Assert.All(items.Where(item => item.lockType == TallenorLockType.IAP), item => Assert.False(dressState.IsItemPurchased(item.id)));
+        }
+
+        [Fact]
         public void DoneRevealsTheOtherBoxesAndCloseBeforeAPickClosesAtOnce()
         {
             TestGame.Start();

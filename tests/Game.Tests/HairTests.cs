@@ -228,12 +228,18 @@ namespace Game.Tests
         public void WithoutTheFullVersionTheSalonIsLockedUntilItIsBought()
         {
             TestGame.Start();
+            TestGame.Gld.SceneUnit.SetAllFirstFlowStateCompleted();
             TallenorMainController.EnterScene(TallenorSceneID.Hairsalon);
             EngineHost.Run(1.5f);
             Assert.NotNull(GameObject.Find("SceneLock"));
             Assert.False(EngineHost.Click("HairColor"));
             EngineHost.Drag(Hair, Hair + new Vector2(20, 0));
             Assert.False(Object.FindObjectOfType<HairSalonRoleControl>().hair_updated);
+            // The stylist's bubble is under the lock popup's mask too.
+            EngineHost.Run(7.5f);
+            Assert.False(EngineHost.Click(AdviceContorl.m_AdviceControl.CurShow.name));
+            Assert.Equal(1000, TestGame.Gld.GLDStateModel.MainRoleCurrency);
+            Assert.Empty(TestGame.Events("Stylist_Suggestion_Clicked"));
 
             TabTale.Store.MarkBoughtForTest("FullVersion");
             TallenorRoot.GetInstance<TallenorStoreUpdateStateSignal>().Dispatch();
@@ -242,6 +248,7 @@ namespace Game.Tests
             Assert.True(EngineHost.Click("HairColor"));
             EngineHost.Click("Back");
             Assert.Equal(TallenorSceneID.Map, TallenorRoot.GetInstance<GameGlobalData>().CurSceneID);
+            Assert.Empty(TestGame.Events("Heart_Bonus_Won"));
         }
     }
 }
