@@ -130,13 +130,14 @@ namespace Game
         }
 
         // The rivals' saved outfits come back; the player's role keeps what the styling scene gave it. Then the get-ready
-        // popup, open again, plays its check marks.
+        // popup, open again (shown by the end of its first frame), plays its check marks.
         private IEnumerator OnBackToReady()
         {
             OpenReady();
             yield return null;
             DressModel.UpdateRoleDressItems("contest_main", m_MainRole.Dress.GetAllDressIds());
             m_RoleControl.LoadDress();
+            yield return null;
             contestData.signalSceneLoadFinish.Dispatch();
         }
 
@@ -291,11 +292,14 @@ namespace Game
         }
 
         // The contest is over: one more finished (the next roll takes the next category, so the stages roll anew), its
-        // place chances spent; the first contest ends the first-time flow's contest step. The map plays its fireworks.
+        // place chances spent, the office's next client waiting and the styling areas started over for her; the first
+        // contest ends the first-time flow's contest step. The map plays its fireworks.
         private void FinishContest()
         {
             m_RoleControl.StopCongratulation();
             GldControl.MiniGameUnit.AddMiniGameFinishCount(GameGLDMiniGameType.Contest);
+            GldControl.SceneUnit.ClearStylingSceneCompleteFlags(false);
+            GldControl.ClientUnit.InitState();
             GldControl.StateUnit.ClearAllContestPlaceChanceStates();
             if (contestData.InFirstGuide)
             {

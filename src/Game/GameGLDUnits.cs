@@ -13,7 +13,7 @@ namespace Game
         {
         }
 
-        // A new game starts with a new client waiting.
+        // A new game, and the end of each contest, bring a new client to wait.
         public override void InitState()
         {
             GLDStateModel.ClientNewFlag = true;

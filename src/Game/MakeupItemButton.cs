@@ -104,13 +104,11 @@ namespace Game
                 bubbleAction(this);
                 return;
             }
+            // An unlock puts the item on through OnReleased.
             if (!m_ButtonState.IsPurchased)
             {
                 m_ButtonState.Work();
-                if (!m_ButtonState.IsPurchased)
-                {
-                    return;
-                }
+                return;
             }
             TallenorAudio.PlaySound(TallenorAudioID.Button_Click_03);
             onItemClick(this);

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -6,8 +7,9 @@ using UnityEngine.UI;
 namespace ZenmeNia
 {
     // The base of the game's popups. Registered with the context in Awake (its [Inject] members set); Start then runs
-    // OnRegister, AddListeners, Init and ShowPopup. Clicks on its child buttons reach OnButtonClickWithButtonName by the
-    // button's name; the close button's reach CloseBtnClick. ClosePopup destroys the popup, which runs Clean.
+    // OnRegister, AddListeners, Init and ShowPopup, and OnShowFinished follows once it has opened. Clicks on its child
+    // buttons reach OnButtonClickWithButtonName by the button's name; the close button's reach CloseBtnClick.
+    // ClosePopup destroys the popup, which runs Clean.
     public class TallenorGenericPopupBase : strange.extensions.mediation.impl.View
     {
         public const string CloseButtonName = "CloseButton";
@@ -76,8 +78,15 @@ namespace ZenmeNia
         {
         }
 
+        // The popup has opened once its children have started too, at the end of its first frame.
         protected virtual void ShowPopup()
         {
+            StartCoroutine(ShowFinished());
+        }
+
+        private IEnumerator ShowFinished()
+        {
+            yield return new WaitForEndOfFrame();
             OnShowFinished();
         }
 

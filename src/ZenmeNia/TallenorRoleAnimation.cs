@@ -46,9 +46,15 @@ namespace ZenmeNia
             m_SceneAnimData = sceneAnimData;
         }
 
+        // Turned on again after a clip ended while it was off, it goes on with the sequence at once.
         public void SetAutoSwithEnable(bool enable)
         {
+            bool ended = !m_AutoSwitch && CurrAnimData != null && CurrAnimData.WrapMode != WrapMode.Loop && float.IsPositiveInfinity(m_EndTime);
             m_AutoSwitch = enable;
+            if (enable && ended)
+            {
+                SwitchAnimation();
+            }
         }
 
         // Plays the scene's next clip, if it has one.

@@ -226,8 +226,13 @@ namespace Game.Tests
         {
             PlayToResult(5);
             Assert.Single(EngineHost.Log, line => line.StartsWith("Coins +110 (Contest_Reward)"));
+            TestGame.Gld.SceneUnit.SetStylingSceneCompleted(GameGLDStylingSceneType.Dressup);
             EngineHost.Click("btnResultNext");
             EngineHost.Run(3f);
+            // The office's next client waits, and the styling areas start over: nothing done, no styling bonus.
+            Assert.True(TestGame.Gld.ClientUnit.IsNewClient);
+            Assert.False(TestGame.Gld.SceneUnit.HasCompletedStylingScene);
+            Assert.Empty(TestGame.Gld.StateUnit.GetChangedStylingStateTypes());
             Assert.Equal(TallenorSceneID.Map, TallenorRoot.GetInstance<GameGlobalData>().CurSceneID);
             Assert.Contains("[Audio] Fireworks", EngineHost.Log);
             Assert.Equal(1, TestGame.Gld.MiniGameUnit.GetMiniGameFinishCount(GameGLDMiniGameType.Contest));

@@ -148,6 +148,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABonusEarnedBeforeTheContestIsMarkedAsThePopupOpens()
+        {
+            EnterContest();
+            TestGame.Gld.StateUnit.UpdateStylingState(GameGLDStylingStateType.Dressup);
+            EngineHost.Click("Free");
+            EngineHost.Run(0.2f);
+            Assert.True(EngineHost.FindObject("BonusDU").transform.Find("Ok").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void GlamIsChosenAndSuperStaysLockedWithoutAVideo()
         {
             EnterContest();

@@ -115,13 +115,15 @@ namespace Game.Tests
             Assert.Equal(new[] { LabelState.None, LabelState.GetFree, LabelState.GetFree, LabelState.Price }, labels);
             Assert.Equal(MakeupItemButton.LabelStateType.Normal, Item("Eyebrow_001").LabelState);
 
-            // A video item waits for a video; a coin item for its coins, which it takes as it is put on.
+            // A video item waits for a video; a coin item for its coins, which it takes as it is put on, once.
             EngineHost.Click("Eyebrow_002");
             EngineHost.Click("Eyebrow_004");
             Assert.Null(Part("EyeBrow").mainTexture);
             TestGame.Gld.RoleProfileUnit.IncreaseMainRoleCurrency(100);
             EngineHost.Click("Eyebrow_004");
             Assert.Equal("eyebrow_004", Part("EyeBrow").mainTexture.name);
+            Assert.Single(EngineHost.Log, line => line.StartsWith("MainRole makeup Eyebrow_004"));
+            Assert.Equal(new[] { "Eyebrow_004" }, Object.FindObjectOfType<MakeupNewControl>().m_MakeupHistory);
             Assert.Equal(0, TestGame.Gld.GLDStateModel.MainRoleCurrency);
             Assert.True(TallenorRoot.GetInstance<TallenorDressStateModel>().IsItemPurchased("Eyebrow_004"));
         }
@@ -142,12 +144,8 @@ namespace Game.Tests
             TallenorMakeupItemData item = advice.CurShow.GetComponentInChildren<MakeupItemButton>().MakeupItemData;
             Assert.False(TallenorRoot.GetInstance<TallenorDressStateModel>().IsItemPurchased(offered));
 
-            // A free or video item is got by the first tap and put on by the next; a coin item is put on at once.
+            // The tap gets the item (a coin item takes its coins) and puts it on.
             EngineHost.Click(offered);
-            if (advice.ShowNum == 0)
-            {
-                EngineHost.Click(offered);
-            }
             EngineHost.Run(2f);
             Assert.Equal(1, advice.ShowNum);
             Assert.Equal(item.Category, Object.FindObjectOfType<GameMakeupUIControl>().CurCategoryButton.CategoryData.Category);
