@@ -45,6 +45,15 @@ namespace Game.Tests
             return shares;
         }
 
+        // The started game on the fifth day running, its gift not taken yet.
+        private static void StartOnDayFive()
+        {
+            TestGame.Start();
+            TestGame.Gld.SceneUnit.SetFirstFlowStateCompleted(GameGLDFirstFlowState.DailyBonus);
+            PlayerPrefs.SetString(ClaimDateKey, Today(1));
+            PlayerPrefs.SetInt(ClaimDayKey, 4);
+        }
+
         private static int Coins
         {
             get { return TestGame.Gld.GLDStateModel.MainRoleCurrency; }
@@ -141,10 +150,7 @@ namespace Game.Tests
         [Fact]
         public void OpenAllOnDayFiveGrantsEveryBoxAsOneClaim()
         {
-            TestGame.Start();
-            TestGame.Gld.SceneUnit.SetFirstFlowStateCompleted(GameGLDFirstFlowState.DailyBonus);
-            PlayerPrefs.SetString(ClaimDateKey, Today(1));
-            PlayerPrefs.SetInt(ClaimDayKey, 4);
+            StartOnDayFive();
             GameRecordStateModel records = TallenorRoot.GetInstance<GameRecordStateModel>();
             records.SetData("GameCenterDailyGiftDays", 6);
             records.SetData("GameAgeGateAgeKey", 20);
@@ -170,10 +176,7 @@ namespace Game.Tests
         [Fact]
         public void AGiftNeverBringsAnItemThatOnlyTheStoreSells()
         {
-            TestGame.Start();
-            TestGame.Gld.SceneUnit.SetFirstFlowStateCompleted(GameGLDFirstFlowState.DailyBonus);
-            PlayerPrefs.SetString(ClaimDateKey, Today(1));
-            PlayerPrefs.SetInt(ClaimDayKey, 4);
+            StartOnDayFive();
             // Every item that coins or a video unlock is the player's, so the store's are all that a gift could draw.
             TallenorDressStateModel dressState = TallenorRoot.GetInstance<TallenorDressStateModel>();
             List<TallenorRoleDressItemHolder> items = TallenorRoot.GetInstance<TallenorRoleControl>().CurRole.Dress.DressHolder.sceneHolders.SelectMany(scene => scene.items.Values.SelectMany(list => list)).ToList();
