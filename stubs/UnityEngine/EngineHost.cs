@@ -228,7 +228,8 @@ namespace UnityEngine
         }
 
         // The active object of that name that UI input can reach; null, said in the log, when touch is off, a popup's
-        // mask covers it, raycasts are blocked above it or there is none. As on a device, the objects new since the last frame have started.
+        // mask covers it, raycasts are blocked above it or there is none. As on a device, the objects new since the last
+        // frame have started.
         private static GameObject UITarget(string command, string objectName)
         {
             RunStarts();
