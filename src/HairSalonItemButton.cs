@@ -58,8 +58,8 @@ public class HairSalonItemButton : TallenorScrollDragButton
 			{
 				AdviceContorl.m_AdviceControl.State = this.m_ButtonStateControl.m_LabelState;
 			}
-			// An unpurchased item only runs its unlock flow on the first click. A second click
-			// after purchase falls through and applies the hair.
+			// An unpurchased item only runs its unlock flow here; once it is bought, OnReleased
+			// clicks again, which falls through and applies the hair.
 			if (!this.m_ButtonStateControl.IsPurchased)
 			{
 				this.m_ButtonStateControl.Work();
