@@ -20,8 +20,10 @@ public class CCGuideManager : MonoBehaviour
         gameObject.SetActive(true);
     }
 
+    // Hides the hand, its moving finger stopped.
     public void HideHandClick()
     {
+        LeanTween.cancel(gameObject);
         gameObject.SetActive(false);
     }
 

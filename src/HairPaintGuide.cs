@@ -25,7 +25,6 @@ public class HairPaintGuide : MonoBehaviour
     {
         if (m_Guide != null)
         {
-            LeanTween.cancel(m_Guide.gameObject);
             m_Guide.HideHandClick();
         }
     }
