@@ -162,6 +162,7 @@ namespace Game.Tests
             List<int[]> scores = VoteLeft(5);
             Assert.All(scores, score => Assert.Equal(100, score[0] + score[1]));
             int wins = scores.Count(score => score[0] > score[1]);
+            Assert.InRange(wins, 2, 4);
             Assert.Equal(wins, EngineHost.Log.Count(line => line.StartsWith("Coins +10 (Contest_Voting)")));
             EngineHost.Run(1.1f);
             Assert.Equal(wins, Enumerable.Range(1, 5).Count(heart => EngineHost.FindObject("Heart" + heart).GetComponent<Image>().sprite.name == "m_SpriteHeartFull"));
@@ -190,7 +191,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheResultDropsThePodiumCardsAndCountsUpToTheirScores()
+        public void TheResultDropsThePodiumCardsCountingUpToTheirScoresAndItsRankButtonShowsTheRankingAndWhichWayItMoved()
         {
             PlayToResult();
             for (int rank = 0; rank < 3; rank++)
@@ -204,12 +205,7 @@ namespace Game.Tests
             ResultCard(0, out int first, out string firstName);
             ResultCard(1, out int second, out string secondName);
             Assert.True(first >= second);
-        }
 
-        [Fact]
-        public void TheRankButtonShowsTheRankingOfAllPlayersAndWhichWayItMoved()
-        {
-            PlayToResult();
             GameGLDMainRoleProfile profile = TestGame.Gld.RoleProfileUnit.MainRoleProfile;
             Assert.Equal(profile.Ranking + "/340", Text("RankText"));
             Assert.Equal(profile.RankingChange > 0 ? "up" : "same", EngineHost.FindObject("RankIcon").GetComponent<Image>().sprite.name);
@@ -288,7 +284,8 @@ namespace Game.Tests
         [Fact]
         public void TheVoteIsWonTwoThreeOrFourTimesOfFive()
         {
-            for (int seed = 1; seed <= 6; seed++)
+            // Seed 1 is checked by TheVotePays...
+            for (int seed = 2; seed <= 6; seed++)
             {
                 StartMiniGame("Free", seed);
                 PlayItems(26f);

@@ -122,6 +122,7 @@ namespace Game.Tests
             string group = string.Join(" ", Enumerable.Repeat("fly", 5)) + " full";
             Assert.Equal(string.Join(" ", Enumerable.Repeat(group, 4)), string.Join(" ", events));
             Assert.Equal(20, Items.Count);
+            Assert.Equal(new[] { 5, 5, 5, 5 }, new[] { "dress", "top", "bottom", "shoes" }.Select(c => Items.Count(item => Category(item) == c)));
             Assert.All(Items, item => Assert.True(item.IconImage.gameObject.activeSelf));
             Assert.Equal(5, Items.Count(item => item.gameObject.activeSelf));
             Assert.True(TestGame.Gld.GLDStateModel.ContestPlaceChanceStateDic["UsingSpecialDelivery"]);
@@ -275,10 +276,7 @@ namespace Game.Tests
         [Fact]
         public void TheDeliverySplitsTwentyItemsOverTheCategoriesInRoundedUpShares()
         {
-            Enter();
-            OpenDelivery(14f);
-            Assert.Equal(new[] { 5, 5, 5, 5 }, new[] { "dress", "top", "bottom", "shoes" }.Select(c => Items.Count(item => Category(item) == c)));
-
+            // Four categories take five each (TheDeliveryGives...); three take seven, seven and six.
             TestGame.Start();
             TallenorRoot.GetInstance<TallenorAssetControl>().ConfigHolder.GetRoleDressHolder("role_tallenor").sceneHolders.ForEach(scene => scene.items.Remove("dress"));
             TallenorMainController.EnterScene(TallenorSceneID.PersonalStylist);
