@@ -165,10 +165,6 @@ namespace Game
             {
                 StartCoroutine(OnShowEffectPacks());
             }
-            else if (popupName == HowToPlayPopupName && m_MiniGame == null)
-            {
-                Debug.Log("Contest: the " + contestData.currentStep + " mini-game is not there yet");
-            }
             else if (popupName == HowToPlayPopupName)
             {
                 StartMiniGame();
@@ -339,16 +335,9 @@ namespace Game
             ContestAdviceContorl.HideAdvice();
             contestData.currentStep = contestData.IsSelectCapture ? ContestStep.Capture : ContestStep.Catwalk;
             Debug.Log("Contest: effect pack " + contestData.CurEffectPack + ", " + contestData.currentStep + " next");
-            m_MiniGame = OpenMiniGame(contestData.CurThemeInfo.ModelType);
+            // The mini-game's view: UIPrefabs/Contest<model type>MiniGame.
+            m_MiniGame = TallenorLoad.Instantiate("UIPrefabs/Contest" + contestData.CurThemeInfo.ModelType + "MiniGame", m_MiniGameParent);
             TallenorMainController.ShowPopup(HowToPlayPopupName);
-        }
-
-        // The seam for the mini-games ([contest-2]): the view UIPrefabs/Contest<model type>MiniGame; null while it isn't
-        // there.
-        private GameObject OpenMiniGame(ContestThemeModelType modelType)
-        {
-            string path = "UIPrefabs/Contest" + modelType + "MiniGame";
-            return Resources.Load<GameObject>(path) == null ? null : TallenorLoad.Instantiate(path, m_MiniGameParent);
         }
 
         private void OnAsideShow(AsideType asideType)

@@ -23,8 +23,6 @@ namespace Game
         [Inject]
         public TallenorRoleControl roleControl { get; set; }
         [Inject]
-        public GameGlobalData GlobalData { get; set; }
-        [Inject]
         public TallenorDressupItemBtnClickSignal dressupItemBtnClickSignal { get; set; }
 
         private readonly TallenorDressupData m_DressupData = new TallenorDressupData();
@@ -55,7 +53,7 @@ namespace Game
         {
             base.Start();
             TallenorDressupData.isInGuide = !gldControl.SceneUnit.IsFirstFlowStateCompleted(GameGLDFirstFlowState.Advice);
-            gldControl.StateUnit.RemoveNewRewardDressScene(GlobalData.CurSceneID);
+            gldControl.StateUnit.RemoveNewRewardDressScene(globalData.CurSceneID);
             TallenorUISelectableButton[] categoryButtons = m_CategoryRoot.GetComponentsInChildren<TallenorUISelectableButton>();
             foreach (TallenorUISelectableButton button in categoryButtons)
             {
@@ -103,9 +101,9 @@ namespace Game
             TallenorDressupCategoryData category = m_DressupData.GetCategoryData(button.name);
             m_ItemScroll.Clear();
             m_ItemScroll.GridGroup.SetInfo(category.m_ItemGridInfo);
-            string sceneId = m_DressupData.GetSceneID(GlobalData.CurSceneID);
+            string sceneId = m_DressupData.GetSceneID(globalData.CurSceneID);
             TallenorRoleDressSceneHolder sceneHolder = m_Role.Dress.DressHolder.sceneHolders.Find(holder => holder.id == sceneId);
-            string flurryKeyPrefix = GameGlobalData.GetFlurrySceneName(GlobalData.CurSceneID) + "_" + category.CategoryID;
+            string flurryKeyPrefix = GameGlobalData.GetFlurrySceneName(globalData.CurSceneID) + "_" + category.CategoryID;
             List<TallenorRoleDressItemHolder> items = sceneHolder.GetItemHolders(category.CategoryID);
             foreach (TallenorRoleDressItemHolder item in items)
             {
@@ -118,7 +116,7 @@ namespace Game
         // the bubble opens the item's tab and wears it from there.
         private void RequestAdvice()
         {
-            TallenorRoleDressSceneHolder sceneHolder = m_Role.Dress.DressHolder.sceneHolders.Find(holder => holder.id == m_DressupData.GetSceneID(GlobalData.CurSceneID));
+            TallenorRoleDressSceneHolder sceneHolder = m_Role.Dress.DressHolder.sceneHolders.Find(holder => holder.id == m_DressupData.GetSceneID(globalData.CurSceneID));
             List<KeyValuePair<string, TallenorRoleDressItemHolder>> items = new List<KeyValuePair<string, TallenorRoleDressItemHolder>>();
             foreach (KeyValuePair<string, List<TallenorRoleDressItemHolder>> category in sceneHolder.items)
             {
@@ -130,7 +128,7 @@ namespace Game
             }
             KeyValuePair<string, TallenorRoleDressItemHolder> suggested = items[Random.Range(0, items.Count)];
             TallenorDressupCategoryData categoryData = m_DressupData.GetCategoryData(suggested.Key);
-            string flurryKeyPrefix = GameGlobalData.GetFlurrySceneName(GlobalData.CurSceneID) + "_" + suggested.Key;
+            string flurryKeyPrefix = GameGlobalData.GetFlurrySceneName(globalData.CurSceneID) + "_" + suggested.Key;
             TallenorDressupItemButton bubble = TallenorDressupItemButton.Create(categoryData.m_ItemPrefabsPath, suggested.Value, null, flurryKeyPrefix, true);
             bubble.bubbleAction = button =>
             {

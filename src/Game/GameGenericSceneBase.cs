@@ -32,7 +32,7 @@ namespace Game
         {
             get
             {
-                TallenorSceneID backToSceneId = TallenorRoot.GetInstance<GameGlobalData>().BackToSceneID;
+                TallenorSceneID backToSceneId = globalData.BackToSceneID;
                 return backToSceneId != TallenorSceneID.None ? backToSceneId : TallenorSceneID.Map;
             }
         }

@@ -45,7 +45,7 @@ namespace Game
             TallenorGcGpgsService.Instance.ShowAgeGatePopup();
             if (ageGateOpens)
             {
-                yield return WaitForPopupClosed();
+                yield return TallenorWait.WaitForFunc(() => Object.FindObjectOfType<TallenorGenericPopupBase>() != null);
             }
             if (sceneUnit.IsFirstFlowOver)
             {
@@ -58,7 +58,7 @@ namespace Game
             if (!sceneUnit.IsFirstFlowStateCompleted(GameGLDFirstFlowState.DailyBonus))
             {
                 TallenorMainController.ShowPopup(DailyBonusPopupName);
-                yield return WaitForPopupClosed();
+                yield return TallenorWait.WaitForFunc(() => Object.FindObjectOfType<TallenorGenericPopupBase>() != null);
             }
 
             GameMapCameraController cameraController = GetComponent<GameMapCameraController>();
@@ -73,15 +73,6 @@ namespace Game
             else if (!sceneUnit.IsFirstFlowStateCompleted(GameGLDFirstFlowState.Contest_SecondTime))
             {
                 cameraController.LockBtn(GameMapCameraController.CONTEST_RECT);
-            }
-        }
-
-        // Ends once no popup is open; at once when none opened (its view missing).
-        private IEnumerator WaitForPopupClosed()
-        {
-            while (Object.FindObjectOfType<TallenorGenericPopupBase>() != null)
-            {
-                yield return null;
             }
         }
 

@@ -147,7 +147,7 @@ namespace ZenmeNia
             foreach (string categoryId in categoryIds)
             {
                 TallenorRoleDressItemHolder item = TallenorData.GetRandomItem(scene.GetItemHolders(categoryId));
-                if ((categoryId == "accessories" && !withAccessories) || item == null || (item.LinkedDressItemHolder.CoverLayer & covered) != TallenorDressCoverLayer.None)
+                if ((categoryId == "accessories" && !withAccessories) || item == null || item.LinkedDressItemHolder.IsCoverLayerConflicted(covered))
                 {
                     continue;
                 }

@@ -114,9 +114,7 @@ namespace ZenmeNia
         // The clip's length in the controller; 0 for a clip it doesn't have.
         public float GetAnimatinClipLength(CCAnimationData animData)
         {
-            RuntimeAnimatorController controller = animator.runtimeAnimatorController;
-            AnimationClip clip = controller == null ? null : Array.Find(controller.animationClips, c => c.name == animData.AnimName);
-            return clip == null ? 0f : clip.length;
+            return CCTool.GetAnimLength(animator.gameObject, animData.AnimName);
         }
 
         private void Update()

@@ -191,7 +191,7 @@ namespace ZenmeNia
         public TallenorRoleDressHolder DressHolder { get; private set; }
 
         // True while an item's model is being loaded; models load at once here.
-        public bool DressIsLoading { get; private set; }
+        public bool DressIsLoading { get { return false; } }
 
         public bool ItemIsDressed(string itemId)
         {
@@ -205,14 +205,11 @@ namespace ZenmeNia
 
         public void AddDressItem(string itemId, Action<TallenorDressModelSet> onLoaded)
         {
-            DressIsLoading = true;
             TallenorDressItemHolder holder = m_ConfigHolder.GetItemHolder(itemId);
             m_DressItems.FindAll(item => item.ItemHolder.IsCoverLayerConflicted(holder)).ForEach(TakeOff);
-            GameObject model = TallenorLoad.InstantiateOrCreate("role/dress/" + itemId);
-            model.transform.SetParent(m_Role.transform, false);
+            GameObject model = TallenorLoad.InstantiateOrCreate("role/dress/" + itemId, m_Role.transform, TallenorLoad.TransStayOption.Local);
             TallenorDressModelSet modelSet = new TallenorDressModelSet(holder, model);
             m_DressItems.Add(modelSet);
-            DressIsLoading = false;
             Debug.Log(m_Role.name + " wears " + itemId);
             if (onLoaded != null)
             {

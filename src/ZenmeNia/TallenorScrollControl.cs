@@ -48,10 +48,7 @@ namespace ZenmeNia
         // Removes every button of the list.
         public void Clear()
         {
-            foreach (Transform button in GridGroup.transform)
-            {
-                Destroy(button.gameObject);
-            }
+            GridGroup.transform.RemoveAllChildren();
         }
     }
 

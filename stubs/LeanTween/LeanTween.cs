@@ -206,28 +206,31 @@ public static class LeanTween
     public static LTDescr move(GameObject go, Vector3[] path, float time)
     {
         LTDescr tween = null;
-        tween = Add(go, time, () => t =>
+        tween = Add(go, time, () =>
         {
             float length = 0f;
             for (int i = 1; i < path.Length; i++)
             {
                 length += Vector3.Distance(path[i - 1], path[i]);
             }
-            float left = length * t;
-            for (int i = 1; i < path.Length; i++)
+            return t =>
             {
-                float segment = Vector3.Distance(path[i - 1], path[i]);
-                if (left <= segment || i == path.Length - 1)
+                float left = length * t;
+                for (int i = 1; i < path.Length; i++)
                 {
-                    if (tween.m_OrientToPath && segment > 0f)
+                    float segment = Vector3.Distance(path[i - 1], path[i]);
+                    if (left <= segment || i == path.Length - 1)
                     {
-                        go.transform.rotation = Quaternion.LookRotation(path[i] - path[i - 1]);
+                        if (tween.m_OrientToPath && segment > 0f)
+                        {
+                            go.transform.rotation = Quaternion.LookRotation(path[i] - path[i - 1]);
+                        }
+                        go.transform.position = Vector3.Lerp(path[i - 1], path[i], segment > 0f ? left / segment : 1f);
+                        return;
                     }
-                    go.transform.position = Vector3.Lerp(path[i - 1], path[i], segment > 0f ? left / segment : 1f);
-                    return;
+                    left -= segment;
                 }
-                left -= segment;
-            }
+            };
         });
         return tween;
     }

@@ -15,11 +15,6 @@ namespace TabTale
             }
         }
 
-        protected override void Start()
-        {
-            base.Start();
-        }
-
         protected override void OnDestroy()
         {
             if (registeredWithContext)

@@ -272,22 +272,13 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default(RaycastHit);
-            float best = maxDistance;
             bool hit = false;
-            foreach (GameObject go in EngineHost.LiveObjects())
+            foreach (RaycastHit found in RaycastAll(ray, maxDistance, layerMask))
             {
-                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
+                if (!hit || found.distance <= hitInfo.distance)
                 {
-                    continue;
-                }
-                foreach (Collider c in go.GetComponents<Collider>())
-                {
-                    if (c.Raycast(ray, out RaycastHit found, best))
-                    {
-                        best = found.distance;
-                        hit = true;
-                        hitInfo = found;
-                    }
+                    hit = true;
+                    hitInfo = found;
                 }
             }
             return hit;
@@ -305,10 +296,9 @@ namespace UnityEngine
                 }
                 foreach (Collider c in go.GetComponents<Collider>())
                 {
-                    float t = c.enabled ? c.Intersect(ray, out Vector3 local) : -1f;
-                    if (t >= 0f && t <= maxDistance)
+                    if (c.Raycast(ray, out RaycastHit found, maxDistance))
                     {
-                        hits.Add(new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t) });
+                        hits.Add(found);
                     }
                 }
             }

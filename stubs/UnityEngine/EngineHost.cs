@@ -96,21 +96,9 @@ namespace UnityEngine
             Time.frameCount++;
 
             RunStarts();
-            foreach (MonoBehaviour b in s_Behaviours.ToList())
-            {
-                if (b.isActiveAndEnabled && !b.m_Destroyed && !s_PendingStart.Contains(b))
-                {
-                    Call(b, "Update");
-                }
-            }
+            CallEach("Update");
             ResumeCoroutines(false);
-            foreach (MonoBehaviour b in s_Behaviours.ToList())
-            {
-                if (b.isActiveAndEnabled && !b.m_Destroyed && !s_PendingStart.Contains(b))
-                {
-                    Call(b, "LateUpdate");
-                }
-            }
+            CallEach("LateUpdate");
             // Destroyed objects are gone before the frame is rendered, so before its end.
             ProcessDestroys();
             ResumeCoroutines(true);
@@ -124,6 +112,18 @@ namespace UnityEngine
                 ProcessDestroys();
             }
             s_PointerWasDown = s_PointerDown;
+        }
+
+        // The frame's call of that message on each started, enabled behaviour.
+        private static void CallEach(string message)
+        {
+            foreach (MonoBehaviour b in s_Behaviours.ToList())
+            {
+                if (b.isActiveAndEnabled && !b.m_Destroyed && !s_PendingStart.Contains(b))
+                {
+                    Call(b, message);
+                }
+            }
         }
 
         // Runs frames until the given simulated time has passed.
@@ -601,20 +601,11 @@ namespace UnityEngine
             }
             else if (obj is Component c && !(c is Transform))
             {
-                if (c is Behaviour b && b.m_Awakened)
+                if (c is Behaviour b && b.m_Awakened && b.isActiveAndEnabled)
                 {
-                    if (b.isActiveAndEnabled)
-                    {
-                        Call(b, "OnDisable");
-                    }
-                    Call(b, "OnDestroy");
-                    if (b is MonoBehaviour mb)
-                    {
-                        StopCoroutines(mb, co => true);
-                        s_Behaviours.Remove(mb);
-                    }
+                    Call(b, "OnDisable");
                 }
-                c.m_Destroyed = true;
+                DestroyComponent(c);
                 c.gameObject.m_Components.Remove(c);
             }
             else
@@ -627,16 +618,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.m_Components.ToList())
             {
-                if (c is Behaviour b && b.m_Awakened)
-                {
-                    Call(b, "OnDestroy");
-                    if (b is MonoBehaviour mb)
-                    {
-                        StopCoroutines(mb, co => true);
-                        s_Behaviours.Remove(mb);
-                    }
-                }
-                c.m_Destroyed = true;
+                DestroyComponent(c);
             }
             go.m_Destroyed = true;
             s_Objects.Remove(go);
@@ -644,6 +626,21 @@ namespace UnityEngine
             {
                 DestroyTree(child.gameObject);
             }
+        }
+
+        // A component's end: OnDestroy once it has woken, its coroutines stopped.
+        private static void DestroyComponent(Component c)
+        {
+            if (c is Behaviour b && b.m_Awakened)
+            {
+                Call(b, "OnDestroy");
+                if (b is MonoBehaviour mb)
+                {
+                    StopCoroutines(mb, co => true);
+                    s_Behaviours.Remove(mb);
+                }
+            }
+            c.m_Destroyed = true;
         }
 
         // Loads a scene at the end of the running frame, as Unity does; at once outside a frame.
@@ -671,7 +668,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -685,10 +682,6 @@ namespace UnityEngine
             {
                 copy.transform.m_Parent = parent;
                 parent.m_Children.Add(copy.transform);
-                if (worldPositionStays)
-                {
-                    copy.transform.position = source.transform.position;
-                }
             }
             GoLive(copy);
             return map[original];
@@ -775,11 +768,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Write(message?.ToString());
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(string.Format(format, args));
         }
 
         public static void LogWarning(object message)
@@ -876,19 +864,12 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_Values.Remove(key); }
         public static void SetInt(string key, int value) { s_Values[key] = value; }
-        public static void SetFloat(string key, float value) { s_Values[key] = value; }
         public static void SetString(string key, string value) { s_Values[key] = value; }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return s_Values.TryGetValue(key, out object v) && (v is float || v is int) ? Convert.ToSingle(v) : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")

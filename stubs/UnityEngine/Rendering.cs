@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): textures, materials, meshes, renderers and the Animator with its
 // controller. There is no GPU and no rig here: a render texture holds its size, a Texture2D holds real pixels (missing
 // art is a small white one), a material holds its textures by property name, a mesh only its bounds (a MeshCollider is
-// the box of its mesh's bounds), a renderer is a blank placeholder for a model's mesh, and an Animator keeps the state it
-// was last told to play; a controller is an asset description listing its clips.
+// the box of its mesh's bounds), a renderer is a blank placeholder for a model's mesh, and an Animator has no pose to play
+// its states into; a controller is an asset description listing its clips.
 using System;
 using System.Collections.Generic;
 
@@ -251,17 +251,13 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public Avatar avatar;
 
-        [NonSerialized] private string m_State;
-
         public void Play(string stateName)
         {
-            m_State = stateName;
         }
 
-        // The state at a normalized time of its clip; no pose is drawn here, so only the state is kept.
+        // The state at a normalized time of its clip; no pose is drawn here.
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            m_State = stateName;
         }
 
         // Applies the state's pose after the time; there is no pose here.
@@ -272,7 +268,6 @@ namespace UnityEngine
         // No blending here: the state changes at once.
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
-            m_State = stateName;
         }
     }
 }

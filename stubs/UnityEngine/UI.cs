@@ -22,11 +22,6 @@ namespace UnityEngine.Events
             m_Calls.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in m_Calls.ToArray())

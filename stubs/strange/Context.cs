@@ -39,10 +39,6 @@ namespace strange.extensions.context.impl
         {
             injectionBinder.Inject(view);
         }
-
-        public void RemoveView(strange.extensions.mediation.impl.View view)
-        {
-        }
     }
 
     public class ContextView : MonoBehaviour
@@ -79,10 +75,6 @@ namespace strange.extensions.mediation.impl
 
         protected virtual void OnDestroy()
         {
-            if (context != null)
-            {
-                context.RemoveView(this);
-            }
         }
 
         private Context FindContext()
