@@ -182,6 +182,7 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
         base.RemoveListeners();
         refreshRvSignal.RemoveListener(InitRv);
         generCoinGroundSignal.RemoveListener(GenerCoinReward);
+        rewardAdResultSignal.RemoveListener(RewardResultEvent);
     }
 
     protected override void OnUnRegister()
@@ -603,8 +604,7 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
             // Blocks repeat taps until the video result comes back.
             mShowRvButton.handleClick = false;
             ClickRvCount++;
-            // A one-shot listener; RewardResultEvent removes it on the first result, whatever the
-            // key.
+            // A one-shot listener; RewardResultEvent removes it on the first result for m_RVKey.
             rewardAdResultSignal.AddListener(RewardResultEvent);
             GameElementData data = new GameElementData(GameElementType.State, m_RVKey, 0);
             requestRvSignal.Dispatch(data);
@@ -622,12 +622,16 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
     bool haveRecord = false;
     protected virtual void RewardResultEvent(bool pResult, GameElementData pData)
     {
-        rewardAdResultSignal.RemoveListener(RewardResultEvent);
-        // Results for other video keys are dropped, and the listener is already gone by then.
+        // Results for other video keys are dropped, and the listener waits on for this one's.
         if (pData.key != m_RVKey)
             return;
+        rewardAdResultSignal.RemoveListener(RewardResultEvent);
+        // A skipped or failed video lets the button take a retry.
         if (!pResult)
+        {
+            mShowRvButton.handleClick = true;
             return;
+        }
 
         refreshRvSignal.Dispatch();
         HideButton(mShowRvButton);

@@ -169,7 +169,8 @@ public class TallenorGcGpgsService : GameView
         }
         
         Debug.LogError("Initialize social service");
-        // Every call adds the handler again, so repeated calls cause repeated callbacks.
+        // Taken off first, so that repeated calls leave the handler added once.
+        this.socialService.onAuthenticateEvent -= this.onAuthenticateEvent;
         this.socialService.onAuthenticateEvent += this.onAuthenticateEvent;
         Debug.LogError("SocialService.Init");
         this.socialService.Init();

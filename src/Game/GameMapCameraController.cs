@@ -218,7 +218,8 @@ namespace Game
         private void UpdateBuildPos(float pDisx)
         {
             // Clearing m_IsTouch and then setting it again makes the whole method leave taps and
-            // drags enabled. This holds even if input had been locked before the call.
+            // drags enabled, so it is called only while they are: the drag handler and the inertia
+            // check m_IsTouch first.
             m_IsTouch = false;
             float m_MovePosX = 0f;
             m_MovePosX = m_CameraTransform.localPosition.x;
@@ -259,6 +260,12 @@ namespace Game
                 if (Mathf.Abs(lerpDisX) < 2.0f)
                 {
                     break;
+                }
+                // A camera move or a guide lock has taken input off: the inertia ends and leaves
+                // the camera to it.
+                if (!m_IsTouch)
+                {
+                    yield break;
                 }
 
                 UpdateBuildPos(lerpDisX);
@@ -491,6 +498,7 @@ namespace Game
                 }
                 child.transform.localPosition = new Vector3(posX, posY, 0);
                 child.GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
+                child.GetComponent<Image>().color = new Color(0, 0, 0, 0.65f);
             }
             // The mask starts ten times larger and offset, then OnShowLock scales it to one and
             // moves it to zero, so it shrinks onto the hole. The offset is chosen only when pRect
@@ -549,8 +557,7 @@ namespace Game
             for (int i = 0; i < m_GuideMask.transform.childCount; i++)
             {
                 Transform child = m_GuideMask.transform.GetChild(i);
-                // Fading uses each strip's alpha. The strips are not recoloured when LockBtn
-                // reuses existing children.
+                // Fading uses each strip's alpha; LockBtn gives reused strips their colour back.
                 LeanTween.alpha(child.GetComponent<RectTransform>(), 0, 0.2f);
             }
             yield return new WaitForSeconds(0.2f);

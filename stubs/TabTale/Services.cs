@@ -3,7 +3,7 @@
 // - Store: in-app purchases. Nothing is bought; only a test's own call marks a product bought.
 // - Notifications: local notifications. It records the registration.
 // - RewardedAds: rewarded videos. There is no video: it is not ready and a request gets no result, unless a test's own
-//   call makes a video ready, which is then watched to the end whenever it is shown.
+//   call makes a video ready, which is then watched to the end (or skipped, as that call says) whenever it is shown.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,12 +60,14 @@ namespace TabTale
     public static class RewardedAds
     {
         private static bool s_Ready;
+        private static bool s_WatchedToEnd;
 
         static RewardedAds()
         {
             EngineHost.Resetting += () =>
             {
                 s_Ready = false;
+                s_WatchedToEnd = false;
                 ReadyChanged = null;
             };
         }
@@ -84,14 +86,15 @@ namespace TabTale
             if (s_Ready)
             {
                 Debug.Log("[RewardedAds] video shown");
-                onFinished(true);
+                onFinished(s_WatchedToEnd);
             }
         }
 
-        // For tests only: a video is ready, and is watched to the end when shown.
-        public static void MakeVideoReadyForTest()
+        // For tests only: a video is ready, and is watched to the end when shown, or skipped when watchedToEnd is false.
+        public static void MakeVideoReadyForTest(bool watchedToEnd = true)
         {
             s_Ready = true;
+            s_WatchedToEnd = watchedToEnd;
             ReadyChanged?.Invoke();
         }
     }

@@ -94,7 +94,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AWatchedVideoOpensTheBoxesForAnotherPick()
+        public void ASkippedVideoMayBeRetriedAndAWatchedOneOpensTheBoxesForAnotherPick()
         {
             TestGame.Start();
             TestGame.Gld.SceneUnit.SetAllFirstFlowStateCompleted();
@@ -104,10 +104,13 @@ namespace Game.Tests
             Assert.False(Part("MoreAward").activeSelf);
             Assert.True(Part("HaveDone").activeSelf);
 
-            TabTale.RewardedAds.MakeVideoReadyForTest();
+            TabTale.RewardedAds.MakeVideoReadyForTest(false);
             EngineHost.Run(1f);
             Assert.True(EngineHost.Click("MoreAward"));
             Assert.Single(TestGame.Events("Open_Another_For_Free_Clicked"));
+            TabTale.RewardedAds.MakeVideoReadyForTest();
+            Assert.True(EngineHost.Click("MoreAward"));
+            Assert.Equal(2, TestGame.Events("Open_Another_For_Free_Clicked").Length);
             Assert.True(EngineHost.Click("GiftItem2"));
             Assert.Contains(EngineHost.Log, line => line.StartsWith("GiftItem2 opened"));
             Assert.Empty(EngineHost.Exceptions);
