@@ -91,6 +91,8 @@ namespace Game
         public void Show()
         {
             EnableBody(true);
+            m_ShowEffect.gameObject.SetActive(true);
+            m_OpenEffect.gameObject.SetActive(true);
             m_ShowEffect.Play(true);
             StartCoroutine(Shake());
         }

@@ -348,7 +348,8 @@ namespace Game {
         TallenorRoleDressHolder m_RoleDressHolder;
 
         public void GenerateDressSuitForItem(string itemId) {
-            this.m_CurrDressItemIds = this.CollocateDressesForItem(itemId);
+            // An item that can't be collocated gives an empty suit, so only the hair changes.
+            this.m_CurrDressItemIds = this.CollocateDressesForItem(itemId) ?? new List<string>();
         }
 
         /// <summary>

@@ -377,6 +377,8 @@ namespace Game
             uiShowOrHideDressPanelSignal.Dispatch(false);
             uiShowDressLeverSignal.Dispatch(false);
 
+            // Move from here on, so a drag can't cancel the rotation reset that leads to the walk.
+            m_Status = Status.Move;
             ResetClientRotation(() => {
                 ClientMoveToPos(m_ClientFrontPos, m_CameraFrontPos, () => {
                     m_Client.Animation.SwitchAnimation();

@@ -85,7 +85,7 @@ namespace Game
         private void Show()
         {
             TallenorAudio.PlaySound(TallenorAudioID.Button_Click_01, false);
-            m_ShowOrHide.Show(OnShowed);
+            ShowOrHide.Show(OnShowed);
         }
 
 
@@ -95,13 +95,13 @@ namespace Game
         /// </summary>
         public void Close(bool force = false)
         {
-            if (!force && !m_ShowOrHide.IsShowed)
+            if (!force && !ShowOrHide.IsShowed)
             {
                 return;
             }
 
             CancelIdlePosData();
-            m_ShowOrHide.Hide(OnClosed);
+            ShowOrHide.Hide(OnClosed);
         }
 
 

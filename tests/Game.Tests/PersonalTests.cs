@@ -107,6 +107,14 @@ namespace Game.Tests
             EngineHost.Run(0.5f);
             Assert.Contains("Dialog flow Complete_Part ended not good", EngineHost.Log);
             Assert.True(GameObject.Find("PersonalStylist/DressUI/Lever") != null);
+
+            // A box whose show-or-hide the view leaves unassigned finds its own, shows and closes itself.
+            GameObject box = new GameObject("box");
+            box.transform.SetParent(dialogs);
+            box.AddComponent<TallenorTweenShowOrHide>();
+            box.AddComponent<GamePersonalUIDialogBox>();
+            EngineHost.Run(5f);
+            Assert.True(box == null);
             Assert.Empty(EngineHost.Exceptions);
         }
 
@@ -264,6 +272,8 @@ namespace Game.Tests
             EngineHost.Run(6f);
             EngineHost.Click("Next");
             EngineHost.Click("Complete");
+            // A drag while she turns back to face the front neither turns her nor stops her walk.
+            EngineHost.Drag(Client, Client + new Vector2(-30, 0));
             EngineHost.Run(1.5f);
             AssertNear(new Vector3(0, 0, 0.42f), Role.transform.localPosition);
             AssertNear(Vector3.zero, Role.transform.localEulerAngles);
@@ -304,6 +314,13 @@ namespace Game.Tests
             dress.GenerateDressSuitForItem("top_02");
             dress.SwitchDressSuit();
             Assert.Equal(new[] { "top_02", "shoes_02" }, Role.Dress.GetAllDressIds().Take(2));
+            dress.ResumeOriginalDress();
+
+            // An item that no scene group holds has no suit: only the hair changes.
+            Role.Dress.DressHolder.sceneHolders.ForEach(scene => scene.GetItemHolders("top").RemoveAll(item => item.id == "top_02"));
+            dress.GenerateDressSuitForItem("top_02");
+            dress.SwitchDressSuit();
+            Assert.Equal(new[] { "hair" }, Role.Dress.GetAllDressIds().Select(id => Role.Dress.GetDressItem(id).ItemHolder.ParentHolder.id));
         }
 
         [Fact]
