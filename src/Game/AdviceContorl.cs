@@ -366,7 +366,7 @@ namespace Game
                 TallenorAudio.PlayOnTarget(gameObject, TallenorAudioID.Contest_Cards_In, false);
                 ShowHideBubble(true);
                 m_CurRole.Animation.Play(AdviceAnimationData.CA_ADVICE);
-                // Exits only once m_IsCanHide is set by OnOperator.
+                // Exits only once m_IsCanHide is set by OnOperator or the close button.
                 while (!m_IsCanHide)
                 {
                     yield return new WaitForEndOfFrame();
@@ -380,8 +380,8 @@ namespace Game
 
         }
         /// <summary>
-        /// Showing picks one random item and destroys the previous CurShow. Hiding empties the
-        /// whole list, so the next show has to request items again.
+        /// Showing picks one random item and destroys the previous CurShow. Hiding destroys and
+        /// empties the rest of the list, so the next show has to request items again.
         /// </summary>
         void ShowHideBubble(bool pIsShow)
         {
@@ -443,8 +443,11 @@ namespace Game
                 {
                     m_GuideManager.HideHandClick();
                 }
+                // The close button's delayed show starts again with the next bubble.
+                if (ButtonView != null)
+                    StopCoroutine(ButtonView);
                 m_AdviceList.Remove(CurShow);
-                
+                m_AdviceList.ForEach(Destroy);
                 m_AdviceList.Clear();
                 if (CurShow != null)
                 {
@@ -515,6 +518,8 @@ namespace Game
 
         public void CloseButtonEvent()
         {
+            // Lets the advice loop leave its hide wait, as an accepted suggestion does.
+            m_IsCanHide = true;
             ShowHideBubble(false);
         }
 

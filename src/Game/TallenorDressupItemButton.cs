@@ -239,13 +239,15 @@ namespace Game
         private void OnRealClick()
         {
             AdviceContorl.m_AdviceControl?.Baffle(false, 3);
+            // A button without a state control has no lock, so it reports no label.
+            TallenorLockableStateControl.LabelState labelState = m_ButtonState != null ? m_ButtonState.m_LabelState : TallenorLockableStateControl.LabelState.None;
             if (justOne)
             {
-                AdviceContorl.m_AdviceControl?.State = m_ButtonState.m_LabelState;
+                AdviceContorl.m_AdviceControl?.State = labelState;
             }
             if (AdviceContorl.m_AdviceControl != null)
             {
-                AdviceContorl.m_AdviceControl.ChooseItem(this.name, m_ButtonState.m_LabelState);
+                AdviceContorl.m_AdviceControl.ChooseItem(this.name, labelState);
             }
             // Unpurchased items only run Work; wearing happens on a later tap, once the item is
             // purchased.

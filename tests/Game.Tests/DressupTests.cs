@@ -149,6 +149,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSuggestionsCloseButtonHidesItAndTheNextComesAfterFiveIdleSeconds()
+        {
+            TestGame.Start();
+            TestGame.Gld.SceneUnit.SetAllFirstFlowStateCompleted();
+            TallenorMainController.EnterScene(TallenorSceneID.DressupCasual);
+            EngineHost.Run(10f);
+            AdviceContorl advice = AdviceContorl.m_AdviceControl;
+            Assert.Equal(Vector3.one, advice.transform.Find("Bubble/CloseButton").localScale);
+            Assert.True(EngineHost.Click("CloseButton"));
+            EngineHost.Run(1f);
+            Assert.True(advice.CurShow == null);
+            EngineHost.Run(6f);
+            Assert.True(advice.CurShow != null && advice.CurShow.activeSelf);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void DraggingTheItemListScrollsItWithoutWearingTheItem()
         {
             EnterCasual("top");
