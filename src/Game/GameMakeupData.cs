@@ -536,11 +536,17 @@ namespace Game
         }
 
         /// <summary>
-        /// The category argument is ignored; every call plays the one serialized particle system,
-        /// and m_Particle must be assigned in the inspector.
+        /// Plays the category's effect item for the camera state; a category with none plays the
+        /// one serialized particle system, and m_Particle must be assigned in the inspector.
         /// </summary>
         public void Play(TallenorMakeupCategory category)
         {
+            Dictionary<TallenorMakeupCategory, MakeupEffectItem> effects = m_CameraState == MakeupEffectState.Near ? m_EffectDict_Near : m_EffectDict_Far;
+            if (effects.ContainsKey(category))
+            {
+                effects[category].Play();
+                return;
+            }
             m_Particle.Play();
         }
     }

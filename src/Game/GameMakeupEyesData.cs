@@ -28,9 +28,9 @@ namespace Game
 
         public virtual TallenorMakeupCategoryData GetCategoryData(TallenorMakeupCategory pCategory)
         {
-            // This reads m_CategoryList directly with no lazy init, so GetCategoryList must have
-            // run first. Returns null when the category is not in the list.
-            foreach (TallenorMakeupCategoryData item in m_CategoryList)
+            // Builds the list on first use through GetCategoryList. Returns null when the category
+            // is not in the list.
+            foreach (TallenorMakeupCategoryData item in GetCategoryList())
             {
                 if (item.Category == pCategory)
                 {

@@ -39,8 +39,8 @@ namespace Game
 
 		void GetCategoryList()
 		{
-			// Scene IDs other than eyes and face leave the list empty, so suggestions come
-			// straight from the free pool.
+			// Scene IDs other than eyes and face leave the list empty, and so the free pool too:
+			// no item is suggested.
 			switch (curSceneID) {
 			case TallenorSceneID.MakeupEyes:
 				CurCategoryList.Add (TallenorMakeupCategory.Eyebrow);
@@ -127,6 +127,11 @@ namespace Game
 		{
 			UseFree = false;
 			Debug.LogError ("免费列表 " + FreeCategoryIDs.Count);
+			// With no free category left there is nothing to suggest.
+			if (FreeCategoryIDs.Count == 0) {
+				ShowItemData = null;
+				return;
+			}
 			var ID = FreeCategoryIDs [UnityEngine.Random.Range (0, FreeCategoryIDs.Count)];
 		
 			var List = MakeupData.GetItemList (ID);
@@ -181,6 +186,11 @@ namespace Game
 			}
 
 			List<GameObject> TempObjList = new List<GameObject> ();
+			// Nothing to suggest: the advice gets an empty list and shows no bubble.
+			if (ShowItemData == null) {
+				AdviceContorl.BeginAdvice (TempObjList);
+				return;
+			}
 
 			string Path = MakeupData.GetCategoryData (ShowItemData.Category).m_ItemPrefabsPath;
 

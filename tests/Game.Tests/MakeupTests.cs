@@ -154,6 +154,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStylistOffersNoneOnceEveryItemIsOnAndARejectedPickLeavesNothing()
+        {
+            TestGame.Start();
+            Enter(TallenorSceneID.MakeupEyes);
+            TestGame.Gld.RoleProfileUnit.IncreaseMainRoleCurrency(10000);
+            TabTale.RewardedAds.MakeVideoReadyForTest();
+            foreach (string category in new[] { "Eyeshadow", "Eyebrow", "Eyelash", "Eyecolor", "ForeheadPainting" })
+            {
+                EngineHost.Click(category);
+                foreach (string name in Children("ItemScroll/Grid"))
+                {
+                    EngineHost.Click(name);
+                }
+            }
+            Assert.Equal(51, Object.FindObjectOfType<MakeupNewControl>().m_MakeupHistory.Count);
+            EngineHost.Run(6f);
+            Assert.Empty(TestGame.Events("Stylist_Suggestion_Impression"));
+            Assert.Empty(EngineHost.Exceptions);
+
+            // Coming back, owned items are offered; seed 9 first draws the worn eyebrow, whose rejected pick leaves nothing.
+            Enter(TallenorSceneID.MakeupEyes);
+            UnityEngine.Random.InitState(9);
+            EngineHost.Run(6f);
+            Assert.Equal("Eyeshadow_002", AdviceContorl.m_AdviceControl.CurShow.name);
+            Assert.Null(EngineHost.FindObject("Eyebrow_010"));
+        }
+
+        [Fact]
         public void TheModelStandsByAndNodsInTurnAndOnlyStandsByWhileItemsArePaintedOn()
         {
             TestGame.Start();
@@ -205,7 +233,6 @@ namespace Game.Tests
         {
             GameMakeupFaceData face = new GameMakeupFaceData();
             GameMakeupEyesData eyes = new GameMakeupEyesData();
-            eyes.GetCategoryList();
             Assert.Null(face.GetCategoryData(TallenorMakeupCategory.Eyebrow));
             Assert.Null(eyes.GetCategoryData(TallenorMakeupCategory.Cheek));
             Assert.Null(face.GetItemList(TallenorMakeupCategory.ForeheadPainting));
