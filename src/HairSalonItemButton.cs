@@ -95,6 +95,7 @@ public class HairSalonItemButton : TallenorScrollDragButton
 	{
 		this.noAudio = false;
 		this.OnClick();
+		this.noAudio = true;
 	}
 
 	public void SetSelected()

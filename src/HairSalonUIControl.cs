@@ -457,11 +457,15 @@ public class HairSalonUIControl : GameView
 		hairSalonColorButton.SetUnSelected();
 		hairSalonColorButton.onHairColorClick = new Action<HairSalonColorButton>(this.OnColorButtonClick);
 		Game.HairPaintingData paintData = this.m_PaintData;
-		// Building the button for the current colour re-selects it. This also counts as a use and
-		// runs the guide count.
+		// Building the button for the current colour shows it selected; it is no pick, so nothing
+		// counts as a use. A bubble copy never becomes m_SelectedColorButton.
 		if (paintData != null && paintData.index == color_index)
 		{
-			this.OnColorButtonClick(hairSalonColorButton);
+			hairSalonColorButton.SetSelected();
+			if (!pBubble)
+			{
+				this.m_SelectedColorButton = hairSalonColorButton;
+			}
 		}
 		return hairSalonColorButton;
 	}
@@ -538,7 +542,7 @@ public class HairSalonUIControl : GameView
 
 	/// <summary>
 	/// Slides the panel in. After the slide it opens the first tab, shows the colour plate, and
-	/// spawns the first suggestion. Paint is reset to shape 1 straight away.
+	/// spawns the first suggestion. Paint is reset to the worn shape straight away.
 	/// </summary>
 	public void Show()
 	{
@@ -558,7 +562,15 @@ public class HairSalonUIControl : GameView
 			this.AddButton();
 		});
 		LeanTween.moveLocalY(this.m_GoldProcessBar, -56f, 0.3f);
-		this.m_PaintColorControl.Init(this.m_RoleControl.HairRenderer, 1);
+		// The shape the role wears (its kept hair) is the selected one.
+		for (int i = 1; i <= HairsalonCategory.HairDress.GetItemCount(); i++)
+		{
+			if (this.m_RoleControl.Role.Dress.ItemIsDressed(string.Format("girl_hair_{0:D3}", i)))
+			{
+				this.m_HairIndex = i;
+			}
+		}
+		this.m_PaintColorControl.Init(this.m_RoleControl.HairRenderer, this.m_HairIndex);
 		this.m_RoleControl.SetPoseEnable(false);
 		this.m_RotateControl.SetRotateEnable(true);
 	}

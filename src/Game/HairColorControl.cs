@@ -290,13 +290,13 @@ public class HairPaintColorControl : GameView
         var temp_tex2d = Resources.Load<Texture2D>(pattern_path);
         
         // Only a different pattern is swapped in. Unused assets are unloaded first, to free the
-        // previous pattern.
+        // previous pattern. The new paint kit takes the pattern either way.
         if (temp_tex2d != m_PatternTexture)
         {
             Resources.UnloadUnusedAssets();
             m_PatternTexture = temp_tex2d;
-            m_PaintKit.CurrentPattern = new TallenorMakeupPattern(m_PatternTexture, TallenorMakeupPattern.FillMode.CanvasArea);
         }
+        m_PaintKit.CurrentPattern = new TallenorMakeupPattern(m_PatternTexture, TallenorMakeupPattern.FillMode.CanvasArea);
     }
 
     void InitPaintKit(Material TargetMaterial)

@@ -128,12 +128,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PickingAColourMakesItsPresetThePaintData()
+        public void PickingAColourMakesItsPresetThePaintDataAndRebuildingTheTabShowsItWithoutAPick()
         {
             Enter();
             Show("HairColor");
             EngineHost.Click("hairsalon_color_003");
             Assert.Same(HairColorData.Instance.GetPaintData(20), UI.PaintData);
+
+            Show("HairDress");
+            Show("HairColor");
+            Assert.NotNull(GameObject.Find(Grid + "/hairsalon_color_003/Selected"));
+            // The second colour picked is the second use: Complete does not pulse.
+            EngineHost.Click("hairsalon_color_005");
+            EngineHost.Run(0.2f);
+            Assert.Equal(Vector3.one, GameObject.Find("Hairsalon/Complete").transform.localScale);
         }
 
         [Fact]
@@ -189,7 +197,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SetHairDressesTheShapeAndPaintsTheColourAndLoadHairPutsTheHairKeptOnLeavingBack()
+        public void SetHairDressesTheShapeAndPaintsTheColourAndLoadHairPutsTheHairKeptOnLeavingBackWhereTheSalonShowsItWorn()
         {
             Enter();
             SetArt("role/hair/common/textures/girl_hair_003", new Color32(100, 200, 50, 200));
@@ -203,6 +211,12 @@ namespace Game.Tests
             HairSalonRoleControl.LoadHair(Role);
             Assert.False(Role.Dress.ItemIsDressed("girl_hair_002"));
             Assert.All(HairLayer, pixel => Assert.Equal(new Color32(122, 182, 0, 200), pixel));
+
+            TallenorMainController.EnterScene(TallenorSceneID.Hairsalon);
+            EngineHost.Run(1.5f);
+            Assert.NotNull(GameObject.Find(Grid + "/HairDress3/Selected"));
+            EngineHost.Click("HairDress1");
+            Assert.True(Role.Dress.ItemIsDressed("girl_hair_001"));
         }
 
         [Fact]
