@@ -166,6 +166,7 @@ namespace Game
             if (m_RenderTexture != null)
             {
                 m_RenderTexture.Release();
+                Destroy(m_RenderTexture);
                 m_RenderTexture = null;
             }
             m_AdviceControl = null;

@@ -18,8 +18,8 @@ namespace Game
 		const int MAX_VOTE_COUNT = 5;
 
 		/// <summary>
-		/// Tracks where the contest characters are: Ining/Outing mean a MoveIn/MoveOut coroutine is
-		/// still running, so other coroutines wait on this state.
+		/// Tracks where the contest characters are: Ining means a MoveIn is still running, Outing a
+		/// HideRole (the vote animation, then MoveOut), so other coroutines wait on this state.
 		/// </summary>
 		enum RoleState
 		{
@@ -528,10 +528,10 @@ namespace Game
 		/// </summary>
 		IEnumerator HideRole(bool pIsOnlyOut = false)
 		{
+			m_RoleState = RoleState.Outing;
+
 			if(!pIsOnlyOut)
 				yield return contestData.RoleControl.OnVote();
-
-			m_RoleState = RoleState.Outing;
 			
 			yield return contestData.RoleControl.MoveOut();
 			

@@ -224,9 +224,9 @@ namespace Game
 
         IEnumerator StartPlayStar(int starCount , int targetScore)
         {
-            // Running total of every accepted target; a zero or negative total ends the coroutine
-            // before anything spawns.
-            NeedAddStatusValue += targetScore;
+            // The request's own target; a zero or negative one ends the coroutine before anything
+            // spawns.
+            NeedAddStatusValue = targetScore;
             if (NeedAddStatusValue <= 0) { yield break; }
             IsPlayStar = true;
             

@@ -160,6 +160,9 @@ namespace Game.Tests
             StartMiniGame("Free");
             PlayItems(26f);
             List<int[]> scores = VoteLeft(5);
+            // The fifth vote's rivals play it out before they walk off (the vote's end sends them off no second time).
+            EngineHost.Step();
+            Assert.All(new[] { "Tallenor_Left", "Tallenor_Right" }, name => Assert.NotSame(ContestAnimationData.CA_Walk, EngineHost.FindObject(name).GetComponent<TallenorRoleEntity>().Animation.CurrAnimData));
             Assert.All(scores, score => Assert.Equal(100, score[0] + score[1]));
             int wins = scores.Count(score => score[0] > score[1]);
             Assert.InRange(wins, 2, 4);
@@ -220,7 +223,7 @@ namespace Game.Tests
         [Fact]
         public void TheResultsNextEndsTheContestCountedAndTheNextRollTakesTheNextCategory()
         {
-            PlayToResult(5);
+            PlayToResult(2);
             Assert.Single(EngineHost.Log, line => line.StartsWith("Coins +110 (Contest_Reward)"));
             TestGame.Gld.SceneUnit.SetStylingSceneCompleted(GameGLDStylingSceneType.Dressup);
             EngineHost.Click("btnResultNext");
