@@ -102,6 +102,7 @@ public class NailCategoryButton : TallenorScrollDragButton
         if (GameGlobalData.IsBVersion && !m_ButtonStateControl.IsPurchased)
         {
             m_ButtonStateControl.Work();
+            noAudio = true;
             return;
         }
         onCategoryClick(this);

@@ -133,12 +133,14 @@ public class NailGuideControl : MonoBehaviour
     }
     
     /// <summary>
-    /// Needs the wrist target to exist; an empty bracelet list throws here.
+    /// Needs the wrist target to exist; an empty bracelet list throws here. The circle sits at a
+    /// fixed offset from the wrist.
     /// </summary>
     public void InitAccessoryPosition()
     {
         Vector3 _position = m_ColliderControl.GetColliderList(NailCategory.Bracelets)[0].transform.position;
         m_AccessoryGuide.SetTipPosition(CCTool.GetSceneToUIWorldPos(_position), GuideArrowType.Up);
+        m_AccessoryGuide.transform.AddLocal(new Vector3(6, 22, 0));
     }
     private void ShowAccessoryGuide()
     {
@@ -147,8 +149,6 @@ public class NailGuideControl : MonoBehaviour
             return;
         }
         m_AccessoryGuide.ShowTip();
-        // Shifts the circle on every call, so repeated shows keep adding the offset.
-        m_AccessoryGuide.transform.AddLocal(new Vector3(6, 22, 0));
     }
     private void HideAccessoryGuide()
     {

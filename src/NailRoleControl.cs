@@ -45,10 +45,11 @@ public class NailRoleControl : TabTale.GameView
         Transform[] bones = _entity.GetComponentsInChildren<Transform>();
         
         List<Transform> ilist = new List< Transform>();
-        // Matches bones by name; a hand bone with no match is dropped, shifting later entries and
-        // misaligning the bone weights.
+        // Matches bones by name; a hand bone with no match keeps its own entry, so later entries
+        // stay at the indexes the bone weights use.
         for (int i = 0; i < _renderer.bones.Length; i++)
         {
+            int count = ilist.Count;
             for (int j = 0; j < bones.Length; j++)
             {
                 if (_renderer.bones[i] != null && bones[j] != null)
@@ -57,6 +58,10 @@ public class NailRoleControl : TabTale.GameView
                     ilist.Add(bones[j]);
                     break;
                 }
+            }
+            if (ilist.Count == count)
+            {
+                ilist.Add(_renderer.bones[i]);
             }
         }
 

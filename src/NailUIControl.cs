@@ -124,6 +124,7 @@ public class NailUIControl : GameView
     IEnumerator LoadCategory()
     {
         m_CategoryScroll.Clear();
+        CategoryButtons.Clear();
         // Waits a frame so the cleared grid is gone before new buttons are made.
         yield return new WaitForEndOfFrame();
         List<NailCategory> categoryList = new List<NailCategory>
@@ -349,6 +350,7 @@ public class NailUIControl : GameView
             if (m_State == NailButtonState.Guide)
             {
                 m_State = NailButtonState.Hand;
+                m_TapEnable = false;
             }
             if (m_State == NailButtonState.Finger)
             {
@@ -359,6 +361,7 @@ public class NailUIControl : GameView
         {
             // Ring and Bracelets force hand view and hide the state button.
             m_State = NailButtonState.Hand;
+            m_TapEnable = false;
             m_StateButton.SetState(NailButtonState.Finger);
             m_StateButton.gameObject.SetActive(false);
         }
@@ -453,6 +456,7 @@ public class NailUIControl : GameView
         if (m_State == NailButtonState.Guide)
         {
             m_State = NailButtonState.Hand;
+            m_TapEnable = false;
         }
         // Ring and Bracelets never show the state button.
         if (m_SelectedCategoryButton.category == NailCategory.Ring ||

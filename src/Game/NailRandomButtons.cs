@@ -105,8 +105,13 @@ namespace Game
         void RandomFreeItem()
         {
             UseFree = false;
-            // Random.Range with int bounds excludes the max. An empty FreeCategoryList throws
-            // here, because the range is 0..0 and the index is out of bounds.
+            // An empty free pool leaves nothing to suggest: ShowItemData is cleared, and
+            // CreateThinkItem makes no suggestion.
+            if (FreeCategoryList.Count == 0)
+            {
+                ShowItemData = null;
+                return;
+            }
             NailCategory category = FreeCategoryList[Random.Range(0, FreeCategoryList.Count)];
             List<NailItemData> list = new List<NailItemData>();
             int[] keys = category.GetSortArray();
@@ -160,8 +165,10 @@ namespace Game
             }
             else
             {
-                // The retry draws a new random category. If every free category's items are all in
-                // UsedHistory, this recursion has no base case.
+                // A category whose items are all in UsedHistory leaves the free pool. Then the
+                // draw is retried, so each call either sets ShowItemData or clears it once the
+                // pool is empty.
+                FreeCategoryList.Remove(category);
                 RandomFreeItem();
             }
         }
@@ -172,6 +179,10 @@ namespace Game
             if (UseFree)
             {
                 RandomFreeItem();
+            }
+            if (ShowItemData == null)
+            {
+                return;
             }
 
             List<GameObject> list = new List<GameObject>();

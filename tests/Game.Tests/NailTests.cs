@@ -151,6 +151,11 @@ namespace Game.Tests
             DragTo("nailsalon_Bracelets_002", FarWrist);
             Assert.Equal(2, Nails.GetItem(NailCategory.Bracelets, 1).texture_index);
             Assert.Equal("accessories_001", Nails.GetItem(NailCategory.Bracelets, 1).transform.parent.name);
+            // The wrist's guide circle stays where the first drag showed it.
+            Transform wristGuide = Object.FindObjectOfType<NailGuideControl>().m_AccessoryGuide.transform;
+            Vector3 shown = wristGuide.position;
+            DragTo("nailsalon_Bracelets_002", FarWrist);
+            Assert.Equal(shown, wristGuide.position);
             Assert.NotEqual(Vector3.one, GameObject.Find("NailSalon/nail_photo").transform.localScale);
             Assert.Empty(EngineHost.Exceptions);
         }
@@ -209,6 +214,13 @@ namespace Game.Tests
             AssertCameraAt("Near");
             Assert.Equal("hand_close", Role.Animation.CurrAnimData.AnimName);
             Assert.NotNull(GameObject.Find("NailSalon/StateButton/Finger"));
+
+            // Another tab, picked while the guide shows, closes it: a tap then leaves the camera.
+            EngineHost.Click("StateButton");
+            ShowCategory("polish");
+            EngineHost.Tap(NearNail[3]);
+            EngineHost.Run(1.1f);
+            AssertCameraAt("Near");
         }
 
         [Fact]
@@ -239,6 +251,33 @@ namespace Game.Tests
 
             TestGame.Restart();
             Assert.True(TestGame.Gld.SceneUnit.IsFirstFlowStateCompleted(GameGLDFirstFlowState.Advice));
+        }
+
+        [Fact]
+        public void OnceEveryItemIsOwnedAndUsedTheStylistSuggestsNone()
+        {
+            Enter();
+            TestGame.Gld.RoleProfileUnit.IncreaseMainRoleCurrency(20000);
+            // Each item of each tab is got and used: none is left locked or unused to suggest.
+            var targets = new[] { ("shape", WorkNail[5]), ("polish", WorkNail[2]), ("sticker", WorkNail[2]), ("pattern", WorkNail[3]),
+                ("rhinestone", WorkNail[3]), ("ring", new Vector2(740, 384)), ("bracelets", FarWrist) };
+            foreach (var (category, target) in targets)
+            {
+                ShowCategory(category);
+                foreach (string key in UI.ItemButtonList.Select(button => button.name).ToArray())
+                {
+                    TabTale.RewardedAds.MakeVideoReadyForTest();
+                    EngineHost.Click(key);
+                    // The list scrolls the item level with the target, and the item is dragged there.
+                    Vector2 at = TallenorMainController.UICamera.WorldToScreenPoint(EngineHost.FindObject(key).transform.position);
+                    DragTo(key, new Vector2(at.x, target.y));
+                    DragTo(key, target);
+                }
+            }
+            Assert.Equal(75, UI.UsedHistory.Count);
+            EngineHost.Run(6f);
+            Assert.Empty(TestGame.Events("Stylist_Suggestion_Impression"));
+            Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]
