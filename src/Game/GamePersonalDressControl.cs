@@ -440,11 +440,11 @@ namespace Game {
             var posArr = new IGameSceneIdlePos[] {
                 new GameSceneIdleTapPos(idlePos)
             };
-            this.sceneIdleSetPosDataSignal.Dispatch(new GameSceneIdlePosData( "idle_pos_data_delivery", 5f, posArr ), startInterval, false);
+            this.sceneIdleSetPosDataSignal.Dispatch(new GameSceneIdlePosData( GamePersonalConfigData.IDLE_KEY_DELIVERY, 5f, posArr ), startInterval, false);
         }
 
         void CancelIdlePosData() {
-            this.sceneIdleRemovePosDataSignal.Dispatch("idle_pos_data_delivery");
+            this.sceneIdleRemovePosDataSignal.Dispatch(GamePersonalConfigData.IDLE_KEY_DELIVERY);
         }
 
         public void ShowDeliveryIdlePrompt(float startInterval) {

@@ -601,7 +601,7 @@ namespace Game
 
             // 展示美美爱心特效
             Transform effectParent = m_Client.Body.GetBone(TallenorRoleBoneID.Root);
-            var effect = TallenorLoad.Instantiate("effect/effect_personal_dress_like", effectParent);
+            var effect = TallenorLoad.Instantiate(GamePersonalConfigData.Effect_LikeDress, effectParent);
             // Moves the effect and all its children onto layer 9.
             effect.transform.SetSelfAndChildLayer(9);
             TallenorAudio.PlaySound(TallenorAudioID.Button_Click_07);

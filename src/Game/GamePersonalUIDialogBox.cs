@@ -160,14 +160,14 @@ namespace Game
 
             // Tells the idle system to point at m_PromptTrans, keyed by this id so
             // CancelIdlePosData can remove it; with no prompt transform nothing is sent.
-            var idleData = new GameSceneIdlePosData("idle_pos_data_dialog_box", 5f, idlePos);
+            var idleData = new GameSceneIdlePosData(GamePersonalConfigData.IDLE_KEY_DIALOG_BOX, 5f, idlePos);
             sceneIdleSetPosDataSignal.Dispatch(idleData, 0, false);
         }
         
 
         private void CancelIdlePosData()
         {
-            sceneIdleRemovePosDataSignal.Dispatch("idle_pos_data_dialog_box");
+            sceneIdleRemovePosDataSignal.Dispatch(GamePersonalConfigData.IDLE_KEY_DIALOG_BOX);
         }
         
 
