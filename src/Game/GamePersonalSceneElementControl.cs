@@ -136,9 +136,9 @@ namespace Game
         /// <summary>
         /// Each element may be registered only once. Dictionary.Add throws on a duplicate key.
         /// </summary>
-        private void RegisterElement(Behaviour element, GamePersonalSceneElementID animId)
+        private void RegisterElement(Behaviour element, GamePersonalSceneElementID elementId)
         {
-            GamePersonalSceneElementData element_data = configData.GetElementData(animId);
+            GamePersonalSceneElementData element_data = configData.GetElementData(elementId);
             if (element is TallenorRoleEntity) {
                 TallenorRoleEntity role = element as TallenorRoleEntity;
                 role.Animation.SetAnimationData(element_data);
@@ -611,8 +611,7 @@ namespace Game
             yield return PlayElementAnimAsync(m_Client, GamePersonalElementAnimID.Tallenor_Like);
 
             // 展示衣服动作
-            GamePersonalElementAnimID animId = GamePersonalElementAnimID.Tallenor_ShowClothes;
-            PlayElementAnim(m_Client, animId);
+            PlayElementAnim(m_Client, GamePersonalElementAnimID.Tallenor_ShowClothes);
 
             // 弹出替换衣服的按钮
             uiShowOrHideDressPanelSignal.Dispatch(true);
