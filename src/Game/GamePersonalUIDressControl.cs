@@ -67,11 +67,11 @@ namespace Game
 
 						// Both ends are offsets relative to the lever's transform, projected
 						// through the UI camera. The hint drags downward, from y -194 to y -324.
-						var inCameraPos1 = new TallenorInCameraPos(m_LeverPromptStartPos, TallenorMainController.UICamera, LeverShowOrHide.transform);
-						var inCameraPos2 = new TallenorInCameraPos(m_LeverPromptEndPos, TallenorMainController.UICamera, LeverShowOrHide.transform);
+						var dragStartPos = new TallenorInCameraPos(m_LeverPromptStartPos, TallenorMainController.UICamera, LeverShowOrHide.transform);
+						var dragEndPos = new TallenorInCameraPos(m_LeverPromptEndPos, TallenorMainController.UICamera, LeverShowOrHide.transform);
 						var dragPos = new GameSceneIdleDragPos[]
 						{
-							new GameSceneIdleDragPos(inCameraPos1, inCameraPos2)
+							new GameSceneIdleDragPos(dragStartPos, dragEndPos)
 						};
 						 
 						// Between the SpecialDelivery and Contest_SecondTime flow states the hint
