@@ -42,7 +42,7 @@ namespace Game
 		{
 			m_ElementDataDic = new Dictionary<GamePersonalSceneElementID, GamePersonalSceneElementData>();
 
-			GamePersonalSceneElementData elementData = null;
+			GamePersonalSceneElementData elementData;
 			// The element name and animation state names are passed as strings and must match the
 			// states in the referenced animator asset.
 			elementData = new GamePersonalSceneElementData(GamePersonalSceneElementID.Tallenor, "tallenor");
@@ -122,8 +122,8 @@ namespace Game
 		{
 			m_DialogFlowDic = new Dictionary<GamePersonalDialogFlowType, List<GamePersonalDialogFlowData>>();
 
-			List<GamePersonalDialogFlowData> dataList = null;
-			GamePersonalDialogFlowData dialogData = null;
+			List<GamePersonalDialogFlowData> dataList;
+			GamePersonalDialogFlowData dialogData;
 			// FTUE
 			dataList = new List<GamePersonalDialogFlowData>();
 			m_DialogFlowDic.Add(GamePersonalDialogFlowType.FTUE, dataList);

@@ -24,8 +24,8 @@ namespace Game
 
 			var globalData = ZenmeNia.TallenorRoot.GetInstance<GameGlobalData>();
 
-			GamePersonalPropData data = null;
-            string id = string.Empty;
+			GamePersonalPropData data;
+            string id;
 
             // 1 翅膀
             data = new GamePersonalPropData(GamePersonalSceneElementID.Prop_01, "wing");
