@@ -136,9 +136,9 @@ namespace Game
         /// <summary>
         /// Each element may be registered only once. Dictionary.Add throws on a duplicate key.
         /// </summary>
-        private void RegisterElement(Behaviour element, GamePersonalSceneElementID animId)
+        private void RegisterElement(Behaviour element, GamePersonalSceneElementID elementId)
         {
-            GamePersonalSceneElementData element_data = configData.GetElementData(animId);
+            GamePersonalSceneElementData element_data = configData.GetElementData(elementId);
             if (element is TallenorRoleEntity) {
                 TallenorRoleEntity role = element as TallenorRoleEntity;
                 role.Animation.SetAnimationData(element_data);
@@ -601,7 +601,7 @@ namespace Game
 
             // 展示美美爱心特效
             Transform effectParent = m_Client.Body.GetBone(TallenorRoleBoneID.Root);
-            var effect = TallenorLoad.Instantiate("effect/effect_personal_dress_like", effectParent);
+            var effect = TallenorLoad.Instantiate(GamePersonalConfigData.Effect_LikeDress, effectParent);
             // Moves the effect and all its children onto layer 9.
             effect.transform.SetSelfAndChildLayer(9);
             TallenorAudio.PlaySound(TallenorAudioID.Button_Click_07);
@@ -611,8 +611,7 @@ namespace Game
             yield return PlayElementAnimAsync(m_Client, GamePersonalElementAnimID.Tallenor_Like);
 
             // 展示衣服动作
-            GamePersonalElementAnimID animId = GamePersonalElementAnimID.Tallenor_ShowClothes;
-            PlayElementAnim(m_Client, animId);
+            PlayElementAnim(m_Client, GamePersonalElementAnimID.Tallenor_ShowClothes);
 
             // 弹出替换衣服的按钮
             uiShowOrHideDressPanelSignal.Dispatch(true);
