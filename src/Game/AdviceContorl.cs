@@ -136,7 +136,7 @@ namespace Game
         {
             m_TargetTime = Time.time + INTERVAL_TIME;
         }
-        void OnSceneUP(FingerUpEvent downEvent)
+        void OnSceneUP(FingerUpEvent upEvent)
         {
             m_TargetTime = Time.time + INTERVAL_TIME;
         }
@@ -171,10 +171,10 @@ namespace Game
 
         /// <summary>
         /// Returns true only when the name matches the visible suggestion and no pick has been
-        /// accepted yet. With NoAni, a non-matching pick can play the reaction twice, once in the
-        /// branch and once at the end.
+        /// accepted yet. With playReaction, a non-matching pick can play the reaction twice, once in
+        /// the branch and once at the end.
         /// </summary>
-        public bool ChooseItem(string _name, TallenorLockableStateControl.LabelState _State,bool NoAni=true)
+        public bool ChooseItem(string _name, TallenorLockableStateControl.LabelState _State,bool playReaction=true)
         {
             Debug.LogError(State);
             if (CurShow != null && NoChoose)
@@ -185,7 +185,7 @@ namespace Game
                     {
                         StartCoroutine(OnOperator());
                         // In MakeupEyes even the accepted pick plays a reaction clip here.
-                        if (GlobalData.CurSceneID == TallenorSceneID.MakeupEyes&& NoAni)
+                        if (GlobalData.CurSceneID == TallenorSceneID.MakeupEyes&& playReaction)
                         {
                             PlayAniManager();
                         }
@@ -197,18 +197,18 @@ namespace Game
                         }
                         return true;
                     }
-                    else if(NoAni)
+                    else if(playReaction)
                     {
                         PlayAniManager();
                     }
                     
                 }
-                else if(NoAni)
+                else if(playReaction)
                 {
                     PlayAniManager();
                 }
             }
-            if (NoAni)
+            if (playReaction)
             {
                 PlayAniManager();
             }
@@ -236,13 +236,13 @@ namespace Game
                 PlayAnimation(AdviceAnimationData.CA_YES);
             }
         }
-        void PlayAnimation(CCAnimationData temp)
+        void PlayAnimation(CCAnimationData animData)
         {
           // Skips the restart when the same clip is already current, so repeated picks do not
           // reset it.
-          if(  m_CurRole.Animation.CurrAnimData != temp)
+          if(  m_CurRole.Animation.CurrAnimData != animData)
           {
-                m_CurRole.Animation.Play(temp);
+                m_CurRole.Animation.Play(animData);
             }
         }
 
@@ -257,7 +257,7 @@ namespace Game
         public GameObject CurShow;
         [SerializeField]
         Transform m_CloseButton;
-        Coroutine ButtonView;
+        Coroutine m_CloseButtonCoroutine;
         /// <summary>
         /// The m_IsMoving guard drops overlapping calls. The whole sequence takes about 2.5 seconds
         /// plus the praise clip.
@@ -276,9 +276,9 @@ namespace Game
             if(GlobalData.CurSceneID != TallenorSceneID.MakeupEyes && GlobalData.CurSceneID != TallenorSceneID.MakeupFace && GlobalData.CurSceneID != TallenorSceneID.NailSalon)
             {
                 m_CurRole.Animation.Play(AdviceAnimationData.CA_YES);
-                float leanthTime = m_CurRole.Animation.GetAnimatinClipLength(AdviceAnimationData.CA_YES);
+                float clipLength = m_CurRole.Animation.GetAnimatinClipLength(AdviceAnimationData.CA_YES);
                 // Waits for the praise clip to play out.
-                yield return new WaitForSeconds(leanthTime);
+                yield return new WaitForSeconds(clipLength);
             }
             UpdateCategoryList(CurShow);
             yield return new WaitForSeconds(2);
@@ -411,10 +411,9 @@ namespace Game
                     return;
                 }
                 LeanTween.scale(m_Bubble.gameObject, Vector3.one, 0.5f).setOnComplete(delegate () {
-                    bool IsFirstFlowOver = GldControl.SceneUnit.IsFirstFlowOver;
                     // The guide hand appears only in scenes whose ID name contains "Dressup" and
                     // only before the first flow is over.
-                    if (!IsFirstFlowOver && GlobalData.CurSceneID.ToString().Contains("Dressup"))
+                    if (!GldControl.SceneUnit.IsFirstFlowOver && GlobalData.CurSceneID.ToString().Contains("Dressup"))
                     {
                         if (m_GuideManager == null)
                         {
@@ -426,9 +425,9 @@ namespace Game
                     Flurry_StylistSuggestionImpression();
                 });
 
-                if(ButtonView!=null)
-                StopCoroutine(ButtonView);
-                ButtonView = StartCoroutine(closeButtonDelayShow());
+                if(m_CloseButtonCoroutine!=null)
+                StopCoroutine(m_CloseButtonCoroutine);
+                m_CloseButtonCoroutine = StartCoroutine(closeButtonDelayShow());
             }
             else
             {
@@ -444,8 +443,8 @@ namespace Game
                     m_GuideManager.HideHandClick();
                 }
                 // The close button's delayed show starts again with the next bubble.
-                if (ButtonView != null)
-                    StopCoroutine(ButtonView);
+                if (m_CloseButtonCoroutine != null)
+                    StopCoroutine(m_CloseButtonCoroutine);
                 m_AdviceList.Remove(CurShow);
                 m_AdviceList.ForEach(Destroy);
                 m_AdviceList.Clear();
@@ -477,8 +476,7 @@ namespace Game
                     return;
                 }
                 LeanTween.scale(m_Bubble.gameObject, Vector3.one, 0.5f).setOnComplete(delegate () {
-                    bool IsFirstFlowOver = GldControl.SceneUnit.IsFirstFlowOver;
-                    if (!IsFirstFlowOver && GlobalData.CurSceneID.ToString().Contains("Dressup"))
+                    if (!GldControl.SceneUnit.IsFirstFlowOver && GlobalData.CurSceneID.ToString().Contains("Dressup"))
                     {
                         if (m_GuideManager == null)
                         {
@@ -545,11 +543,12 @@ namespace Game
             Baffle(false, 2);
         }
         /// <summary>
-        /// Turns one of three curtain objects on or off, chosen by i; any other value does nothing.
+        /// Turns one of three curtain objects on or off, chosen by curtainIndex; any other value does
+        /// nothing.
         /// </summary>
-        public void Baffle(bool open, int i = 1)
+        public void Baffle(bool open, int curtainIndex = 1)
         {
-            switch (i)
+            switch (curtainIndex)
             {
                 case 1:
                     Curtain.SetActive(open);

@@ -316,26 +316,26 @@ namespace Game
         //Dressup item effects by category 
         private void PlayEffect(string id)
         {
-            string par = string.Empty;
+            string particleName = string.Empty;
             if (id.Contains("top"))
             {
-                par = "Particle_top";
+                particleName = "Particle_top";
             }
             if (id.Contains("bottom"))
             {
-                par = "particle_bottom";
+                particleName = "particle_bottom";
             }
             if (id.Contains("sock"))
             {
-                par = "particle_bottom";
+                particleName = "particle_bottom";
             }
             if (id.Contains("shoe"))
             {
-                par = "Particle_shoes";
+                particleName = "Particle_shoes";
             }
             if (id.Contains("necklace") || id.Contains("earring") || id.Contains("glasses"))
             {
-                par = "Particle_accessories";
+                particleName = "Particle_accessories";
             }
             var dressModelSet = roleControl.CurRole.Dress.GetDressItem(id);
             dressModelSet.ItemRenderers.ForEach(smr =>
@@ -344,14 +344,14 @@ namespace Game
                 {
                     TallenorLoad.Instantiate("Particle_suit", smr.transform);
                 }
-                if (par != string.Empty)
+                if (particleName != string.Empty)
                 {
-                    GameObject.Instantiate(Resources.Load(par));
+                    GameObject.Instantiate(Resources.Load(particleName));
                 }
                 TallenorAudio.PlaySound(TallenorAudioID.Button_Click_07);
             });
             // Gold is dispatched only when wearing this item unlocks an achievement.
-            int unlockScore = 0;
+            int unlockScore;
             if (GameCenterData.Instance.SetFashionDesignerAchievements(id, out unlockScore))
             {
                 mGoldUpdateSignal.Dispatch(unlockScore, false);
@@ -409,8 +409,7 @@ namespace Game
         /// </summary>
         private void InitNewFlag()
         {
-            bool isNewFlaged = gldControl.StateUnit.IsNewRewardDressItem(m_DressItemData.id);
-            m_NewFlagGo.SetActive(isNewFlaged);
+            m_NewFlagGo.SetActive(gldControl.StateUnit.IsNewRewardDressItem(m_DressItemData.id));
         }
 
         /// <summary>
