@@ -82,64 +82,64 @@ namespace Game
             }
 
             //眼线
-            TallenorMakeupCategoryData data1 = new TallenorMakeupCategoryData();
-            data1.Category = TallenorMakeupCategory.Eyeline;
-            data1.m_IconNormalPath = "Sprite/Category/makeup_icon_eyeline";
-            data1.m_IconSelectedPath = "Sprite/Category/makeup_icon_eyeline";
-            data1.m_ItemPrefabsPath = "prefabs/Makeup_Item_EyeLine";
+            TallenorMakeupCategoryData eyelineData = new TallenorMakeupCategoryData();
+            eyelineData.Category = TallenorMakeupCategory.Eyeline;
+            eyelineData.m_IconNormalPath = "Sprite/Category/makeup_icon_eyeline";
+            eyelineData.m_IconSelectedPath = "Sprite/Category/makeup_icon_eyeline";
+            eyelineData.m_ItemPrefabsPath = "prefabs/Makeup_Item_EyeLine";
             // Eyeline paints on layer id 1 and uses the EyeLine paint layer, which
             // GetMaterialProperty maps to no texture property.
-            data1.PaintData = CreatePaintData_PaintTexture("Eyeline", this.GetPaintSize(data1.Category), 1, false, true);
-            data1.PaintLayer = TallenorMakeupPaintLayer.EyeLine;
+            eyelineData.PaintData = CreatePaintData_PaintTexture("Eyeline", this.GetPaintSize(eyelineData.Category), 1, false, true);
+            eyelineData.PaintLayer = TallenorMakeupPaintLayer.EyeLine;
 
             //腮红
-            TallenorMakeupCategoryData data2 = new TallenorMakeupCategoryData();
-            data2.Category = TallenorMakeupCategory.Cheek;
-            data2.m_IconNormalPath = "Sprite/Category/makeup_icon_cheek";
-            data2.m_IconSelectedPath = "Sprite/Category/makeup_icon_cheek";
-            data2.m_ItemPrefabsPath = "prefabs/Makeup_Item_Cheek";
-            data2.PaintData = CreatePaintData_PaintTexture("cheek", this.GetPaintSize(TallenorMakeupCategory.Cheek), 0, false, true);
+            TallenorMakeupCategoryData cheekData = new TallenorMakeupCategoryData();
+            cheekData.Category = TallenorMakeupCategory.Cheek;
+            cheekData.m_IconNormalPath = "Sprite/Category/makeup_icon_cheek";
+            cheekData.m_IconSelectedPath = "Sprite/Category/makeup_icon_cheek";
+            cheekData.m_ItemPrefabsPath = "prefabs/Makeup_Item_Cheek";
+            cheekData.PaintData = CreatePaintData_PaintTexture("cheek", this.GetPaintSize(TallenorMakeupCategory.Cheek), 0, false, true);
             // Cheek uses the Head layer, which also has no entry in GetMaterialProperty.
-            data2.PaintLayer = TallenorMakeupPaintLayer.Head;
+            cheekData.PaintLayer = TallenorMakeupPaintLayer.Head;
 
             //唇彩
-            TallenorMakeupCategoryData data3 = new TallenorMakeupCategoryData();
-            data3.Category = TallenorMakeupCategory.Lipgloss;
-            data3.m_IconNormalPath = "Sprite/Category/makeup_icon_lipgloss";
-            data3.m_IconSelectedPath = "Sprite/Category/makeup_icon_lipgloss";
-            data3.m_ItemPrefabsPath = "prefabs/Makeup_Item_Lipgloss";
-            data3.PaintData = CreatePaintData_PaintTexture("lipgloss", this.GetPaintSize(TallenorMakeupCategory.Lipgloss), 0, false, true);
-            data3.PaintLayer = TallenorMakeupPaintLayer.Head_Layer1;
+            TallenorMakeupCategoryData lipglossData = new TallenorMakeupCategoryData();
+            lipglossData.Category = TallenorMakeupCategory.Lipgloss;
+            lipglossData.m_IconNormalPath = "Sprite/Category/makeup_icon_lipgloss";
+            lipglossData.m_IconSelectedPath = "Sprite/Category/makeup_icon_lipgloss";
+            lipglossData.m_ItemPrefabsPath = "prefabs/Makeup_Item_Lipgloss";
+            lipglossData.PaintData = CreatePaintData_PaintTexture("lipgloss", this.GetPaintSize(TallenorMakeupCategory.Lipgloss), 0, false, true);
+            lipglossData.PaintLayer = TallenorMakeupPaintLayer.Head_Layer1;
 
             //唇膏
-            TallenorMakeupCategoryData data4 = new TallenorMakeupCategoryData();
-            data4.Category = TallenorMakeupCategory.Lipstick;
-            data4.m_IconNormalPath = "Sprite/Category/makeup_icon_lipstick";
-            data4.m_IconSelectedPath = "Sprite/Category/makeup_icon_lipstick";
-            data4.m_ItemPrefabsPath = "prefabs/Makeup_Item_Lipstick";
+            TallenorMakeupCategoryData lipstickData = new TallenorMakeupCategoryData();
+            lipstickData.Category = TallenorMakeupCategory.Lipstick;
+            lipstickData.m_IconNormalPath = "Sprite/Category/makeup_icon_lipstick";
+            lipstickData.m_IconSelectedPath = "Sprite/Category/makeup_icon_lipstick";
+            lipstickData.m_ItemPrefabsPath = "prefabs/Makeup_Item_Lipstick";
             // Lipstick uses the "lipgloss" mask tag, so its mask path resolves to
             // "mask/lipgloss_mask", the same mask as Lipgloss.
-            data4.PaintData = CreatePaintData_PaintTexture("lipgloss", this.GetPaintSize(TallenorMakeupCategory.Lipstick), 0, false, true);
-            data4.PaintLayer = TallenorMakeupPaintLayer.Head_Layer1;
+            lipstickData.PaintData = CreatePaintData_PaintTexture("lipgloss", this.GetPaintSize(TallenorMakeupCategory.Lipstick), 0, false, true);
+            lipstickData.PaintLayer = TallenorMakeupPaintLayer.Head_Layer1;
 
             //花绘
-            TallenorMakeupCategoryData data5 = new TallenorMakeupCategoryData();
-            data5.Category = TallenorMakeupCategory.Painting;
-            data5.m_IconNormalPath = "Sprite/Category/makeup_icon_face_painting";
-            data5.m_IconSelectedPath = "Sprite/Category/makeup_icon_face_painting";
-            data5.m_ItemPrefabsPath = "prefabs/Makeup_Item_Painting";
+            TallenorMakeupCategoryData paintingData = new TallenorMakeupCategoryData();
+            paintingData.Category = TallenorMakeupCategory.Painting;
+            paintingData.m_IconNormalPath = "Sprite/Category/makeup_icon_face_painting";
+            paintingData.m_IconSelectedPath = "Sprite/Category/makeup_icon_face_painting";
+            paintingData.m_ItemPrefabsPath = "prefabs/Makeup_Item_Painting";
             // An empty mask tag makes CreatePaintData_PaintTexture store an empty mask path
             // instead of "mask/_mask".
-            data5.PaintData = CreatePaintData_PaintTexture(string.Empty, this.GetPaintSize(TallenorMakeupCategory.Painting), 1, false, true);
-            data5.PaintLayer = TallenorMakeupPaintLayer.Head_Layer1;
+            paintingData.PaintData = CreatePaintData_PaintTexture(string.Empty, this.GetPaintSize(TallenorMakeupCategory.Painting), 1, false, true);
+            paintingData.PaintLayer = TallenorMakeupPaintLayer.Head_Layer1;
 
             // The insertion order here is the order GetCategoryList returns, and the order a
             // caller iterating it will see.
-            m_CategoryList.Add(data1);
-            m_CategoryList.Add(data2);
-            m_CategoryList.Add(data3);
-            m_CategoryList.Add(data4);
-            m_CategoryList.Add(data5);
+            m_CategoryList.Add(eyelineData);
+            m_CategoryList.Add(cheekData);
+            m_CategoryList.Add(lipglossData);
+            m_CategoryList.Add(lipstickData);
+            m_CategoryList.Add(paintingData);
         }
 
         private void InitItemData()
@@ -151,163 +151,155 @@ namespace Game
                 m_ItemDatas = new Dictionary<TallenorMakeupCategory, List<TallenorMakeupItemData>>();
             }
 
-            List<TallenorMakeupItemData> tempItemDataList = new List<TallenorMakeupItemData>();
-            // This initial instance is overwritten on the first loop pass and never stored.
-            TallenorMakeupItemData tempItemData = new TallenorMakeupItemData();
+            List<TallenorMakeupItemData> cheekItems = new List<TallenorMakeupItemData>();
+            TallenorMakeupItemData itemData;
 
             //腮红
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Cheek;
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Cheek;
                 // Indices are zero-based while file numbers start at 1 and are padded to three
                 // digits: i = 0 gives "makeup_cheek_001", i = 9 gives "makeup_cheek_010".
-                string path1 = string.Format("Sprite/cheek/makeup_cheek_{0:D3}", i + 1);
-                string path2 = string.Format("Sprite/cheek/makeup_cheek_shua_{0:D3}", i + 1);
+                string iconPath = string.Format("Sprite/cheek/makeup_cheek_{0:D3}", i + 1);
+                string brushIconPath = string.Format("Sprite/cheek/makeup_cheek_shua_{0:D3}", i + 1);
                 // The first icon is the shade swatch and the second the matching brush icon; other
                 // categories supply one or two entries, so readers must not assume a fixed length.
-                tempItemData.m_IconPaths = new string[] { 
-                    path1, 
-                    path2
+                itemData.m_IconPaths = new string[] { 
+                    iconPath, 
+                    brushIconPath
                 };
-                tempItemData.m_TexturePath = string.Format("texture/cheek/cheek_{0:D3}", i + 1);
-                tempItemDataList.Add(tempItemData);
+                itemData.m_TexturePath = string.Format("texture/cheek/cheek_{0:D3}", i + 1);
+                cheekItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Cheek, tempItemDataList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Cheek, cheekItems);
 
             //唇彩
-            List<TallenorMakeupItemData> tempItemDataList2 = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> lipglossItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Lipgloss;
-                tempItemData.m_IconPaths = new string[] { 
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Lipgloss;
+                itemData.m_IconPaths = new string[] { 
                     string.Format("Sprite/lipgloss/makeup_lipgloss_{0:D3}",i+1), 
                     string.Format("Sprite/lipgloss/makeup_lipgloss_shua_{0:D3}",i+1) 
                 };
-                tempItemData.m_TexturePath = string.Format("texture/lipgloss/lipgloss_{0:D3}", i + 1);
-                tempItemDataList2.Add(tempItemData);
+                itemData.m_TexturePath = string.Format("texture/lipgloss/lipgloss_{0:D3}", i + 1);
+                lipglossItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Lipgloss, tempItemDataList2);
+            m_ItemDatas.Add(TallenorMakeupCategory.Lipgloss, lipglossItems);
 
             //唇膏
-            List<TallenorMakeupItemData> tempItemDataList3 = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> lipstickItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Lipstick;
-                tempItemData.m_IconPaths = new string[] { string.Format("Sprite/lipstick/makeup_lipstick_{0:D3}", (i + 1)) };
-                tempItemData.m_TexturePath = string.Format("texture/lipstick/lipstick_{0:D3}", (i + 1));
-                tempItemDataList3.Add(tempItemData);
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Lipstick;
+                itemData.m_IconPaths = new string[] { string.Format("Sprite/lipstick/makeup_lipstick_{0:D3}", (i + 1)) };
+                itemData.m_TexturePath = string.Format("texture/lipstick/lipstick_{0:D3}", (i + 1));
+                lipstickItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Lipstick, tempItemDataList3);
+            m_ItemDatas.Add(TallenorMakeupCategory.Lipstick, lipstickItems);
 
             //花绘
-            List<TallenorMakeupItemData> tempItemDataList4 = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> paintingItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Painting;
-                tempItemData.m_IconPaths = new string[] { 
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Painting;
+                itemData.m_IconPaths = new string[] { 
                     string.Format("Sprite/face painting/face_painting_{0:D3}",i+1),
                     string.Format("Sprite/face painting/face_painting_brush")
                 };
-                tempItemData.m_TexturePath = string.Format("texture/painting/painting_{0:D3}", i + 1);
-                tempItemDataList4.Add(tempItemData);
+                itemData.m_TexturePath = string.Format("texture/painting/painting_{0:D3}", i + 1);
+                paintingItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Painting, tempItemDataList4);
+            m_ItemDatas.Add(TallenorMakeupCategory.Painting, paintingItems);
 
             //眉毛
-            List<TallenorMakeupItemData> tempItemDataList5 = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyebrowItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Eyebrow;
-                string path = string.Format("Sprite/eyebrow/facemorph_eyebrow_{0:D3}", i + 1);
-                tempItemData.m_IconPaths = new string[] { path };
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyebrow;
+                itemData.m_IconPaths = new string[] { string.Format("Sprite/eyebrow/facemorph_eyebrow_{0:D3}", i + 1) };
                 // Lower-case "d3" formats the same way as "D3", so these paths also come out as
                 // "eyebrow_001" and onward.
-                string t = string.Format("texture/eyebrow/eyebrow_{0:d3}", i + 1);
-                tempItemData.m_TexturePath = t;
-                tempItemDataList5.Add(tempItemData);
+                itemData.m_TexturePath = string.Format("texture/eyebrow/eyebrow_{0:d3}", i + 1);
+                eyebrowItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyebrow, tempItemDataList5);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyebrow, eyebrowItems);
 
             //眼睛颜色
-            List<TallenorMakeupItemData> tempItemDataList6 = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyecolorItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Eyecolor;
-                string t = string.Format("Sprite/eyecolor/facemorph_eyecolor_{0:d3}", i + 1);
-                tempItemData.m_IconPaths = new string[] { t };
-                string t1 = string.Format("texture/eye/eyecolor_{0:d3}", i + 1);
-                tempItemData.m_TexturePath = t1;
-                tempItemDataList6.Add(tempItemData);
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyecolor;
+                itemData.m_IconPaths = new string[] { string.Format("Sprite/eyecolor/facemorph_eyecolor_{0:d3}", i + 1) };
+                itemData.m_TexturePath = string.Format("texture/eye/eyecolor_{0:d3}", i + 1);
+                eyecolorItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyecolor, tempItemDataList6);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyecolor, eyecolorItems);
 
             //睫毛
-            List<TallenorMakeupItemData> tempItemDataList7 = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyelashItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Eyelash;
-                tempItemData.m_IconPaths = new string[] { 
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyelash;
+                itemData.m_IconPaths = new string[] { 
                     string.Format("Sprite/eyelash/eyelash_{0:d3}",i+1), 
                     string.Format("Sprite/eyelash/eyelash_brush_{0:d3}",i+1) 
                 };
-                string p = string.Format("texture/eyelash/eyelash_{0:d3}", i + 1);
-                tempItemData.m_TexturePath = p;
-                tempItemDataList7.Add(tempItemData);
+                itemData.m_TexturePath = string.Format("texture/eyelash/eyelash_{0:d3}", i + 1);
+                eyelashItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyelash, tempItemDataList7);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyelash, eyelashItems);
 
             //眼线
-            List<TallenorMakeupItemData> tempItemDataList8 = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyelineItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Eyeline;
-                tempItemData.m_IconPaths = new string[] { 
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyeline;
+                itemData.m_IconPaths = new string[] { 
                     string.Format("Sprite/eyeline/makeup_eyeline_{0:d3}",i+1) 
                 };
-                string t = string.Format("texture/eyeline/eyeline_{0:d3}", i + 1);
-                tempItemData.m_TexturePath = t;
-                tempItemDataList8.Add(tempItemData);
+                itemData.m_TexturePath = string.Format("texture/eyeline/eyeline_{0:d3}", i + 1);
+                eyelineItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyeline, tempItemDataList8);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyeline, eyelineItems);
 
             //眼影
-            List<TallenorMakeupItemData> tempItemDataList9 = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyeshadowItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                tempItemData = new TallenorMakeupItemData();
-                tempItemData.m_Index = i;
-                tempItemData.Category = TallenorMakeupCategory.Eyeshadow;
-                tempItemData.m_IconPaths = new string[] { 
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyeshadow;
+                itemData.m_IconPaths = new string[] { 
                     string.Format("Sprite/eyeshadow/makeup_eyeshadow_{0:d3}",i+1), 
                     string.Format("Sprite/eyeshadow/makeup_eyeshadow_shua_{0:d3}",i+1) 
                 };
-                string t = string.Format("texture/eyeshadow/eyeshadow_{0:d3}", i + 1);
-                tempItemData.m_TexturePath = t;
-                tempItemDataList9.Add(tempItemData);
+                itemData.m_TexturePath = string.Format("texture/eyeshadow/eyeshadow_{0:d3}", i + 1);
+                eyeshadowItems.Add(itemData);
             }
             // Items are already added in ascending m_Index order, so the result of this sort
             // matches the insertion order.
-            tempItemDataList9.Sort(delegate (TallenorMakeupItemData x, TallenorMakeupItemData y)
+            eyeshadowItems.Sort(delegate (TallenorMakeupItemData x, TallenorMakeupItemData y)
             {
                 return x.m_Index.CompareTo(y.m_Index);
             });
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyeshadow, tempItemDataList9);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyeshadow, eyeshadowItems);
         }
 
         /// <summary>

@@ -81,8 +81,8 @@ namespace Game
             }
             // A single instance is shared by the eyebrow and eye colour categories, so a change to
             // it affects both.
-            TallenorMakeupCategoryPaintData_ChangeTexture TransData = new TallenorMakeupCategoryPaintData_ChangeTexture();
-            TallenorMakeupCategoryData mCheek = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryPaintData_ChangeTexture changeTextureData = new TallenorMakeupCategoryPaintData_ChangeTexture();
+            TallenorMakeupCategoryData cheekData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Cheek,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_cheek",
@@ -93,7 +93,7 @@ namespace Game
             };
 
 
-            TallenorMakeupCategoryData mLipgloss = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData lipglossData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Lipgloss,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_lipgloss",
@@ -104,7 +104,7 @@ namespace Game
             };
 
 
-            TallenorMakeupCategoryData mLipstick = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData lipstickData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Lipstick,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_lipstick",
@@ -115,7 +115,7 @@ namespace Game
             };
 
 
-            TallenorMakeupCategoryData mPainting = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData paintingData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Painting,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_face_painting",
@@ -126,7 +126,7 @@ namespace Game
             };
 
 
-            TallenorMakeupCategoryData mEyeshadow = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData eyeshadowData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Eyeshadow,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_eyeshadow",
@@ -139,7 +139,7 @@ namespace Game
 
             // Eyeline paints with paintLayerId 1, while the other masked categories keep the
             // default 0.
-            TallenorMakeupCategoryData mEyeLine = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData eyelineData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Eyeline,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_eyeline",
@@ -150,7 +150,7 @@ namespace Game
             };
 
 
-            TallenorMakeupCategoryData mEyelash = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData eyelashData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Eyelash,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_eyelash",
@@ -162,27 +162,27 @@ namespace Game
 
             // Eyebrow and eye colour swap textures rather than painting, so no brush size or mask
             // applies to them.
-            TallenorMakeupCategoryData mEyebrow = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData eyebrowData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Eyebrow,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_eyebrow",
                 m_IconSelectedPath = "Sprite/Category/makeup_icon_eyebrow",
                 m_ItemPrefabsPath = "prefabs/Makeup_Item_Eyebrow",
-                PaintData = TransData,
+                PaintData = changeTextureData,
                 PaintLayer = TallenorMakeupPaintLayer.EyeBrow
             };
 
-            TallenorMakeupCategoryData mEyecolor = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData eyecolorData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.Eyecolor,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_eyecolor",
                 m_IconSelectedPath = "Sprite/Category/makeup_icon_eyecolor",
                 m_ItemPrefabsPath = "prefabs/Makeup_Item_EyeColor",
-                PaintData = TransData,
+                PaintData = changeTextureData,
                 PaintLayer = TallenorMakeupPaintLayer.Eye
             };
 
-            TallenorMakeupCategoryData mForeheadPainting = new TallenorMakeupCategoryData()
+            TallenorMakeupCategoryData foreheadPaintingData = new TallenorMakeupCategoryData()
             {
                 Category = TallenorMakeupCategory.ForeheadPainting,
                 m_IconNormalPath = "Sprite/Category/makeup_icon_forehead_painting",
@@ -194,11 +194,11 @@ namespace Game
 
             // Insertion order here is the order GetCategoryList hands back. Only the five
             // categories added below are returned, although item lists exist for more.
-            m_CategoryList.Add(mEyeshadow);
-            m_CategoryList.Add(mEyebrow);
-            m_CategoryList.Add(mEyelash);
-            m_CategoryList.Add(mEyecolor);
-            m_CategoryList.Add(mForeheadPainting);
+            m_CategoryList.Add(eyeshadowData);
+            m_CategoryList.Add(eyebrowData);
+            m_CategoryList.Add(eyelashData);
+            m_CategoryList.Add(eyecolorData);
+            m_CategoryList.Add(foreheadPaintingData);
         }
         void InitItemData()
         {
@@ -206,195 +206,190 @@ namespace Game
             {
                 m_ItemDatas = new Dictionary<TallenorMakeupCategory, List<TallenorMakeupItemData>>();
             }
-            List<TallenorMakeupItemData> mCheekList = new List<TallenorMakeupItemData>();
-            TallenorMakeupItemData mItemData = new TallenorMakeupItemData();
+            List<TallenorMakeupItemData> cheekItems = new List<TallenorMakeupItemData>();
+            TallenorMakeupItemData itemData;
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Cheek;
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Cheek;
                 // The item index is zero-based and file numbers start at 1, padded to three
                 // digits: i = 0 gives "makeup_cheek_001", i = 9 gives "makeup_cheek_010".
-                string pIcon = string.Format("Sprite/cheek/makeup_cheek_{0:D3}", i+1);
-                string pIconDress = string.Format("Sprite/cheek/makeup_cheek_shua_{0:D3}", i + 1);
+                string iconPath = string.Format("Sprite/cheek/makeup_cheek_{0:D3}", i+1);
+                string brushIconPath = string.Format("Sprite/cheek/makeup_cheek_shua_{0:D3}", i + 1);
                 // The icon array holds two entries here: the swatch first, then the brush ("shua")
                 // icon. Some categories below hold only one.
-                mItemData.m_IconPaths = new string[] { pIcon , pIconDress};
-                mItemData.m_TexturePath = string.Format("texture/cheek/cheek_{0:D3}", i + 1);
-                mCheekList.Add(mItemData);
+                itemData.m_IconPaths = new string[] { iconPath , brushIconPath};
+                itemData.m_TexturePath = string.Format("texture/cheek/cheek_{0:D3}", i + 1);
+                cheekItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Cheek, mCheekList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Cheek, cheekItems);
 
 
 
 
-            List<TallenorMakeupItemData> mLipglossList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> lipglossItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Lipgloss;
-                string pIcon = string.Format("Sprite/lipgloss/makeup_lipgloss_{0:D3}", i + 1);
-                string pIconDress = string.Format("Sprite/lipgloss/makeup_lipgloss_shua_{0:D3}", i + 1);
-                mItemData.m_IconPaths = new string[] { pIcon, pIconDress };
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Lipgloss;
+                string iconPath = string.Format("Sprite/lipgloss/makeup_lipgloss_{0:D3}", i + 1);
+                string brushIconPath = string.Format("Sprite/lipgloss/makeup_lipgloss_shua_{0:D3}", i + 1);
+                itemData.m_IconPaths = new string[] { iconPath, brushIconPath };
 
-                mItemData.m_TexturePath = string.Format("texture/lipgloss/lipgloss_{0:D3}", i + 1);
-                mLipglossList.Add(mItemData);
+                itemData.m_TexturePath = string.Format("texture/lipgloss/lipgloss_{0:D3}", i + 1);
+                lipglossItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Lipgloss, mLipglossList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Lipgloss, lipglossItems);
 
 
 
 
-            List<TallenorMakeupItemData> mLipstickList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> lipstickItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Lipstick;
-                string pIcon = string.Format("Sprite/lipstick/makeup_lipstick_{0:D3}", i + 1);
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Lipstick;
+                string iconPath = string.Format("Sprite/lipstick/makeup_lipstick_{0:D3}", i + 1);
                 // Lipstick items carry a single icon, with no brush icon.
-                mItemData.m_IconPaths = new string[] { pIcon};
-                mItemData.m_TexturePath = string.Format("texture/lipstick/lipstick_{0:D3}", i + 1);
-                mLipstickList.Add(mItemData);
+                itemData.m_IconPaths = new string[] { iconPath};
+                itemData.m_TexturePath = string.Format("texture/lipstick/lipstick_{0:D3}", i + 1);
+                lipstickItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Lipstick, mLipstickList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Lipstick, lipstickItems);
 
 
 
 
-            List<TallenorMakeupItemData> mPaintList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> paintingItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Painting;
-                string pIcon = string.Format("Sprite/face painting/face_painting_{0:D3}", i + 1);
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Painting;
+                string iconPath = string.Format("Sprite/face painting/face_painting_{0:D3}", i + 1);
                 // The format string has no placeholder, so the index argument is ignored and every
                 // item gets the same brush icon path.
-                string pIconBrush = string.Format("Sprite/face painting/face_painting_brush", i + 1);
-                mItemData.m_IconPaths = new string[] { pIcon, pIconBrush };
-                mItemData.m_TexturePath = string.Format("texture/painting/painting_{0:D3}", i + 1);
-                mPaintList.Add(mItemData);
+                string brushIconPath = string.Format("Sprite/face painting/face_painting_brush", i + 1);
+                itemData.m_IconPaths = new string[] { iconPath, brushIconPath };
+                itemData.m_TexturePath = string.Format("texture/painting/painting_{0:D3}", i + 1);
+                paintingItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Painting, mPaintList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Painting, paintingItems);
 
 
 
 
 
-            List<TallenorMakeupItemData> mEyebrowList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyebrowItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Eyebrow;
-                string pIcon = string.Format("Sprite/eyebrow/facemorph_eyebrow_{0:D3}", i + 1);
-                mItemData.m_IconPaths = new string[] { pIcon };
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyebrow;
+                string iconPath = string.Format("Sprite/eyebrow/facemorph_eyebrow_{0:D3}", i + 1);
+                itemData.m_IconPaths = new string[] { iconPath };
                 // Lowercase "d3" pads the same way as "D3": i = 0 gives "eyebrow_001".
-                string pTexture = string.Format("texture/eyebrow/eyebrow_{0:d3}", i + 1);
-                mItemData.m_TexturePath = pTexture;
-                mEyebrowList.Add(mItemData);
+                itemData.m_TexturePath = string.Format("texture/eyebrow/eyebrow_{0:d3}", i + 1);
+                eyebrowItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyebrow, mEyebrowList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyebrow, eyebrowItems);
 
 
 
-            List<TallenorMakeupItemData> mEyecolorList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyecolorItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Eyecolor;
-                string pIcon = string.Format("Sprite/eyecolor/facemorph_eyecolor_{0:d3}", i + 1);
-                mItemData.m_IconPaths = new string[] { pIcon };
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyecolor;
+                string iconPath = string.Format("Sprite/eyecolor/facemorph_eyecolor_{0:d3}", i + 1);
+                itemData.m_IconPaths = new string[] { iconPath };
                 // Eye colour textures live under "texture/eye", not "texture/eyecolor".
-                string pTexture = string.Format("texture/eye/eyecolor_{0:d3}", i + 1);
-                mItemData.m_TexturePath = pTexture;
+                itemData.m_TexturePath = string.Format("texture/eye/eyecolor_{0:d3}", i + 1);
 
-                mEyecolorList.Add(mItemData);
+                eyecolorItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyecolor, mEyecolorList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyecolor, eyecolorItems);
 
 
 
 
-            List<TallenorMakeupItemData> mEyelashList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyelashItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Eyelash;
-                string pIcon = string.Format("Sprite/eyelash/eyelash_{0:d3}", i + 1);
-                string pIconDress = string.Format("Sprite/eyelash/eyelash_brush_{0:d3}", i + 1);
-                mItemData.m_IconPaths = new string[] { pIcon, pIconDress };
-                string pTexture = string.Format("texture/eyelash/eyelash_{0:d3}", i + 1);
-                mItemData.m_TexturePath = pTexture;
-                mEyelashList.Add(mItemData);
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyelash;
+                string iconPath = string.Format("Sprite/eyelash/eyelash_{0:d3}", i + 1);
+                string brushIconPath = string.Format("Sprite/eyelash/eyelash_brush_{0:d3}", i + 1);
+                itemData.m_IconPaths = new string[] { iconPath, brushIconPath };
+                itemData.m_TexturePath = string.Format("texture/eyelash/eyelash_{0:d3}", i + 1);
+                eyelashItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyelash, mEyelashList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyelash, eyelashItems);
 
 
 
 
-            List<TallenorMakeupItemData> mEyelineList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyelineItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Eyeline;
-                string pIcon = string.Format("Sprite/eyeline/makeup_eyeline_{0:d3}", i + 1);
-                mItemData.m_IconPaths = new string[] { pIcon };
-                string pTexture = string.Format("texture/eyeline/eyeline_{0:d3}", i + 1);
-                mItemData.m_TexturePath = pTexture;
-                mEyelineList.Add(mItemData);
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyeline;
+                string iconPath = string.Format("Sprite/eyeline/makeup_eyeline_{0:d3}", i + 1);
+                itemData.m_IconPaths = new string[] { iconPath };
+                itemData.m_TexturePath = string.Format("texture/eyeline/eyeline_{0:d3}", i + 1);
+                eyelineItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyeline, mEyelineList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyeline, eyelineItems);
 
 
 
 
-            List<TallenorMakeupItemData> mEyeShadowList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> eyeshadowItems = new List<TallenorMakeupItemData>();
             // Eye shadow has 11 items, files 001 to 011; the other categories have 10.
             for (int i = 0; i < 11; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.Eyeshadow;
-                string pIcon = string.Format("Sprite/eyeshadow/makeup_eyeshadow_{0:d3}", i + 1);
-                string pIconDress = string.Format("Sprite/eyeshadow/makeup_eyeshadow_shua_{0:d3}", i + 1);
-                mItemData.m_IconPaths = new string[] { pIcon, pIconDress };
-                string pTexture = string.Format("texture/eyeshadow/eyeshadow_{0:d3}", i + 1);
-                mItemData.m_TexturePath = pTexture;
-                mEyeShadowList.Add(mItemData);
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.Eyeshadow;
+                string iconPath = string.Format("Sprite/eyeshadow/makeup_eyeshadow_{0:d3}", i + 1);
+                string brushIconPath = string.Format("Sprite/eyeshadow/makeup_eyeshadow_shua_{0:d3}", i + 1);
+                itemData.m_IconPaths = new string[] { iconPath, brushIconPath };
+                itemData.m_TexturePath = string.Format("texture/eyeshadow/eyeshadow_{0:d3}", i + 1);
+                eyeshadowItems.Add(itemData);
             }
             // Items were added in ascending m_Index already and each index is unique, so this sort
             // leaves the order as it was.
-            mEyeShadowList.Sort((x, y) =>
+            eyeshadowItems.Sort((x, y) =>
             {
                 return x.m_Index.CompareTo(y.m_Index);
             });
-            m_ItemDatas.Add(TallenorMakeupCategory.Eyeshadow, mEyeShadowList);
+            m_ItemDatas.Add(TallenorMakeupCategory.Eyeshadow, eyeshadowItems);
 
 
 
-            List<TallenorMakeupItemData> mForeheadPaintingList = new List<TallenorMakeupItemData>();
+            List<TallenorMakeupItemData> foreheadPaintingItems = new List<TallenorMakeupItemData>();
             for (int i = 0; i < 10; i++)
             {
-                mItemData = new TallenorMakeupItemData();
-                mItemData.m_Index = i;
-                mItemData.Category = TallenorMakeupCategory.ForeheadPainting;
-                string pIcon = string.Format("Sprite/forehead painting/forehead_painting_{0:D3}", i + 1);
+                itemData = new TallenorMakeupItemData();
+                itemData.m_Index = i;
+                itemData.Category = TallenorMakeupCategory.ForeheadPainting;
+                string iconPath = string.Format("Sprite/forehead painting/forehead_painting_{0:D3}", i + 1);
                 // This format string also has no placeholder, so all forehead items share one
                 // brush icon.
-                string pIconBrush = string.Format("Sprite/forehead painting/forehead_painting_brush", i + 1);
-                mItemData.m_IconPaths = new string[] { pIcon, pIconBrush };
+                string brushIconPath = string.Format("Sprite/forehead painting/forehead_painting_brush", i + 1);
+                itemData.m_IconPaths = new string[] { iconPath, brushIconPath };
                 // The file name contains a space ("forehead painting_001"), unlike the other
                 // texture names.
-                mItemData.m_TexturePath = string.Format("texture/forehead/forehead painting_{0:D3}", i + 1);
-                mForeheadPaintingList.Add(mItemData);
+                itemData.m_TexturePath = string.Format("texture/forehead/forehead painting_{0:D3}", i + 1);
+                foreheadPaintingItems.Add(itemData);
             }
-            m_ItemDatas.Add(TallenorMakeupCategory.ForeheadPainting, mForeheadPaintingList);
+            m_ItemDatas.Add(TallenorMakeupCategory.ForeheadPainting, foreheadPaintingItems);
 
 
 
@@ -411,22 +406,22 @@ namespace Game
         /// </summary>
         protected TallenorMakeupCategoryPaintData_PaintTexture CreatePaintData_PaintTexture(string maskTag, Vector2 brushSize, int paintLayerId = 0, bool blendColor = false, bool faceToCamera = true)
         {
-            TallenorMakeupCategoryPaintData_PaintTexture mPaintData = new TallenorMakeupCategoryPaintData_PaintTexture();
-            mPaintData.paintBrushPath = "brush/brush";
+            TallenorMakeupCategoryPaintData_PaintTexture paintData = new TallenorMakeupCategoryPaintData_PaintTexture();
+            paintData.paintBrushPath = "brush/brush";
             // A null or empty tag means no mask, stored as an empty path rather than null.
             if (!String.IsNullOrEmpty(maskTag))
             {
-                mPaintData.paintMaskPath = "mask/" + maskTag + "_mask";
+                paintData.paintMaskPath = "mask/" + maskTag + "_mask";
             }
             else
             {
-                mPaintData.paintMaskPath = string.Empty;
+                paintData.paintMaskPath = string.Empty;
             }
-            mPaintData.paintLayerId = paintLayerId;
-            mPaintData.BrushSize = brushSize;
-            mPaintData.paintBlendColor = blendColor;
-            mPaintData.faceToCameraWhenPaint = faceToCamera;
-            return mPaintData;
+            paintData.paintLayerId = paintLayerId;
+            paintData.BrushSize = brushSize;
+            paintData.paintBlendColor = blendColor;
+            paintData.faceToCameraWhenPaint = faceToCamera;
+            return paintData;
         }
 
         protected virtual Vector2 GetPaintSize(TallenorMakeupCategory category)
