@@ -5,7 +5,7 @@ public class MakeupAnimationData : ISceneAnimationData {
 	private CCAnimationData m_StandbyData;
 	private List<CCAnimationData> m_PoseData;
 	private int PlaysNum = 1;
-	private bool back = false;
+	private bool switchedOff = false;
 
 	public MakeupAnimationData(){
 
@@ -21,7 +21,7 @@ public class MakeupAnimationData : ISceneAnimationData {
 
 	public CCAnimationData GetNextAnimData(){
 		// While switched off the counter is untouched, so the cycle resumes where it stopped.
-		if(back)
+		if(switchedOff)
 			return m_StandbyData;
 
 		// PlaysNum counts standby plays before the next pose; resetting it to 1 gives standby,
@@ -40,7 +40,7 @@ public class MakeupAnimationData : ISceneAnimationData {
 	}
 		
 	public void SetEnableSwitch(bool OnOff){
-		back = !OnOff;
+		switchedOff = !OnOff;
 	}
 
 }

@@ -132,43 +132,43 @@ namespace Game
 				ShowItemData = null;
 				return;
 			}
-			var ID = FreeCategoryIDs [UnityEngine.Random.Range (0, FreeCategoryIDs.Count)];
+			var category = FreeCategoryIDs [UnityEngine.Random.Range (0, FreeCategoryIDs.Count)];
 		
-			var List = MakeupData.GetItemList (ID);
-			List<TallenorMakeupItemData> RandomList = new List<TallenorMakeupItemData> ();
-			foreach (TallenorMakeupItemData i in List) {
-				string Name = string.Format (i.Category.ToString()+"_{0:D3}", i.m_Index + 1);
+			var items = MakeupData.GetItemList (category);
+			List<TallenorMakeupItemData> candidates = new List<TallenorMakeupItemData> ();
+			foreach (TallenorMakeupItemData itemData in items) {
+				string itemKey = string.Format (itemData.Category.ToString()+"_{0:D3}", itemData.m_Index + 1);
 				// Skips items already in the makeup history. With an empty history, only
 				// Eyelash_001 is skipped.
 				if (control.m_MakeupHistory.Count != 0) {
 					bool repeat = false;
-					foreach (string f in control.m_MakeupHistory) {
+					foreach (string usedKey in control.m_MakeupHistory) {
 						
-						if (Name == f) {
+						if (itemKey == usedKey) {
 							repeat = true;
 						}
 					}
 
 					if (repeat == false) {
-						RandomList.Add (i);
+						candidates.Add (itemData);
 					}
 				} else {
-					if (Name !="Eyelash_001") {
-						RandomList.Add (i);
+					if (itemKey !="Eyelash_001") {
+						candidates.Add (itemData);
 					}
 				}  
 			
 			}
 
 			// An exhausted free category is dropped and another is drawn at random.
-			if(RandomList==null || RandomList.Count == 0){
-				FreeCategoryIDs.Remove (ID);
+			if(candidates==null || candidates.Count == 0){
+				FreeCategoryIDs.Remove (category);
 				RandomFreeItem ();
 				return;
 			}
-			if(RandomList.Count>0)
+			if(candidates.Count>0)
 			{
-				ShowItemData = RandomList [UnityEngine.Random.Range (0, RandomList.Count)];
+				ShowItemData = candidates [UnityEngine.Random.Range (0, candidates.Count)];
 
 			}
 			else
@@ -185,17 +185,16 @@ namespace Game
 				RandomFreeItem ();
 			}
 
-			List<GameObject> TempObjList = new List<GameObject> ();
+			List<GameObject> suggestions = new List<GameObject> ();
 			// Nothing to suggest: the advice gets an empty list and shows no bubble.
 			if (ShowItemData == null) {
-				AdviceContorl.BeginAdvice (TempObjList);
+				AdviceContorl.BeginAdvice (suggestions);
 				return;
 			}
 
-			string Path = MakeupData.GetCategoryData (ShowItemData.Category).m_ItemPrefabsPath;
+			string prefabsPath = MakeupData.GetCategoryData (ShowItemData.Category).m_ItemPrefabsPath;
 
-			MakeupItemButton item;  
-			item = MakeupItemButton.Create (Path, null,true);  
+			MakeupItemButton item = MakeupItemButton.Create (prefabsPath, null,true);  
 			item.InitInfo (ShowItemData);
 			item.transform.localPosition = new Vector3 (0, 0, 0);
 			item.bubbleAction = OnBubbleAction;
@@ -214,13 +213,13 @@ namespace Game
 				return;
 			}
 				
-			var ParentObj =new GameObject("bParent");
-			item.transform.SetParent (ParentObj.transform);
+			var bubbleParent =new GameObject("bParent");
+			item.transform.SetParent (bubbleParent.transform);
 			// The wrapper shows the bubble item at 0.9 scale and takes the item's name.
-			ParentObj.transform.localScale = new Vector3 (0.9f, 0.9f, 0.9f);
-			ParentObj.name = item.name;
-			TempObjList.Add(ParentObj);
-			AdviceContorl.BeginAdvice (TempObjList);
+			bubbleParent.transform.localScale = new Vector3 (0.9f, 0.9f, 0.9f);
+			bubbleParent.name = item.name;
+			suggestions.Add(bubbleParent);
+			AdviceContorl.BeginAdvice (suggestions);
 		}
 
 
@@ -277,7 +276,7 @@ namespace Game
 			pButton.Click ();
 
 			if (PlayFree) {
-				var guideHand = TallenorLoad.Instantiate ("particle_getfree", pButton.transform, TallenorLoad.TransStayOption.Local);
+				TallenorLoad.Instantiate ("particle_getfree", pButton.transform, TallenorLoad.TransStayOption.Local);
 				ZenmeNia.TallenorAudio.PlaySound (TallenorAudioID.Button_Click_07,false);
 				PlayFree = false;
 			}
