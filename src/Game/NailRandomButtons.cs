@@ -69,20 +69,20 @@ namespace Game
             else
             {
                 int iMax = category.GetCount();
-                int iStart = category.GetStartIndex();
+                int textureIndex = category.GetStartIndex();
                 int indexer = 0;
 
                 // The bound is inclusive, so the count is treated as the last texture index. For
                 // example, start 1 and count 5 give textures 1 to 5 with sort indexes 1 to 5.
-                while (iStart <= iMax)
+                while (textureIndex <= iMax)
                 {
-                    NailItemData data = new NailItemData(category, iStart, indexer + 1);
+                    NailItemData data = new NailItemData(category, textureIndex, indexer + 1);
                     bool isPurchased = nailStateModel.IsItemPurchased(data.key);
                     if (!isPurchased)
                     {
                         list.Add(data);
                     }
-                    iStart += 1;
+                    textureIndex += 1;
                     indexer += 1;
                 }
             }
@@ -120,15 +120,15 @@ namespace Game
                 for (int i = 0, iMax = keys.Length; i < iMax; i++)
                 {
                     NailItemData data = new NailItemData(category, keys[i], i + 1);
-                    bool isPurchased = false;
+                    bool isUsed = false;
                     foreach (var item in UIControl.UsedHistory)
                     {
                         if (data.key == item)
                         {
-                            isPurchased = true;
+                            isUsed = true;
                         }
                     }
-                    if (!isPurchased)
+                    if (!isUsed)
                     {
                         list.Add(data);
                     }
@@ -137,25 +137,25 @@ namespace Game
             else
             {
                 int iMax = category.GetCount();
-                int iStart = category.GetStartIndex();
+                int textureIndex = category.GetStartIndex();
                 int indexer = 0;
 
-                while (iStart <= iMax)
+                while (textureIndex <= iMax)
                 {
-                    NailItemData data = new NailItemData(category, iStart, indexer + 1);
-                    bool isPurchased = false;
+                    NailItemData data = new NailItemData(category, textureIndex, indexer + 1);
+                    bool isUsed = false;
                     foreach (var item in UIControl.UsedHistory)
                     {
                         if (data.key == item)
                         {
-                            isPurchased = true;
+                            isUsed = true;
                         }
                     }
-                    if (!isPurchased)
+                    if (!isUsed)
                     {
                         list.Add(data);
                     }
-                    iStart += 1;
+                    textureIndex += 1;
                     indexer += 1;
                 }
             }
@@ -226,13 +226,13 @@ namespace Game
             else
             {
                 int iMax = category.GetCount();
-                int iStart = category.GetStartIndex();
+                int textureIndex = category.GetStartIndex();
                 int indexer = 0;
 
-                while (iStart <= iMax)
+                while (textureIndex <= iMax)
                 {
-                    AddItemButton(category, iStart, indexer + 1);
-                    iStart += 1;
+                    AddItemButton(category, textureIndex, indexer + 1);
+                    textureIndex += 1;
                     indexer += 1;
                 }
             }
@@ -283,15 +283,15 @@ namespace Game
             {
                 yield return new WaitForSeconds(2);
             }
-            foreach (var cPButton in UIControl.ItemButtonList)
+            foreach (var listButton in UIControl.ItemButtonList)
             {
-                if (cPButton.Data.category == pButton.Data.category)
+                if (listButton.Data.category == pButton.Data.category)
                 {
                     // The match is by sort index or by texture index within the same category. If
                     // neither matches, the original suggestion button stays as pButton.
-                    if (cPButton.Data.sort_index == pButton.Data.sort_index || cPButton.Data.texture_index == pButton.Data.texture_index)
+                    if (listButton.Data.sort_index == pButton.Data.sort_index || listButton.Data.texture_index == pButton.Data.texture_index)
                     {
-                        pButton = cPButton;
+                        pButton = listButton;
                         break;
                     }
                 }
