@@ -59,8 +59,7 @@ namespace Game
                     // The sort index is 1-based and follows the order of GetSortArray, not the
                     // texture key.
                     NailItemData data = new NailItemData(category, keys[i], i + 1);
-                    bool isPurchased = nailStateModel.IsItemPurchased(data.key);
-                    if (!isPurchased)
+                    if (!nailStateModel.IsItemPurchased(data.key))
                     {
                         list.Add(data);
                     }
@@ -77,8 +76,7 @@ namespace Game
                 while (textureIndex <= iMax)
                 {
                     NailItemData data = new NailItemData(category, textureIndex, indexer + 1);
-                    bool isPurchased = nailStateModel.IsItemPurchased(data.key);
-                    if (!isPurchased)
+                    if (!nailStateModel.IsItemPurchased(data.key))
                     {
                         list.Add(data);
                     }
