@@ -75,7 +75,7 @@ public class NailCategoryButton : TallenorScrollDragButton
     /// <summary>
     /// When true a normal click plays the sound; Click() clears it for a single silent call.
     /// </summary>
-    private bool noAudio = true;
+    private bool playAudio = true;
     public bool Selected
     {
         set
@@ -102,16 +102,16 @@ public class NailCategoryButton : TallenorScrollDragButton
         if (GameGlobalData.IsBVersion && !m_ButtonStateControl.IsPurchased)
         {
             m_ButtonStateControl.Work();
-            noAudio = true;
+            playAudio = true;
             return;
         }
         onCategoryClick(this);
-        if (noAudio)
+        if (playAudio)
         {
             TallenorAudio.PlaySound(TallenorAudioID.Button_Click_02);
         }
         // Reset after each click so only the call from Click() is silent.
-        noAudio = true;
+        playAudio = true;
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ public class NailCategoryButton : TallenorScrollDragButton
     /// </summary>
     public void Click()                     
     {
-        noAudio = false;
+        playAudio = false;
         OnClick();
     }
 
