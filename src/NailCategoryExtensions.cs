@@ -141,8 +141,8 @@ public static class NailCategoryExtensions
             case NailCategory.Shape:
                 // Texture index 1 maps to letter a, 2 to b and so on, e.g. texture 3, finger 4
                 // gives "nail_c_04".
-                string _alp = NailCategoryExtensions.Chr(NailCategoryExtensions.Asc("a") + (texture_index - 1));
-                return string.Format("nail/shape/nail_{0}_{1:D2}", _alp, finger_index);
+                string letter = NailCategoryExtensions.Chr(NailCategoryExtensions.Asc("a") + (texture_index - 1));
+                return string.Format("nail/shape/nail_{0}_{1:D2}", letter, finger_index);
             case NailCategory.Ring:
                 return string.Format("nail/ring/models/ring_{0:D3}", texture_index);
             case NailCategory.Bracelets:
@@ -157,8 +157,8 @@ public static class NailCategoryExtensions
     /// </summary>
     public static string GetColliderPath(this NailCategory category, int finger_index, int texture_index)
     {
-        string alp = NailCategoryExtensions.Chr(NailCategoryExtensions.Asc("a") + (texture_index - 1));
-        return string.Format("nail/collider/nail_{0}_{1:D2}", alp, finger_index);
+        string letter = NailCategoryExtensions.Chr(NailCategoryExtensions.Asc("a") + (texture_index - 1));
+        return string.Format("nail/collider/nail_{0}_{1:D2}", letter, finger_index);
     }
     /// <summary>
     /// 取得 ASCII code  
@@ -169,8 +169,7 @@ public static class NailCategoryExtensions
         if (character.Length == 1)
         {
             System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
-            int intAsciiCode = (int)asciiEncoding.GetBytes(character)[0];
-            return intAsciiCode;
+            return asciiEncoding.GetBytes(character)[0];
         }
         else
         {
@@ -187,8 +186,7 @@ public static class NailCategoryExtensions
         {
             System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
             byte[] byteArray = new byte[] { (byte)asciiCode };
-            string strCharacter = asciiEncoding.GetString(byteArray);
-            return (strCharacter);
+            return asciiEncoding.GetString(byteArray);
         }
         else
         {
