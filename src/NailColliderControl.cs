@@ -77,24 +77,24 @@ public class NailColliderControl : TabTale.GameView
         // no targets at all, ring included.
         for (int i = 1; i <= 5; i++)
         {
-            string _path = nail_pathlist[i - 1];
-            Transform _combine = m_BoneRoot.Find(_path);
-            if (_combine == null)
+            string path = nail_pathlist[i - 1];
+            Transform nailBone = m_BoneRoot.Find(path);
+            if (nailBone == null)
             {
-                Debug.LogError("lost : " + _path);
+                Debug.LogError("lost : " + path);
                 continue;
             }
             // Shape, pattern and rhinestone share the nail bone, giving three stacked targets per
             // nail, told apart only by category.
-            AddColliderTag(_combine, NailCategory.Shape, i, 0.01f);
-            AddColliderTag(_combine, NailCategory.Pattern, i, 0.01f);
-            AddColliderTag(_combine, NailCategory.Rhinestone, i, 0.01f);
+            AddColliderTag(nailBone, NailCategory.Shape, i, 0.01f);
+            AddColliderTag(nailBone, NailCategory.Pattern, i, 0.01f);
+            AddColliderTag(nailBone, NailCategory.Rhinestone, i, 0.01f);
             // Only the left-hand rings 1..5 get targets; right-hand rings are looked up but never
             // touchable here.
-            Transform ring_combine = GetRingRoot(i);
-            if (ring_combine != null)
+            Transform ringBone = GetRingRoot(i);
+            if (ringBone != null)
             {
-                AddColliderTag(ring_combine, NailCategory.Ring, i);
+                AddColliderTag(ringBone, NailCategory.Ring, i);
             }
         }
 
@@ -109,14 +109,14 @@ public class NailColliderControl : TabTale.GameView
         m_RingDict = new Dictionary<int, Transform>();
         for (int i = 1; i <= 10; i++)
         {
-            string _path = ring_pathlist[i - 1];
-            Transform _combine = m_BoneRoot.FindChild(_path);
-            if (_combine == null)
+            string path = ring_pathlist[i - 1];
+            Transform ringBone = m_BoneRoot.FindChild(path);
+            if (ringBone == null)
             {
-                Debug.LogError("lost : " + _path);
+                Debug.LogError("lost : " + path);
                 continue;
             }
-            m_RingDict.Add(i, _combine);
+            m_RingDict.Add(i, ringBone);
         }
 
         m_AccessoryTransform = m_BoneRoot.FindChild(accessory_path);
@@ -143,12 +143,12 @@ public class NailColliderControl : TabTale.GameView
     /// </summary>
     private void AddColliderTag(Transform root, NailCategory category, int index, float radius = 0.01f)
     {
-        SphereCollider _collider = new GameObject().AddComponent<SphereCollider>();
-        _collider.radius = radius;
-        _collider.transform.parent = root;
-        _collider.transform.localPosition = Vector3.zero;
-        _collider.transform.localEulerAngles = Vector3.zero;
-        NailItemTag tag = _collider.gameObject.AddComponent<NailItemTag>();
+        SphereCollider sphere = new GameObject().AddComponent<SphereCollider>();
+        sphere.radius = radius;
+        sphere.transform.parent = root;
+        sphere.transform.localPosition = Vector3.zero;
+        sphere.transform.localEulerAngles = Vector3.zero;
+        NailItemTag tag = sphere.gameObject.AddComponent<NailItemTag>();
         tag.category = category;
         tag.index = index;
         // Names the object by its unlock key, e.g. Ring finger 3 gives "nailsalon_<category>_003".
