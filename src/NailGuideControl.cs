@@ -138,8 +138,8 @@ public class NailGuideControl : MonoBehaviour
     /// </summary>
     public void InitAccessoryPosition()
     {
-        Vector3 _position = m_ColliderControl.GetColliderList(NailCategory.Bracelets)[0].transform.position;
-        m_AccessoryGuide.SetTipPosition(CCTool.GetSceneToUIWorldPos(_position), GuideArrowType.Up);
+        Vector3 wristPosition = m_ColliderControl.GetColliderList(NailCategory.Bracelets)[0].transform.position;
+        m_AccessoryGuide.SetTipPosition(CCTool.GetSceneToUIWorldPos(wristPosition), GuideArrowType.Up);
         m_AccessoryGuide.transform.AddLocal(new Vector3(6, 22, 0));
     }
     private void ShowAccessoryGuide()
