@@ -35,40 +35,40 @@ public class NailRoleControl : TabTale.GameView
     }
     public void InitRole()
     {
-        TallenorRoleEntity _entity = roleControl.CurRole;
-        _entity.gameObject.SetActive(true);
+        TallenorRoleEntity character = roleControl.CurRole;
+        character.gameObject.SetActive(true);
         // Instantiates the hand model under the character and rebinds its skinned mesh to the
         // character's skeleton.
-        hand = TallenorLoad.Instantiate("hand_001", _entity.transform, TallenorLoad.TransStayOption.Non);
-        SkinnedMeshRenderer _renderer = hand.GetComponentInChildren<SkinnedMeshRenderer>();
+        hand = TallenorLoad.Instantiate("hand_001", character.transform, TallenorLoad.TransStayOption.Non);
+        SkinnedMeshRenderer handRenderer = hand.GetComponentInChildren<SkinnedMeshRenderer>();
 
-        Transform[] bones = _entity.GetComponentsInChildren<Transform>();
+        Transform[] bones = character.GetComponentsInChildren<Transform>();
         
-        List<Transform> ilist = new List< Transform>();
+        List<Transform> boundBones = new List< Transform>();
         // Matches bones by name; a hand bone with no match keeps its own entry, so later entries
         // stay at the indexes the bone weights use.
-        for (int i = 0; i < _renderer.bones.Length; i++)
+        for (int i = 0; i < handRenderer.bones.Length; i++)
         {
-            int count = ilist.Count;
+            int count = boundBones.Count;
             for (int j = 0; j < bones.Length; j++)
             {
-                if (_renderer.bones[i] != null && bones[j] != null)
+                if (handRenderer.bones[i] != null && bones[j] != null)
                 {
-                    if (_renderer.bones[i].name != bones[j].name) continue;
-                    ilist.Add(bones[j]);
+                    if (handRenderer.bones[i].name != bones[j].name) continue;
+                    boundBones.Add(bones[j]);
                     break;
                 }
             }
-            if (ilist.Count == count)
+            if (boundBones.Count == count)
             {
-                ilist.Add(_renderer.bones[i]);
+                boundBones.Add(handRenderer.bones[i]);
             }
         }
 
-        _renderer.bones = ilist.ToArray();
+        handRenderer.bones = boundBones.ToArray();
 
         NailRoleEntity entity = new NailRoleEntity();
-        entity.Init(_entity, m_BraceletsColliderRoot);
+        entity.Init(character, m_BraceletsColliderRoot);
         // Overwritten by ShowNail, which sets the rotation back to zero.
         entity.role.transform.localEulerAngles = new Vector3(0, 180, 0);
         m_CurRole = entity;
