@@ -116,8 +116,8 @@ namespace Game
         /// </summary>
         public static void PlayParticle(Vector3 pos, string prefabs)
         {
-            GameObject obj = TallenorLoad.Instantiate(prefabs, TallenorMainController.Canvas_UI.transform, TallenorLoad.TransStayOption.Non);
-            obj.transform.position = CCTool.GetSceneToUIWorldPos(pos);
+            GameObject particle = TallenorLoad.Instantiate(prefabs, TallenorMainController.Canvas_UI.transform, TallenorLoad.TransStayOption.Non);
+            particle.transform.position = CCTool.GetSceneToUIWorldPos(pos);
             TallenorAudio.PlaySound(TallenorAudioID.Button_Click_07);
         }
 
