@@ -219,9 +219,9 @@ public class NailUIControl : GameView
         // The clear button uses texture 1 for Shape and 0 elsewhere; it is built after the items
         // so it sits at the end.
         int initTextureIndex = category == NailCategory.Shape ? 1 : 0;
-        var button1 = NailItemButton.CreateClearButton(new NailItemData(category, initTextureIndex, 1), m_ItemScroll.GridGroup.transform);
-        button1.onItemWork = OnItemWork;
-        button1.SetControl(m_GuideControl, m_Role, m_NailControl);
+        var clearButton = NailItemButton.CreateClearButton(new NailItemData(category, initTextureIndex, 1), m_ItemScroll.GridGroup.transform);
+        clearButton.onItemWork = OnItemWork;
+        clearButton.SetControl(m_GuideControl, m_Role, m_NailControl);
 
         m_ItemScroll.InitSize();
         m_ItemScroll.SetGridEnable(true);
