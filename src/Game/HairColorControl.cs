@@ -46,8 +46,7 @@ namespace Game
         void InitPaintData()
         {
             paintingDatas = new List<HairPaintingData>();
-            HairPaintingData paintData = null;
-            paintData = new HairPaintingData();
+            HairPaintingData paintData = new HairPaintingData();
             // Preset 1 keeps the pattern's own hue; every other preset replaces it.
             paintData.replaceHue = false;
             paintData.hue = 0;
