@@ -266,7 +266,7 @@ public class HairPaintColorControl : GameView
     /// True while no stroke is in progress; the first Paint of each stroke hides the advice bubble,
     /// and PaintEnd sets this back.
     /// </summary>
-    bool just = true;
+    bool m_NoStrokeInProgress = true;
 
     public void SetPaintData(HairPaintingData data)
     {
@@ -286,14 +286,14 @@ public class HairPaintColorControl : GameView
         InitPaintKit(meshRenderer.material);
         
         string pattern_path = string.Format("role/hair/common/textures/girl_hair_{0:D3}", hair_index);
-        var temp_tex2d = Resources.Load<Texture2D>(pattern_path);
+        var pattern_tex2d = Resources.Load<Texture2D>(pattern_path);
         
         // Only a different pattern is swapped in. Unused assets are unloaded first, to free the
         // previous pattern. The new paint kit takes the pattern either way.
-        if (temp_tex2d != m_PatternTexture)
+        if (pattern_tex2d != m_PatternTexture)
         {
             Resources.UnloadUnusedAssets();
-            m_PatternTexture = temp_tex2d;
+            m_PatternTexture = pattern_tex2d;
         }
         m_PaintKit.CurrentPattern = new TallenorMakeupPattern(m_PatternTexture, TallenorMakeupPattern.FillMode.CanvasArea);
     }
@@ -320,10 +320,10 @@ public class HairPaintColorControl : GameView
     /// </summary>
     public bool Paint(Vector3 screenPos)
     {
-        if (just)
+        if (m_NoStrokeInProgress)
         {
             AdviceContorl.m_AdviceControl.JustShowHideBubble(false);
-            just = false;
+            m_NoStrokeInProgress = false;
         }
 
    
@@ -337,11 +337,11 @@ public class HairPaintColorControl : GameView
             return false;
         }
         
-        var hit2 = CCCollider.GetColliderHit(m_PaintCollider, screenPos);
+        var hairHit = CCCollider.GetColliderHit(m_PaintCollider, screenPos);
 
-        if (hit2.collider != null)
+        if (hairHit.collider != null)
         {
-            m_PaintKit.Paint(hit2.textureCoord);
+            m_PaintKit.Paint(hairHit.textureCoord);
             return true;
         }
         else
@@ -358,7 +358,7 @@ public class HairPaintColorControl : GameView
         {
             AdviceContorl.m_AdviceControl.JustShowHideBubble(true);
         }
-        just = true;
+        m_NoStrokeInProgress = true;
     }
     
     Color32 PaintPixel(Color32 pLayerColor, byte pMaskAlpha, byte pBrushAlpha, Color32 pBrushMixColor, Color32 pPatternColor)
@@ -385,12 +385,12 @@ public class HairPaintColorControl : GameView
 
         if (m_PaintingData.replaceHue)
         {
-            byte a = pPatternColor.a;
+            byte pattern_alpha = pPatternColor.a;
 
             pPatternColor = (Color32)ZenmeNia.TallenorColorBlend.ReplaceHue(pPatternColor, m_PaintingData.hue / 359.0f, m_PaintingData.saturationFix, m_PaintingData.lightFix);
            
             // The hue replacement must not change coverage, so the pattern's alpha is put back.
-            pPatternColor.a = a;
+            pPatternColor.a = pattern_alpha;
         }
         
         // Alpha builds up with each stroke but is capped at the pattern's alpha, so paint never
