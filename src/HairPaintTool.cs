@@ -122,7 +122,7 @@ public class HairPaintTool
         {
             byte a = pPatternColor.a;
 
-            pPatternColor = (Color32)ZenmeNia.TallenorColorBlend.ReplaceHue(pPatternColor, m_PaintingData.hue / 359.0f, m_PaintingData.saturationFix, m_PaintingData.lightFix);
+            pPatternColor = ZenmeNia.TallenorColorBlend.ReplaceHue(pPatternColor, m_PaintingData.hue / 359.0f, m_PaintingData.saturationFix, m_PaintingData.lightFix);
            
             pPatternColor.a = a;
         }

@@ -387,7 +387,7 @@ public class HairPaintColorControl : GameView
         {
             byte pattern_alpha = pPatternColor.a;
 
-            pPatternColor = (Color32)ZenmeNia.TallenorColorBlend.ReplaceHue(pPatternColor, m_PaintingData.hue / 359.0f, m_PaintingData.saturationFix, m_PaintingData.lightFix);
+            pPatternColor = ZenmeNia.TallenorColorBlend.ReplaceHue(pPatternColor, m_PaintingData.hue / 359.0f, m_PaintingData.saturationFix, m_PaintingData.lightFix);
            
             // The hue replacement must not change coverage, so the pattern's alpha is put back.
             pPatternColor.a = pattern_alpha;
