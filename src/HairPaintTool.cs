@@ -22,7 +22,7 @@ public class HairPaintTool
     
     HairPaintingData m_PaintingData = null;
     
-    TallenorRoleEntity  m_RoleControl;
+    TallenorRoleEntity  m_Role;
 
     /// <summary>
     /// Colours a role's hair from code using a throwaway tool. shapeIndex and colorIndex are both
@@ -36,23 +36,20 @@ public class HairPaintTool
 
     public void SetRoleHair(TallenorRoleEntity role, int shapeIndex, int colorIndex)
     {
-        m_RoleControl = role;
+        m_Role = role;
         
         TallenorAssetControl assetControl = TallenorRoot.GetInstance<TallenorAssetControl>();
         
-        var metroDressProvider = assetControl.ConfigHolder;
-        
-        TallenorDressCategoryHolder tallenorDressCategoryHolder_hair = metroDressProvider.GetCategoryHolder("hair");
+        TallenorDressCategoryHolder hairCategory = assetControl.ConfigHolder.GetCategoryHolder("hair");
         // shapeIndex - 1 must be a valid index into the hair item list, or this throws.
-        TallenorDressItemHolder tallenorDressItemHolder_hair = tallenorDressCategoryHolder_hair.itemHolders[shapeIndex - 1];
+        TallenorDressItemHolder hairItem = hairCategory.itemHolders[shapeIndex - 1];
 
-        role.Dress.AddDressItem(tallenorDressItemHolder_hair.id, modelSet =>
+        role.Dress.AddDressItem(hairItem.id, modelSet =>
         {
             // Runs once the dressed model has loaded. The hair renderer is assumed to be the first
             // one in ItemRenderers.
             Init(modelSet.ItemRenderers[0], (shapeIndex));
-            HairPaintingData data = HairColorData.Instance.GetPaintData(colorIndex);
-            SetPaintData(data);
+            SetPaintData(HairColorData.Instance.GetPaintData(colorIndex));
             // A single stamp at the centre is enough to fill the whole canvas, because the brush
             // is a 512 white square and the pattern fills the canvas area.
             m_PaintKit.Paint(new Vector2(0.5f, 0.5f));
@@ -74,12 +71,12 @@ public class HairPaintTool
         InitPaintKit(meshRenderer.material);
         
         string pattern_path = string.Format("role/hair/common/textures/girl_hair_{0:D3}", hair_index);
-        var temp_tex2d = Resources.Load<Texture2D>(pattern_path);
+        var pattern_tex2d = Resources.Load<Texture2D>(pattern_path);
         
-        if (temp_tex2d != m_PatternTexture)
+        if (pattern_tex2d != m_PatternTexture)
         {
             Resources.UnloadUnusedAssets();
-            m_PatternTexture = temp_tex2d;
+            m_PatternTexture = pattern_tex2d;
             m_PaintKit.CurrentPattern = new TallenorMakeupPattern(m_PatternTexture, TallenorMakeupPattern.FillMode.CanvasArea);
         }
     }
@@ -120,11 +117,11 @@ public class HairPaintTool
 
         if (m_PaintingData.replaceHue)
         {
-            byte a = pPatternColor.a;
+            byte pattern_alpha = pPatternColor.a;
 
             pPatternColor = ZenmeNia.TallenorColorBlend.ReplaceHue(pPatternColor, m_PaintingData.hue / 359.0f, m_PaintingData.saturationFix, m_PaintingData.lightFix);
            
-            pPatternColor.a = a;
+            pPatternColor.a = pattern_alpha;
         }
         
         int new_la = pLayerColor.a + pBrushAlpha;
