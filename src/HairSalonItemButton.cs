@@ -13,8 +13,7 @@ public class HairSalonItemButton : TallenorScrollDragButton
 {
 	public static HairSalonItemButton Create(Transform parent)
 	{
-		HairSalonItemButton result = TallenorLoad.Instantiate<HairSalonItemButton>(HairsalonCategory.HairDress.GetPrefabsName(), parent, TallenorLoad.TransStayOption.Non);
-		return result;
+		return TallenorLoad.Instantiate<HairSalonItemButton>(HairsalonCategory.HairDress.GetPrefabsName(), parent, TallenorLoad.TransStayOption.Non);
 	}
 
 	/// <summary>
@@ -200,7 +199,7 @@ public class HairSalonItemButton : TallenorScrollDragButton
 
 	public int texture_index;
 
-	public System.Action<HairSalonItemButton> bubbleAction = delegate(HairSalonItemButton obj)
+	public System.Action<HairSalonItemButton> bubbleAction = delegate(HairSalonItemButton button)
 	{
 	};
 
