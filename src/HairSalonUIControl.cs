@@ -37,10 +37,10 @@ public class HairSalonUIControl : GameView
 
 	public void InitCategory()
 	{
-		HairSalonCategoryButton[] componentsInChildren = base.GetComponentsInChildren<HairSalonCategoryButton>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		HairSalonCategoryButton[] categoryButtons = base.GetComponentsInChildren<HairSalonCategoryButton>();
+		for (int i = 0; i < categoryButtons.Length; i++)
 		{
-			componentsInChildren[i].onCategoryClick = new Action<HairSalonCategoryButton>(this.OnCategoryClick);
+			categoryButtons[i].onCategoryClick = new Action<HairSalonCategoryButton>(this.OnCategoryClick);
 		}
 	}
 
@@ -251,8 +251,8 @@ public class HairSalonUIControl : GameView
 			int itemCount = HairsalonCategory.HairDress.GetItemCount();
 			for (int i = 1; i <= itemCount; i++)
 			{
-				string label = string.Format("girl_hair_{0:D3}", i);
-				if (!this.roleControl.CurRole.Dress.ItemIsDressed(label))
+				string dressItemId = string.Format("girl_hair_{0:D3}", i);
+				if (!this.roleControl.CurRole.Dress.ItemIsDressed(dressItemId))
 				{
 					HairSalonItemButton hairSalonItemButton = this.CreateItemButton(HairsalonCategory.HairDress, i, false);
 					hairSalonItemButton.transform.localScale = Vector3.zero;
@@ -341,10 +341,10 @@ public class HairSalonUIControl : GameView
 	/// </summary>
 	private void OnBubbleAction(HairSalonItemButton button)
 	{
-		HairSalonCategoryButton[] componentsInChildren = base.GetComponentsInChildren<HairSalonCategoryButton>();
+		HairSalonCategoryButton[] categoryButtons = base.GetComponentsInChildren<HairSalonCategoryButton>();
 		if (button.Category != this.m_SelectedCategoryButton.category)
 		{
-			foreach (HairSalonCategoryButton hairSalonCategoryButton in componentsInChildren)
+			foreach (HairSalonCategoryButton hairSalonCategoryButton in categoryButtons)
 			{
 				if (button.Category == hairSalonCategoryButton.category)
 				{
@@ -361,10 +361,10 @@ public class HairSalonUIControl : GameView
 
 	private void OnBubbleAction(HairSalonColorButton button)
 	{
-		HairSalonCategoryButton[] componentsInChildren = base.GetComponentsInChildren<HairSalonCategoryButton>();
+		HairSalonCategoryButton[] categoryButtons = base.GetComponentsInChildren<HairSalonCategoryButton>();
 		if (button.Category != this.m_SelectedCategoryButton.category)
 		{
-			foreach (HairSalonCategoryButton hairSalonCategoryButton in componentsInChildren)
+			foreach (HairSalonCategoryButton hairSalonCategoryButton in categoryButtons)
 			{
 				if (button.Category == hairSalonCategoryButton.category)
 				{
