@@ -75,8 +75,8 @@ public class HairSalonUIControl : GameView
 	}
 
 	/// <summary>
-	/// Repeats the hand hint every 5 s, shown for 3 s each time, until breakC is set by a colour
-	/// pick or by opening the shapes tab. breakC is checked both before and after the wait.
+	/// Repeats the hand hint every 5 s, shown for 3 s each time, until stopAutoGuide is set by a colour
+	/// pick or by opening the shapes tab. stopAutoGuide is checked both before and after the wait.
 	/// </summary>
 	private IEnumerator AutoPlayGuide()
 	{
@@ -86,12 +86,12 @@ public class HairSalonUIControl : GameView
 		this.m_GuideManager.HideHandClick();
 		for (;;)
 		{
-			if (this.breakC)
+			if (this.stopAutoGuide)
 			{
 				break;
 			}
 			yield return new WaitForSeconds(5f);
-			if (this.breakC)
+			if (this.stopAutoGuide)
 			{
 				break;
 			}
@@ -110,9 +110,9 @@ public class HairSalonUIControl : GameView
 		this.m_ItemScroll.GridGroup.SetInfo(category.GetGridInfo());
 		if (category == HairsalonCategory.HairDress)
 		{
-			// Opening shapes stops the colour hint loop, and nothing clears breakC again
+			// Opening shapes stops the colour hint loop, and nothing clears stopAutoGuide again
 			// afterwards.
-			this.breakC = true;
+			this.stopAutoGuide = true;
 			int itemCount = category.GetItemCount();
 			for (int i = 1; i <= itemCount; i++)
 			{
@@ -130,9 +130,9 @@ public class HairSalonUIControl : GameView
 				HairSalonColorButton colorButton = this.CreateColorButton(color_index, j + 1, false);
 				this.m_ColorButtonList.Add(colorButton);
 			}
-			// One is cleared by the first colour pick, so the hint only starts before the player
+			// noColorPicked is cleared by the first colour pick, so the hint only starts before the player
 			// has chosen any colour.
-			if (this.One)
+			if (this.noColorPicked)
 			{
 				base.StartCoroutine(this.AutoPlayGuide());
 			}
@@ -512,8 +512,8 @@ public class HairSalonUIControl : GameView
 
 	private void OnColorButtonClick(HairSalonColorButton button)
 	{
-		this.breakC = true;
-		this.One = false;
+		this.stopAutoGuide = true;
+		this.noColorPicked = false;
 		if (button == this.m_SelectedColorButton)
 		{
 			return;
@@ -619,7 +619,7 @@ public class HairSalonUIControl : GameView
 
 	public Transform pos;
 
-	private bool breakC;
+	private bool stopAutoGuide;
 
 	private List<HairsalonCategory> CurCategoryList = new List<HairsalonCategory>
 	{
@@ -632,7 +632,7 @@ public class HairSalonUIControl : GameView
 
 	private bool UseFree;
 
-	private bool One = true;
+	private bool noColorPicked = true;
 
 	private HairsalonCategory showCategory;
 
