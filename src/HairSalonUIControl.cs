@@ -63,7 +63,6 @@ public class HairSalonUIControl : GameView
 	private IEnumerator UpdateList()
 	{
 		this.m_ItemScroll.ScrollRect.enabled = false;
-		RectTransform rectTrans = this.m_ItemScroll.GridGroup.GetComponent<RectTransform>();
 		CCAction.MoveLocalY(this.m_ItemScroll.GridGroup.gameObject, -1675f, 0.3f, LeanTweenType.linear);
 		yield return new WaitForSeconds(0.3f);
 		this.m_ItemScroll.Clear();
