@@ -37,10 +37,10 @@ public class HairSalonUIControl : GameView
 
 	public void InitCategory()
 	{
-		HairSalonCategoryButton[] componentsInChildren = base.GetComponentsInChildren<HairSalonCategoryButton>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		HairSalonCategoryButton[] categoryButtons = base.GetComponentsInChildren<HairSalonCategoryButton>();
+		for (int i = 0; i < categoryButtons.Length; i++)
 		{
-			componentsInChildren[i].onCategoryClick = new Action<HairSalonCategoryButton>(this.OnCategoryClick);
+			categoryButtons[i].onCategoryClick = new Action<HairSalonCategoryButton>(this.OnCategoryClick);
 		}
 	}
 
@@ -63,7 +63,6 @@ public class HairSalonUIControl : GameView
 	private IEnumerator UpdateList()
 	{
 		this.m_ItemScroll.ScrollRect.enabled = false;
-		RectTransform rectTrans = this.m_ItemScroll.GridGroup.GetComponent<RectTransform>();
 		CCAction.MoveLocalY(this.m_ItemScroll.GridGroup.gameObject, -1675f, 0.3f, LeanTweenType.linear);
 		yield return new WaitForSeconds(0.3f);
 		this.m_ItemScroll.Clear();
@@ -75,8 +74,8 @@ public class HairSalonUIControl : GameView
 	}
 
 	/// <summary>
-	/// Repeats the hand hint every 5 s, shown for 3 s each time, until breakC is set by a colour
-	/// pick or by opening the shapes tab. breakC is checked both before and after the wait.
+	/// Repeats the hand hint every 5 s, shown for 3 s each time, until stopAutoGuide is set by a colour
+	/// pick or by opening the shapes tab. stopAutoGuide is checked both before and after the wait.
 	/// </summary>
 	private IEnumerator AutoPlayGuide()
 	{
@@ -86,12 +85,12 @@ public class HairSalonUIControl : GameView
 		this.m_GuideManager.HideHandClick();
 		for (;;)
 		{
-			if (this.breakC)
+			if (this.stopAutoGuide)
 			{
 				break;
 			}
 			yield return new WaitForSeconds(5f);
-			if (this.breakC)
+			if (this.stopAutoGuide)
 			{
 				break;
 			}
@@ -110,9 +109,9 @@ public class HairSalonUIControl : GameView
 		this.m_ItemScroll.GridGroup.SetInfo(category.GetGridInfo());
 		if (category == HairsalonCategory.HairDress)
 		{
-			// Opening shapes stops the colour hint loop, and nothing clears breakC again
+			// Opening shapes stops the colour hint loop, and nothing clears stopAutoGuide again
 			// afterwards.
-			this.breakC = true;
+			this.stopAutoGuide = true;
 			int itemCount = category.GetItemCount();
 			for (int i = 1; i <= itemCount; i++)
 			{
@@ -130,9 +129,9 @@ public class HairSalonUIControl : GameView
 				HairSalonColorButton colorButton = this.CreateColorButton(color_index, j + 1, false);
 				this.m_ColorButtonList.Add(colorButton);
 			}
-			// One is cleared by the first colour pick, so the hint only starts before the player
+			// noColorPicked is cleared by the first colour pick, so the hint only starts before the player
 			// has chosen any colour.
-			if (this.One)
+			if (this.noColorPicked)
 			{
 				base.StartCoroutine(this.AutoPlayGuide());
 			}
@@ -251,8 +250,8 @@ public class HairSalonUIControl : GameView
 			int itemCount = HairsalonCategory.HairDress.GetItemCount();
 			for (int i = 1; i <= itemCount; i++)
 			{
-				string label = string.Format("girl_hair_{0:D3}", i);
-				if (!this.roleControl.CurRole.Dress.ItemIsDressed(label))
+				string dressItemId = string.Format("girl_hair_{0:D3}", i);
+				if (!this.roleControl.CurRole.Dress.ItemIsDressed(dressItemId))
 				{
 					HairSalonItemButton hairSalonItemButton = this.CreateItemButton(HairsalonCategory.HairDress, i, false);
 					hairSalonItemButton.transform.localScale = Vector3.zero;
@@ -341,10 +340,10 @@ public class HairSalonUIControl : GameView
 	/// </summary>
 	private void OnBubbleAction(HairSalonItemButton button)
 	{
-		HairSalonCategoryButton[] componentsInChildren = base.GetComponentsInChildren<HairSalonCategoryButton>();
+		HairSalonCategoryButton[] categoryButtons = base.GetComponentsInChildren<HairSalonCategoryButton>();
 		if (button.Category != this.m_SelectedCategoryButton.category)
 		{
-			foreach (HairSalonCategoryButton hairSalonCategoryButton in componentsInChildren)
+			foreach (HairSalonCategoryButton hairSalonCategoryButton in categoryButtons)
 			{
 				if (button.Category == hairSalonCategoryButton.category)
 				{
@@ -361,10 +360,10 @@ public class HairSalonUIControl : GameView
 
 	private void OnBubbleAction(HairSalonColorButton button)
 	{
-		HairSalonCategoryButton[] componentsInChildren = base.GetComponentsInChildren<HairSalonCategoryButton>();
+		HairSalonCategoryButton[] categoryButtons = base.GetComponentsInChildren<HairSalonCategoryButton>();
 		if (button.Category != this.m_SelectedCategoryButton.category)
 		{
-			foreach (HairSalonCategoryButton hairSalonCategoryButton in componentsInChildren)
+			foreach (HairSalonCategoryButton hairSalonCategoryButton in categoryButtons)
 			{
 				if (button.Category == hairSalonCategoryButton.category)
 				{
@@ -512,8 +511,8 @@ public class HairSalonUIControl : GameView
 
 	private void OnColorButtonClick(HairSalonColorButton button)
 	{
-		this.breakC = true;
-		this.One = false;
+		this.stopAutoGuide = true;
+		this.noColorPicked = false;
 		if (button == this.m_SelectedColorButton)
 		{
 			return;
@@ -619,7 +618,7 @@ public class HairSalonUIControl : GameView
 
 	public Transform pos;
 
-	private bool breakC;
+	private bool stopAutoGuide;
 
 	private List<HairsalonCategory> CurCategoryList = new List<HairsalonCategory>
 	{
@@ -632,7 +631,7 @@ public class HairSalonUIControl : GameView
 
 	private bool UseFree;
 
-	private bool One = true;
+	private bool noColorPicked = true;
 
 	private HairsalonCategory showCategory;
 
