@@ -127,7 +127,6 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
 
     private void InitItemRate()
     {
-        gameData.dailyRewardRate = null;
         gameData.dailyRewardRate = new List<DailyRewardType>();
         // The table always holds 8 entries, 6 Gold then 2 Dress.
         for (int i = 0; i < 6; i++)
@@ -140,7 +139,6 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
             gameData.dailyRewardRate.Add(DailyRewardType.Dress);
         }
 
-        gameData.CoinDatasTemp = null;
         // A fresh copy of the coin rewards, so anything taken from the temporary list leaves
         // AllRewardItemDatas_Coin intact.
         gameData.CoinDatasTemp = new List<DailyRewardItemData>(gameData.AllRewardItemDatas_Coin);
@@ -219,9 +217,7 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
         mHelpText.text = str;
         // The panel width is 22 units per character of the localized text, so "abcdefghij" gives
         // 220; the length argument is never used.
-        int offset = str.Length;
-
-        mHelpTextPanel.GetComponent<RectTransform>().SetWidth(offset * 22);
+        mHelpTextPanel.GetComponent<RectTransform>().SetWidth(str.Length * 22);
     }
 
     #region 全部开启
@@ -450,7 +446,7 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
     /// <summary>
     /// Each coin pile is logged so RewardFly can destroy any that are left.
     /// </summary>
-    void GenerCoinReward(Transform parent,int num)
+    void GenerCoinReward(Transform parent,int coinNum)
     {
         if (recordCoin == null) {
             recordCoin = new List<GameObject> ();
@@ -459,7 +455,7 @@ public class DailyBonusPopupView : TallenorGenericPopupBase
         DailyRewardCoinView coin = ZenmeNia.TallenorLoad.InstantiateOrCreateInChildren<DailyRewardCoinView>("CoinGround",transform,TallenorLoad.TransStayOption.Non,false);
         coin.transform.SetParent (parent);
         coin.transform.localPosition = Vector3.zero;
-        coin.InitUi (CoinMoveTarget,num);
+        coin.InitUi (CoinMoveTarget,coinNum);
         recordCoin.Add (coin.gameObject);
     }
 
