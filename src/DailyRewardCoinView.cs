@@ -40,7 +40,7 @@ public class DailyRewardCoinView : GameView {
             yield break;
         }
         int coinCount = Allcoins.Length;
-        int randomNum = 0;
+        int coinShare = 0;
         if (coinNumQueue == null) {
             coinNumQueue = new Queue ();
         }
@@ -52,15 +52,15 @@ public class DailyRewardCoinView : GameView {
                     // Each coin but the last takes a random share from 5 up to CoinNum/coinCount,
                     // upper bound excluded; for example 100 coins over 5 icons gives 5 to 19. The
                     // last coin takes whatever is left.
-                    randomNum = Random.Range (5, CoinNum / coinCount);
-                    coinRemainNum -= randomNum;
+                    coinShare = Random.Range (5, CoinNum / coinCount);
+                    coinRemainNum -= coinShare;
                 } else {
-                    randomNum = coinRemainNum;
+                    coinShare = coinRemainNum;
                 }
 
                 // Shares are queued in launch order; tweens of equal length finish in that order,
                 // so each Dequeue gets its own coin's amount.
-                coinNumQueue.Enqueue (randomNum);
+                coinNumQueue.Enqueue (coinShare);
                 LeanTween.scale (Allcoins [i],Vector3.one,0.3f);
                 LeanTween.move (Allcoins [i], moveTarget.position, 0.5f).setEase(LeanTweenType.easeInQuad).onComplete = () => {
                     TallenorAudio.PlaySound(TallenorAudioID.Coins_Drop, false);
