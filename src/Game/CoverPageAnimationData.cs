@@ -59,13 +59,12 @@ namespace Game
 		random_count--;
 		// Integer Random.Range excludes the maximum, so this stays within the list; both lists
 		// need at least one entry.
-		int len = UnityEngine.Random.Range(0 , m_basicData.Count);
-		return m_basicData[len];
+		int standbyIndex = UnityEngine.Random.Range(0 , m_basicData.Count);
+		return m_basicData[standbyIndex];
 	}
 
 	private int getRandomIndex() {
-		int i = UnityEngine.Random.Range(0 , m_PoseData.Count);
-		return i;
+		return UnityEngine.Random.Range(0 , m_PoseData.Count);
 	}
 
 
