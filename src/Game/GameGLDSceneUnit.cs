@@ -47,9 +47,8 @@ namespace Game
         {
             m_StylingSceneConfigDic = new Dictionary<GameGLDStylingSceneType, GameGLDStylingSceneConfigData>();
             
-            GameGLDStylingSceneConfigData configData = null;
             // dress-up
-            configData = new GameGLDStylingSceneConfigData(GameGLDStylingSceneType.Dressup);
+            GameGLDStylingSceneConfigData configData = new GameGLDStylingSceneConfigData(GameGLDStylingSceneType.Dressup);
             configData.LinkedStateType = GameGLDStylingStateType.Dressup;
             configData.ContainSceneIds = new TallenorSceneID[]
             {
@@ -213,14 +212,14 @@ namespace Game
 
         public TallenorSceneID[] GetAllContainedSceneIds(GameGLDStylingSceneType stylingSceneType)
         {
-            GameGLDStylingSceneConfigData nextSceneConfigData = m_StylingSceneConfigDic.GetValue(stylingSceneType);
-            if (nextSceneConfigData == null)
+            GameGLDStylingSceneConfigData sceneConfigData = m_StylingSceneConfigDic.GetValue(stylingSceneType);
+            if (sceneConfigData == null)
             {
                 // Callers must handle null; GetStylingSuggestedSceneID skips such types.
                 return null;
             }
 
-            return nextSceneConfigData.ContainSceneIds;
+            return sceneConfigData.ContainSceneIds;
         }
 
         // get suggested scene type given next one
@@ -529,9 +528,8 @@ namespace Game
         {
             m_StylingStateConfigDataDic = new Dictionary<GameGLDStylingStateType, GameGLDStylingStateConfigData>();
 
-            GameGLDStylingStateConfigData configData = null;
             // dress-up
-            configData = new GameGLDStylingStateConfigData(GameGLDStylingStateType.Dressup);
+            GameGLDStylingStateConfigData configData = new GameGLDStylingStateConfigData(GameGLDStylingStateType.Dressup);
             configData.BonusRatio = 0.1f;
             configData.CheckChangeFunc = CheckStylingStateChangeWithoutInfo;            
             m_StylingStateConfigDataDic.Add(configData.StateType, configData);
