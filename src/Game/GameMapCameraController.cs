@@ -221,42 +221,41 @@ namespace Game
             // drags enabled, so it is called only while they are: the drag handler and the inertia
             // check m_IsTouch first.
             m_IsTouch = false;
-            float m_MovePosX = 0f;
-            m_MovePosX = m_CameraTransform.localPosition.x;
+            float posX = m_CameraTransform.localPosition.x;
             float NormalSpeed = 0.33f;
-            if (m_MovePosX > Camera_Left || m_MovePosX < Camera_Right)
+            if (posX > Camera_Left || posX < Camera_Right)
             {
-                float len;
-                if (m_MovePosX > Camera_Left)
+                float overshoot;
+                if (posX > Camera_Left)
                 {
-                    len = m_MovePosX - Camera_Left;
+                    overshoot = posX - Camera_Left;
                 }
                 else
                 {
-                    len = Camera_Right - m_MovePosX;
+                    overshoot = Camera_Right - posX;
                 }
                 // Drag resistance past an edge falls off linearly with overshoot. At 6 units past,
                 // the speed is 0.33 * (1 - 6 * 0.8 / 12) = 0.198. At the full 12-unit limit it is
                 // still 20% of normal.
-                NormalSpeed *= 1.0f - len * 0.8f / Camera_X_Off;
+                NormalSpeed *= 1.0f - overshoot * 0.8f / Camera_X_Off;
             }
 
-            m_MovePosX = m_CameraTransform.localPosition.x + pDisx * Time.deltaTime * NormalSpeed;
+            posX = m_CameraTransform.localPosition.x + pDisx * Time.deltaTime * NormalSpeed;
             // Overshoot is limited to Camera_X_Off beyond either edge, so x stays within -27.2 to
             // 10.25. The inertia ending or OnEndInertia later pulls it back inside.
-            m_MovePosX = Mathf.Clamp(m_MovePosX, Camera_Right - Camera_X_Off, Camera_Left + Camera_X_Off);
-            m_CameraTransform.SetLocal_X(m_MovePosX);
+            posX = Mathf.Clamp(posX, Camera_Right - Camera_X_Off, Camera_Left + Camera_X_Off);
+            m_CameraTransform.SetLocal_X(posX);
             m_IsTouch = true;
         }
         private IEnumerator OnEndInertia(float pDisx)
         {
-            int max = 20;
-            while (max > 0)
+            int stepsLeft = 20;
+            while (stepsLeft > 0)
             {
-                max--;
+                stepsLeft--;
                 // Inertia decays linearly over up to 20 frames. For a release delta of 40, the
                 // steps are 38, 36, and so on, stopping once a step would drop below 2.
-                float lerpDisX = pDisx * max / 20;
+                float lerpDisX = pDisx * stepsLeft / 20;
                 if (Mathf.Abs(lerpDisX) < 2.0f)
                 {
                     break;
@@ -270,10 +269,10 @@ namespace Game
 
                 UpdateBuildPos(lerpDisX);
 
-                float mLerpPosX = m_CameraTransform.localPosition.x;
+                float posX = m_CameraTransform.localPosition.x;
                 // Inertia stops as soon as the camera reaches or passes an edge, so the
                 // bounce-back below takes over instead of moving further out.
-                if (mLerpPosX >= Camera_Left || mLerpPosX <= Camera_Right)
+                if (posX >= Camera_Left || posX <= Camera_Right)
                 {
                     break;
                 }
