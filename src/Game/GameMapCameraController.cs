@@ -40,7 +40,7 @@ namespace Game
         private Transform m_CameraTransform;
         private bool m_IsConfirmTraget = false;//是否选择了目标
         private CCGuideManager m_ContestGuide;
-        private TallenorUIButtonID m_LockBtnId = 0;
+        private TallenorUIButtonID m_LockBtnId = TallenorUIButtonID.NULL;
         private Vector3 m_GuidePos = Vector3.zero;
         private CCGuideManager m_GuideManager;
         private readonly Vector3 m_FromFarPos = new Vector3(-8.66f, 7.45f, 64.18f);
@@ -67,7 +67,7 @@ namespace Game
         private readonly Vector3 m_ContestTarget = new Vector3(1774, 1349, 0);
         private readonly Vector3 m_DressupTarget = new Vector3(-3529, 1307, 0);
 
-        private bool m_IsMoveToDress;
+        private bool m_IsShowingLock;
 
         protected override void Awake()
         {
@@ -87,9 +87,9 @@ namespace Game
             {
                 TallenorMainController.Canvas_UI.GetComponent<CanvasGroup>().blocksRaycasts = false;
             }
-            // An unset FrontSceneID of 0 is treated like coming from the cover page, so it plays
+            // An unset FrontSceneID (None) is treated like coming from the cover page, so it plays
             // the fly-in.
-            if (GlobalData.FrontSceneID == TallenorSceneID.CoverPage || GlobalData.FrontSceneID == 0)
+            if (GlobalData.FrontSceneID == TallenorSceneID.CoverPage || GlobalData.FrontSceneID == TallenorSceneID.None)
             {
                 StartCoroutine(OnEnterMap());
             }
@@ -305,7 +305,7 @@ namespace Game
             {
                 // While a button is locked, only a tap on that exact button is accepted, and only
                 // once. Taps are ignored while the mask is still animating in.
-                if (m_IsConfirmTraget || m_IsMoveToDress)
+                if (m_IsConfirmTraget || m_IsShowingLock)
                 {
                     return;
                 }
@@ -452,8 +452,7 @@ namespace Game
                 // the bottom layout from the default case.
                 var child = TallenorLoad.InstantiateOrCreate<Image>(string.Empty, m_GuideMask.transform);
                 child.raycastTarget = true;
-                Color maskAlpha = new Color(0, 0, 0, 0.65f);
-                child.color = maskAlpha;
+                child.color = new Color(0, 0, 0, 0.65f);
             }
             for (int i = 0; i < m_GuideMask.transform.childCount; i++)
             {
@@ -525,7 +524,7 @@ namespace Game
 
         private IEnumerator OnShowLock()
         {
-            m_IsMoveToDress = true;
+            m_IsShowingLock = true;
             if (m_LockBtnId == TallenorUIButtonID.Map_Btn_DressupDesigner2)
             {
                 // For the dressup button, the camera first moves to the near position so that
@@ -542,7 +541,7 @@ namespace Game
             // Turn off the full-screen image once the hole is placed. After this the four strips
             // alone block input around the button.
             m_GuideMask.GetComponent<Image>().enabled = false;
-            m_IsMoveToDress = false;
+            m_IsShowingLock = false;
         }
 
         private IEnumerator OnHideLock()
