@@ -188,8 +188,7 @@ public class TallenorGcGpgsService : GameView
     {
         get
         {
-            bool isAuthenticated = socialService.IsAuthenticated;
-            return isAuthenticated;
+            return socialService.IsAuthenticated;
         }
     }
 	
