@@ -40,7 +40,7 @@ namespace Game
         private Transform m_CameraTransform;
         private bool m_IsConfirmTraget = false;//是否选择了目标
         private CCGuideManager m_ContestGuide;
-        private TallenorUIButtonID m_LockBtnId = 0;
+        private TallenorUIButtonID m_LockBtnId = TallenorUIButtonID.NULL;
         private Vector3 m_GuidePos = Vector3.zero;
         private CCGuideManager m_GuideManager;
         private readonly Vector3 m_FromFarPos = new Vector3(-8.66f, 7.45f, 64.18f);
@@ -67,7 +67,7 @@ namespace Game
         private readonly Vector3 m_ContestTarget = new Vector3(1774, 1349, 0);
         private readonly Vector3 m_DressupTarget = new Vector3(-3529, 1307, 0);
 
-        private bool m_IsMoveToDress;
+        private bool m_IsShowingLock;
 
         protected override void Awake()
         {
@@ -87,9 +87,9 @@ namespace Game
             {
                 TallenorMainController.Canvas_UI.GetComponent<CanvasGroup>().blocksRaycasts = false;
             }
-            // An unset FrontSceneID of 0 is treated like coming from the cover page, so it plays
+            // An unset FrontSceneID (None) is treated like coming from the cover page, so it plays
             // the fly-in.
-            if (GlobalData.FrontSceneID == TallenorSceneID.CoverPage || GlobalData.FrontSceneID == 0)
+            if (GlobalData.FrontSceneID == TallenorSceneID.CoverPage || GlobalData.FrontSceneID == TallenorSceneID.None)
             {
                 StartCoroutine(OnEnterMap());
             }
@@ -221,42 +221,41 @@ namespace Game
             // drags enabled, so it is called only while they are: the drag handler and the inertia
             // check m_IsTouch first.
             m_IsTouch = false;
-            float m_MovePosX = 0f;
-            m_MovePosX = m_CameraTransform.localPosition.x;
+            float posX = m_CameraTransform.localPosition.x;
             float NormalSpeed = 0.33f;
-            if (m_MovePosX > Camera_Left || m_MovePosX < Camera_Right)
+            if (posX > Camera_Left || posX < Camera_Right)
             {
-                float len;
-                if (m_MovePosX > Camera_Left)
+                float overshoot;
+                if (posX > Camera_Left)
                 {
-                    len = m_MovePosX - Camera_Left;
+                    overshoot = posX - Camera_Left;
                 }
                 else
                 {
-                    len = Camera_Right - m_MovePosX;
+                    overshoot = Camera_Right - posX;
                 }
                 // Drag resistance past an edge falls off linearly with overshoot. At 6 units past,
                 // the speed is 0.33 * (1 - 6 * 0.8 / 12) = 0.198. At the full 12-unit limit it is
                 // still 20% of normal.
-                NormalSpeed *= 1.0f - len * 0.8f / Camera_X_Off;
+                NormalSpeed *= 1.0f - overshoot * 0.8f / Camera_X_Off;
             }
 
-            m_MovePosX = m_CameraTransform.localPosition.x + pDisx * Time.deltaTime * NormalSpeed;
+            posX = m_CameraTransform.localPosition.x + pDisx * Time.deltaTime * NormalSpeed;
             // Overshoot is limited to Camera_X_Off beyond either edge, so x stays within -27.2 to
             // 10.25. The inertia ending or OnEndInertia later pulls it back inside.
-            m_MovePosX = Mathf.Clamp(m_MovePosX, Camera_Right - Camera_X_Off, Camera_Left + Camera_X_Off);
-            m_CameraTransform.SetLocal_X(m_MovePosX);
+            posX = Mathf.Clamp(posX, Camera_Right - Camera_X_Off, Camera_Left + Camera_X_Off);
+            m_CameraTransform.SetLocal_X(posX);
             m_IsTouch = true;
         }
         private IEnumerator OnEndInertia(float pDisx)
         {
-            int max = 20;
-            while (max > 0)
+            int stepsLeft = 20;
+            while (stepsLeft > 0)
             {
-                max--;
+                stepsLeft--;
                 // Inertia decays linearly over up to 20 frames. For a release delta of 40, the
                 // steps are 38, 36, and so on, stopping once a step would drop below 2.
-                float lerpDisX = pDisx * max / 20;
+                float lerpDisX = pDisx * stepsLeft / 20;
                 if (Mathf.Abs(lerpDisX) < 2.0f)
                 {
                     break;
@@ -270,10 +269,10 @@ namespace Game
 
                 UpdateBuildPos(lerpDisX);
 
-                float mLerpPosX = m_CameraTransform.localPosition.x;
+                float posX = m_CameraTransform.localPosition.x;
                 // Inertia stops as soon as the camera reaches or passes an edge, so the
                 // bounce-back below takes over instead of moving further out.
-                if (mLerpPosX >= Camera_Left || mLerpPosX <= Camera_Right)
+                if (posX >= Camera_Left || posX <= Camera_Right)
                 {
                     break;
                 }
@@ -306,7 +305,7 @@ namespace Game
             {
                 // While a button is locked, only a tap on that exact button is accepted, and only
                 // once. Taps are ignored while the mask is still animating in.
-                if (m_IsConfirmTraget || m_IsMoveToDress)
+                if (m_IsConfirmTraget || m_IsShowingLock)
                 {
                     return;
                 }
@@ -453,8 +452,7 @@ namespace Game
                 // the bottom layout from the default case.
                 var child = TallenorLoad.InstantiateOrCreate<Image>(string.Empty, m_GuideMask.transform);
                 child.raycastTarget = true;
-                Color maskAlpha = new Color(0, 0, 0, 0.65f);
-                child.color = maskAlpha;
+                child.color = new Color(0, 0, 0, 0.65f);
             }
             for (int i = 0; i < m_GuideMask.transform.childCount; i++)
             {
@@ -526,7 +524,7 @@ namespace Game
 
         private IEnumerator OnShowLock()
         {
-            m_IsMoveToDress = true;
+            m_IsShowingLock = true;
             if (m_LockBtnId == TallenorUIButtonID.Map_Btn_DressupDesigner2)
             {
                 // For the dressup button, the camera first moves to the near position so that
@@ -543,7 +541,7 @@ namespace Game
             // Turn off the full-screen image once the hole is placed. After this the four strips
             // alone block input around the button.
             m_GuideMask.GetComponent<Image>().enabled = false;
-            m_IsMoveToDress = false;
+            m_IsShowingLock = false;
         }
 
         private IEnumerator OnHideLock()
