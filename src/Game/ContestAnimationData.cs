@@ -93,7 +93,7 @@ namespace Game
 				};
 			}
 			
-			string[] strlist = 
+			string[] themeNames = 
 			{
 				"colorful",
 				"fashion",
@@ -101,25 +101,24 @@ namespace Game
 			};
 			
 			m_ThemeScenePoseDict = new Dictionary<ContestThemeId, List<CCAnimationData>>();
-			// Matched to strlist by position, so both arrays must keep the same order and length.
+			// Matched to themeNames by position, so both arrays must keep the same order and length.
 			// Each theme gets "<name>_pose01" and "_pose02".
-			ContestThemeId[] idlist = 
+			ContestThemeId[] themeIds = 
 			{
 				ContestThemeId.SummerTime, 
 				ContestThemeId.Fashion,
 				ContestThemeId.FirstDate
 			};
 			
-			for(int i = 0; i < strlist.Length; i ++)
+			for(int i = 0; i < themeNames.Length; i ++)
 			{
-				string s = strlist[i];
-				List<CCAnimationData> tmp = new List<CCAnimationData>();
+				string themeName = themeNames[i];
+				List<CCAnimationData> poses = new List<CCAnimationData>();
 				for(int j = 1; j <= 2; j ++)
 				{
-					CCAnimationData anim = new CCAnimationData(s + "_pose0" + j, string.Empty, WrapMode.Once);
-					tmp.Add(anim);
+					poses.Add(new CCAnimationData(themeName + "_pose0" + j, string.Empty, WrapMode.Once));
 				}
-				m_ThemeScenePoseDict.Add(idlist[i], tmp);
+				m_ThemeScenePoseDict.Add(themeIds[i], poses);
 			}
 		}
 
@@ -153,8 +152,8 @@ namespace Game
 					// because the list is edited inside the loop.
 					if(hasDog)
 					{
-						CCAnimationData[] tmpAnimList = animList.ToArray();
-						foreach(CCAnimationData anim in tmpAnimList)
+						CCAnimationData[] animListCopy = animList.ToArray();
+						foreach(CCAnimationData anim in animListCopy)
 						{
 							if(anim.AnimName == ("fashion_pose02"))
 							{
