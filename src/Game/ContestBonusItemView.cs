@@ -82,10 +82,10 @@ namespace Game
                 m_ImgIcon.sprite = m_IsFull ? m_SprMuFull : m_SprMuEmpty;
             }
             m_ImgIcon.SetNativeSize();
-            var BonusRatio=gldControl.StateUnit.GetStylingStateBonusRatio(m_StateType);
+            var bonusRatio=gldControl.StateUnit.GetStylingStateBonusRatio(m_StateType);
            
             // The ratio is a fraction, shown as a whole percent: 0.15 becomes "+15%".
-            m_TxtValue.text = string.Format("+{0:N0}%",BonusRatio*100);
+            m_TxtValue.text = string.Format("+{0:N0}%",bonusRatio*100);
             // Orange for a bonus not yet earned, purple once it is full; the title uses the same
             // colour.
             m_TxtValue.color = !m_IsFull ? CCTool.Color255To1(242, 108, 18) : CCTool.Color255To1(132, 23, 184);

@@ -78,8 +78,7 @@ namespace Game
         protected override  void Start()
         {
             base.Start();
-            string titlenName = contestData.CurThemeInfo.titleName;
-            txtTitle.text = titlenName;
+            txtTitle.text = contestData.CurThemeInfo.titleName;
 			InitRawImage();
             // With any bonus already earned, the OK button pulses; with none, the aside hint is
             // shown instead, except during the first guide.
@@ -137,9 +136,9 @@ namespace Game
                 yield break;
             }
             m_IsCheckedMark = true;
-            foreach (var s in ItemViews)
+            foreach (var itemView in ItemViews)
             {
-                if (s.showCheckMark())
+                if (itemView.showCheckMark())
                 {
                     yield return new WaitForSeconds(0.2f);
                 }
@@ -292,9 +291,9 @@ namespace Game
                     Vector2 size = m_DragRect.GetComponent<RectTransform>().GetSize();
                     var size_x = size.x;
                     var size_y = size.y;
-                    Rect r = new Rect(m_DragRect.transform.localPosition.x - size_x / 2f, m_DragRect.transform.localPosition.y - size_y / 2f, size_x, size_y);
+                    Rect dragArea = new Rect(m_DragRect.transform.localPosition.x - size_x / 2f, m_DragRect.transform.localPosition.y - size_y / 2f, size_x, size_y);
 
-                    m_IsCanDrag = r.Contains(local);
+                    m_IsCanDrag = dragArea.Contains(local);
                     break;
                 case ContinuousGesturePhase.Updated:
                     if (m_IsCanDrag)
