@@ -12,7 +12,7 @@ namespace Game
 	/// </summary>
 	public class ContestCaptureCameraControl : GameView
 	{
-		GameObject m_Neck;
+		GameObject m_BodyBone;
 
 		[Inject]
 		public TallenorRoleControl roleControl
@@ -30,7 +30,7 @@ namespace Game
 		protected override void Start ()
 		{
 			base.Start ();
-			m_Neck = roleControl.CurRole.Body.GetBone (TallenorRoleBoneID.Body).gameObject;
+			m_BodyBone = roleControl.CurRole.Body.GetBone (TallenorRoleBoneID.Body).gameObject;
 		}
 		float m_LastVal;
 		/// <summary>
@@ -58,13 +58,12 @@ namespace Game
 			m_IsStopUpdate = true;
 			if(Time.timeScale>0)
 			{
-			Vector3 dir = m_Neck.transform.position - this.transform.position;
+			Vector3 dir = m_BodyBone.transform.position - this.transform.position;
             dir.y += 0.25f;
 			Quaternion newRot = Quaternion.LookRotation (dir);
 			// Keeps 98% of the current rotation each step, so aiming is very smooth. The 0.25 y
 			// offset aims a little above the bone.
-			Quaternion outrot = Quaternion.Lerp (newRot, this.transform.rotation, 0.98f);
-			transform.rotation = outrot;
+			transform.rotation = Quaternion.Lerp (newRot, this.transform.rotation, 0.98f);
 			}
 			float rate = UnityEngine.Random.Range (0.05f, 0.95f);
 			float offset = Mathf.Abs (rate - m_LastVal);
@@ -85,17 +84,14 @@ namespace Game
             // overridden.
             m_IsStopUpdate = true;
             LeanTween.cancel(this.gameObject);
-            Vector3 vPos = new Vector3(0, 1.55f, 3.45f);
-            LeanTween.moveLocal(this.gameObject,vPos, 0.5f);
+            LeanTween.moveLocal(this.gameObject,new Vector3(0, 1.55f, 3.45f), 0.5f);
         }
         public void MoveToResult()
         {
             m_IsStopUpdate = true;
             LeanTween.cancel(this.gameObject);
-            Vector3 vPos = new Vector3(0, 1.61f, 4.64f);
-            LeanTween.moveLocal(this.gameObject, vPos, 0.5f);
-            Vector3 vRot = new Vector3(2.32f, -180, 0);
-            LeanTween.rotateLocal(this.gameObject, vRot, 0.5f);
+            LeanTween.moveLocal(this.gameObject, new Vector3(0, 1.61f, 4.64f), 0.5f);
+            LeanTween.rotateLocal(this.gameObject, new Vector3(2.32f, -180, 0), 0.5f);
 
         }
 
