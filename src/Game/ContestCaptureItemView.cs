@@ -156,7 +156,7 @@ namespace Game
         {
 
             // Photo items ignore these sprite sets and use m_PhotoImage.
-            var soruceSprites = m_IsPositive? m_PositiveImages:m_PassiveImages;
+            var sourceSprites = m_IsPositive? m_PositiveImages:m_PassiveImages;
             if(m_IsPhoto)
             {
                 m_MainImage.sprite = m_PhotoImage;
@@ -164,8 +164,7 @@ namespace Game
             }
             else
             {
-                int index = Random.Range(0, soruceSprites.Length);
-                m_MainImage.sprite = soruceSprites[index];
+                m_MainImage.sprite = sourceSprites[Random.Range(0, sourceSprites.Length)];
             }
             
             // The image is hidden for one frame so the item is not seen at its spawn spot before
