@@ -113,17 +113,17 @@ namespace Game
                 GameObject go = TallenorLoad.InstantiateOrCreate("UIPrefabs/ContestCaptureItem", m_ItemsParent.transform, TallenorLoad.TransStayOption.Non);
                 // An item is bad with roughly BadRatio chance; RandomRatio runs from 0 to 1 in
                 // steps of 0.001.
-                bool isPostive = RandomRatio > shootData.BadRatio? true:false;
+                bool isPositive = RandomRatio > shootData.BadRatio? true:false;
                 // The first two items count as first; in the first guide they are always good, and
                 // they are never photo items.
                 bool isFirst = (m_CatwalkItemCount < 2)? true:false;
-                isPostive = (in_first_guide && isFirst)? true:isPostive;
+                isPositive = (in_first_guide && isFirst)? true:isPositive;
                 // About a quarter of the other good items become photo items.
-                bool is_photo = (isPostive && RandomRatio < 0.25f && isFirst == false)? true:false;
+                bool is_photo = (isPositive && RandomRatio < 0.25f && isFirst == false)? true:false;
 
                 go.GetComponent<ContestCaptureItemView>().SetData(
                     contestData.getCaptureRandomPostion(false),
-                    isPostive,
+                    isPositive,
                     m_GoldTarget,
                     is_photo,
                     isFirst);
@@ -148,8 +148,7 @@ namespace Game
         {
             get 
             {
-                var randomValue = Random.Range(0, 1001);
-                return randomValue / 1000f;
+                return Random.Range(0, 1001) / 1000f;
             }
         }
         
@@ -185,7 +184,7 @@ namespace Game
 
             // With no counted items this divides zero by zero, giving NaN, which fails the check
             // and gives no win. With 10 counted and 3 missed the ratio is 0.7, which wins.
-            float hitRatio = (float)(m_TotalCount - m_MissCount) / (float)m_TotalCount;
+            float hitRatio = (float)(m_TotalCount - m_MissCount) / m_TotalCount;
             if(hitRatio > 0.6f)
             {
                 gldControl.StateUnit.UpdateContestPlaceChanceState(GameGLDContestPlaceChanceType.WinMiniGame, true);

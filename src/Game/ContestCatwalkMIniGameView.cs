@@ -76,14 +76,14 @@ namespace Game
                 GameObject go = TallenorLoad.InstantiateOrCreate("UIPrefabs/ContestCaptureItem", m_ItemsParent.transform, TallenorLoad.TransStayOption.Non);
                 // Same spawn rules as ContestCaptureView: bad items by BadRatio, the first two are
                 // good during the guide, and a quarter of later good items become photos.
-                bool isPostive = RandomRatio > shootData.BadRatio? true:false;
+                bool isPositive = RandomRatio > shootData.BadRatio? true:false;
                 bool isFirst = (m_CatwalkItemCount < 2)? true:false;
-                isPostive = (in_first_guide && isFirst)? true:isPostive;
-                bool is_photo = (isPostive && RandomRatio < 0.25f && isFirst == false)? true:false;
+                isPositive = (in_first_guide && isFirst)? true:isPositive;
+                bool is_photo = (isPositive && RandomRatio < 0.25f && isFirst == false)? true:false;
 
                 go.GetComponent<ContestCaptureItemView>().SetData(
                     contestData.getCaptureRandomPostion(false),
-                    isPostive,
+                    isPositive,
                     m_GoldTarget,
                     is_photo,
                     isFirst);
@@ -101,8 +101,7 @@ namespace Game
         {
             get 
             {
-                var randomValue = Random.Range(0, 1001);
-                return randomValue / 1000f;
+                return Random.Range(0, 1001) / 1000f;
             }
         }
         
@@ -133,7 +132,7 @@ namespace Game
             }
 
             // Only good items are counted; with none the result is NaN, which gives no win.
-            float hitRatio = (float)(m_TotalCount - m_MissCount) / (float)m_TotalCount;
+            float hitRatio = (float)(m_TotalCount - m_MissCount) / m_TotalCount;
             if(hitRatio > 0.6f)
             {
                 gldControl.StateUnit.UpdateContestPlaceChanceState(GameGLDContestPlaceChanceType.WinMiniGame, true);
