@@ -90,20 +90,20 @@ namespace Game
         }
 
         private void fixPos() {
-            float width = (float)Screen.width;
-            float height = (float)Screen.height;
+            float width = Screen.width;
+            float height = Screen.height;
             float aspect = width / height;
             // Maps the screen aspect onto 0..1 between 4:3 (1.3333) and 16:9 (1.7778). A 16:9
             // screen gives 1 and 4:3 gives 0. Vector3.Lerp clamps, so wider or narrower screens
             // stop at the end positions.
-            float num = (aspect - 1.33333337f) / (1.77777779f - 1.33333337f);
+            float aspectFactor = (aspect - 1.33333337f) / (1.77777779f - 1.33333337f);
 
             Vector3 maxPos = new Vector3(2.708f, 0.0f, -0.401f);
             Vector3 minPos = new Vector3(2.28f, 0.0f, -0.401f);
 
             // At aspect 1.5 the factor is about 0.375, so x = 2.28 + 0.375 * 0.428, about 2.44.
             // The B side mirrors it as -2.44.
-            Vector3 newPos = Vector3.Lerp(minPos, maxPos, num);
+            Vector3 newPos = Vector3.Lerp(minPos, maxPos, aspectFactor);
             // Index 3 of each vote capture path is moved, so both vote capture arrays must have at
             // least four entries.
             m_CatptureVoteA[3].localPosition = newPos;
@@ -112,7 +112,7 @@ namespace Game
 
             maxPos = new Vector3(2.8f, 0f, 0f);
             minPos = new Vector3(2.4f, 0f, 0f);
-            newPos = Vector3.Lerp(minPos, maxPos, num);
+            newPos = Vector3.Lerp(minPos, maxPos, aspectFactor);
             m_MoveOutPathA.localPosition = newPos;
             newPos.x = -newPos.x;
             m_MoveOutPathB.localPosition = newPos;
@@ -240,12 +240,12 @@ namespace Game
         /// time, plus straight distance over speed, plus optional rotation time. It is measured
         /// from the character's current position.
         /// </summary>
-        public float GetMoveTime(TallenorRoleEntity pCharacter, Vector3 pOs, float pSpeed, bool pInRotate = true, bool pOutRotate = true, float pRotateTime = 0.3f) {
+        public float GetMoveTime(TallenorRoleEntity pCharacter, Vector3 pTargetPos, float pSpeed, bool pInRotate = true, bool pOutRotate = true, float pRotateTime = 0.3f) {
             float time = 0f;
             if (pInRotate) {
                 time += pRotateTime;
             }
-            float length = Vector3.Distance(pOs, pCharacter.transform.position);
+            float length = Vector3.Distance(pTargetPos, pCharacter.transform.position);
             time += length / pSpeed;
             if (pOutRotate) {
                 time += pRotateTime;
@@ -253,34 +253,34 @@ namespace Game
             return time;
         }
 
-        public IEnumerator Move(TallenorRoleEntity pCharacter, Vector3 pOs, float pSpeed, bool pInRotate = true, bool pOutRotate = true, float pRotateTime = 0.3f) {
+        public IEnumerator Move(TallenorRoleEntity pCharacter, Vector3 pTargetPos, float pSpeed, bool pInRotate = true, bool pOutRotate = true, float pRotateTime = 0.3f) {
             // Walk is only restarted when it isn't already playing, so chained moves do not reset
             // the walk cycle.
             if (pCharacter.Animation.CurrAnimData != ContestAnimationData.CA_Walk) {
                 pCharacter.Animation.Play(ContestAnimationData.CA_Walk);
             }
 
-            // If pOs equals the current position the look vector is zero, and LookRotation gives
+            // If pTargetPos equals the current position the look vector is zero, and LookRotation gives
             // an identity rotation.
-            Quaternion quaernion = Quaternion.LookRotation(pOs - pCharacter.transform.position);
+            Quaternion lookRotation = Quaternion.LookRotation(pTargetPos - pCharacter.transform.position);
             if (pInRotate) {
                 // RotateSingal is dispatched true before each turn and false after it. Listeners
                 // see every rotation as a bracketed pair.
                 RotateSingal.Dispatch(true);
 
-                CCAction.RotateTo(pCharacter.gameObject, quaernion.eulerAngles, pRotateTime, LeanTweenType.linear);
+                CCAction.RotateTo(pCharacter.gameObject, lookRotation.eulerAngles, pRotateTime, LeanTweenType.linear);
                 yield return new WaitForSeconds(pRotateTime);
 
                 RotateSingal.Dispatch(false);
             } else {
-                pCharacter.transform.localEulerAngles = quaernion.eulerAngles;
+                pCharacter.transform.localEulerAngles = lookRotation.eulerAngles;
             }
 
-            float length = Vector3.Distance(pOs, pCharacter.transform.position);
+            float length = Vector3.Distance(pTargetPos, pCharacter.transform.position);
             // The time is distance over speed. For example, 2.2 units at speedDirect 1.1 takes 2
             // seconds.
             float time = length / pSpeed;
-            CCAction.Move(pCharacter.gameObject, pOs, time, LeanTweenType.linear);
+            CCAction.Move(pCharacter.gameObject, pTargetPos, time, LeanTweenType.linear);
             yield return new WaitForSeconds(time);
 
             if (pOutRotate) {
@@ -297,41 +297,41 @@ namespace Game
             pCharacter.Animation.SwitchAnimation();
         }
 
-        public IEnumerator Move(TallenorRoleEntity pCharacter, Transform[] pAth, float pSpeed, bool pInRotate = true, bool pOutRotate = true, float pRotateTime = 0.3f) {
+        public IEnumerator Move(TallenorRoleEntity pCharacter, Transform[] pPath, float pSpeed, bool pInRotate = true, bool pOutRotate = true, float pRotateTime = 0.3f) {
             List<Vector3> pathList = new List<Vector3>();
-            for (int i = 0; i < pAth.Length; i++) {
-                pathList.Add(pAth[i].position);
+            for (int i = 0; i < pPath.Length; i++) {
+                pathList.Add(pPath[i].position);
             }
             yield return Move(pCharacter, pathList.ToArray(), pSpeed, pInRotate, pOutRotate, pRotateTime);
         }
 
 
-        public IEnumerator Move(TallenorRoleEntity pCharacter, Vector3[] pAth, float pSpeed, bool pInRotate = true, bool pOutRotate = true, float pRotateTime = 0.3f) {
+        public IEnumerator Move(TallenorRoleEntity pCharacter, Vector3[] pPath, float pSpeed, bool pInRotate = true, bool pOutRotate = true, float pRotateTime = 0.3f) {
             if (pCharacter.Animation.CurrAnimData != ContestAnimationData.CA_Walk) {
                 pCharacter.Animation.Play(ContestAnimationData.CA_Walk);
             }
 
-            // The first rotation faces pAth[1], not pAth[0], so every path passed here needs at
-            // least two points. The callers place the character on pAth[0] first, and facing that
+            // The first rotation faces pPath[1], not pPath[0], so every path passed here needs at
+            // least two points. The callers place the character on pPath[0] first, and facing that
             // point would give a zero look vector.
-            Quaternion quaernion = Quaternion.LookRotation(pAth[1] - pCharacter.transform.position);
+            Quaternion lookRotation = Quaternion.LookRotation(pPath[1] - pCharacter.transform.position);
             if (pInRotate) {
                 RotateSingal.Dispatch(true);
 
-                CCAction.RotateTo(pCharacter.gameObject, quaernion.eulerAngles, pRotateTime, LeanTweenType.linear);
+                CCAction.RotateTo(pCharacter.gameObject, lookRotation.eulerAngles, pRotateTime, LeanTweenType.linear);
                 yield return new WaitForSeconds(pRotateTime);
 
                 RotateSingal.Dispatch(false);
             } else {
-                pCharacter.transform.localEulerAngles = quaernion.eulerAngles;
+                pCharacter.transform.localEulerAngles = lookRotation.eulerAngles;
             }
 
-            float length = getPathLength(pAth);
+            float length = getPathLength(pPath);
             float time = length / pSpeed;
             // LeanTween.move with an array treats the points as a bezier spline, and
             // setOrientToPath turns the character along the curve. The duration comes from the
             // straight segment lengths, so the actual speed along the curve differs from pSpeed.
-            LeanTween.move(pCharacter.gameObject, pAth, time).setOrientToPath(true);
+            LeanTween.move(pCharacter.gameObject, pPath, time).setOrientToPath(true);
             // Waits a fixed time instead of a tween callback. The later rotation assumes the tween
             // has ended by then.
             yield return new WaitForSeconds(time);
@@ -400,12 +400,12 @@ namespace Game
             int count = 0;
             // The counter collects completion from both parallel walks. The loop below waits until
             // both have finished.
-            Action result = () => {
+            Action onMoveDone = () => {
                 ++count;
             };
 
-            StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterA, pathA, speeedBezier, false), result));
-            StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterB, pathB, speeedBezier, false), result));
+            StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterA, pathA, speeedBezier, false), onMoveDone));
+            StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterB, pathB, speeedBezier, false), onMoveDone));
 
             while (count < 2) {
                 yield return new WaitForEndOfFrame();
@@ -440,18 +440,18 @@ namespace Game
             animationDataB.isRandomBasicPos = false;
 
             int count = 0;
-            Action result = () => {
+            Action onMoveDone = () => {
                 ++count;
             };
 
             if (isCapture) {
-                StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterA, m_CatptureVoteA, speeedBezier, true, false), result));
-                StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterB, m_CatptureVoteB, speeedBezier, true, false), result));
+                StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterA, m_CatptureVoteA, speeedBezier, true, false), onMoveDone));
+                StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterB, m_CatptureVoteB, speeedBezier, true, false), onMoveDone));
             } else {
                 // Outside capture mode the rivals walk straight to their exit points, which fixPos
                 // places by screen aspect.
-                StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterA, m_MoveOutPathA.position, speeedDirect, true, false), result));
-                StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterB, m_MoveOutPathB.position, speeedDirect, true, false), result));
+                StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterA, m_MoveOutPathA.position, speeedDirect, true, false), onMoveDone));
+                StartCoroutine(TallenorWait.WaitForYield(Move(m_CharacterB, m_MoveOutPathB.position, speeedDirect, true, false), onMoveDone));
             }
 
             while (count < 2) {
@@ -598,8 +598,8 @@ namespace Game
             // The rotation faces a fixed scene point flattened to each character's height.
             Vector3 lookPos = new Vector3(0.2525584f, 1.483839f, 4.925374f);
             lookPos.y = m_MainCharacter.transform.position.y;
-            Quaternion quaernion = Quaternion.LookRotation(lookPos - m_MainCharacter.transform.position);
-            m_MainCharacter.transform.localEulerAngles = quaernion.eulerAngles;
+            Quaternion lookRotation = Quaternion.LookRotation(lookPos - m_MainCharacter.transform.position);
+            m_MainCharacter.transform.localEulerAngles = lookRotation.eulerAngles;
 
 
             m_CharacterA.transform.position = m_MoveInPathA[0].position;
@@ -624,13 +624,13 @@ namespace Game
 
             lookPos = new Vector3(0.2525584f, 1.483839f, 4.925374f);
             lookPos.y = m_CharacterA.transform.position.y;
-            quaernion = Quaternion.LookRotation(lookPos - m_CharacterA.transform.position);
-            m_CharacterA.transform.localEulerAngles = quaernion.eulerAngles;
+            lookRotation = Quaternion.LookRotation(lookPos - m_CharacterA.transform.position);
+            m_CharacterA.transform.localEulerAngles = lookRotation.eulerAngles;
 
             lookPos = new Vector3(0.2525584f, 1.483839f, 4.925374f);
             lookPos.y = m_CharacterB.transform.position.y;
-            quaernion = Quaternion.LookRotation(lookPos - m_CharacterB.transform.position);
-            m_CharacterB.transform.localEulerAngles = quaernion.eulerAngles;
+            lookRotation = Quaternion.LookRotation(lookPos - m_CharacterB.transform.position);
+            m_CharacterB.transform.localEulerAngles = lookRotation.eulerAngles;
         }
 
         public void StopCongratulation() {
