@@ -142,22 +142,22 @@ namespace Game
 		/// </summary>
 		void CreateWinList()
 		{
-			List<bool> tmpList = TallenorData.CreateList(MAX_VOTE_COUNT, false);
+			List<bool> unshuffledResults = TallenorData.CreateList(MAX_VOTE_COUNT, false);
 			int[] winCountList = { 2, 3, 4 }; //allow it to win 2/5, 3/5, 4/5
 			int count = winCountList[Random.Range(0, winCountList.Length)];
 			for(int i = 0; i < count; i ++)
 			{
-				tmpList[i] = true;
+				unshuffledResults[i] = true;
 			}
 
 			m_WinLoseList = new List<bool>();
 			// Draw-and-remove shuffle: each pass moves one random entry, so the result keeps the
-			// same number of wins as tmpList.
-			while(tmpList.Count > 0)
+			// same number of wins as unshuffledResults.
+			while(unshuffledResults.Count > 0)
 			{
-				int index = Random.Range(0, tmpList.Count);
-				m_WinLoseList.Add(tmpList[index]);
-				tmpList.RemoveAt(index);
+				int index = Random.Range(0, unshuffledResults.Count);
+				m_WinLoseList.Add(unshuffledResults[index]);
+				unshuffledResults.RemoveAt(index);
 			}
 		}
 
@@ -279,9 +279,9 @@ namespace Game
 		/// </summary>
 		void AddGold()
 		{
-			int loseNum = gldControl.MiniGameUnit.GetRewardCoinNumForVoteOther();
-			gldControl.RoleProfileUnit.IncreaseMainRoleCurrency(loseNum, true,"Contest_Voting");
-			goldAddSignal.Dispatch(3, loseNum, (pValue) =>
+			int coinNum = gldControl.MiniGameUnit.GetRewardCoinNumForVoteOther();
+			gldControl.RoleProfileUnit.IncreaseMainRoleCurrency(coinNum, true,"Contest_Voting");
+			goldAddSignal.Dispatch(3, coinNum, (pValue) =>
 			{
 				goldSignal.Dispatch(pValue, false);
 				m_GoldControl.PlayGoldArrive();
