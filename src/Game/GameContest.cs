@@ -129,8 +129,7 @@ namespace Game
                     themeIds.Remove(pT);
             });
 
-            ContestThemeId id = themeIds[Random.Range(0, themeIds.Count)];
-            return id;
+            return themeIds[Random.Range(0, themeIds.Count)];
         }
 
     }
@@ -196,30 +195,28 @@ namespace Game
 
         #region - Func -
 
-        void CreateStar(int startCount, int targetScore, System.Action<int> onAddScore)
+        void CreateStar(int starCount, int targetScore, System.Action<int> onAddScore)
         {
             // Requests arriving while a drop sequence is running are ignored, not queued.
             if (IsPlayStar) { return; }
             AddScore = onAddScore;
-            StartCoroutine(StartPlayStar(startCount, targetScore));
+            StartCoroutine(StartPlayStar(starCount, targetScore));
         }
 
         int GetRandomIndex()
         {
-            int index = 0;
-            List<int> IndexList = new List<int>() { 0, 1, 2, 3, 4 };
-            foreach(var mStar in mListStars)
+            List<int> freeIndexes = new List<int>() { 0, 1, 2, 3, 4 };
+            foreach(var star in mListStars)
             {
-                if (IndexList.Contains(mStar.KeyIndex))
+                if (freeIndexes.Contains(star.KeyIndex))
                 {
-                    IndexList.Remove(mStar.KeyIndex);
+                    freeIndexes.Remove(star.KeyIndex);
                 }
             }
-            int Count = IndexList.Count;
+            int freeCount = freeIndexes.Count;
             // When all five columns are taken, a column is reused at random instead of failing.
-            if (Count == 0) { return CCRandom.Range(0,5);  }
-            index = IndexList[Random.Range(0, Count)];
-            return index;
+            if (freeCount == 0) { return CCRandom.Range(0,5);  }
+            return freeIndexes[Random.Range(0, freeCount)];
         }
 
         IEnumerator StartPlayStar(int starCount , int targetScore)
@@ -252,18 +249,18 @@ namespace Game
             Vector3 spawnPos = mStatusValueObjsPos[index];
             float randomPosX = Random.Range(-20f, 20f);
             spawnPos = spawnPos + new Vector3(randomPosX, 0, 0);
-            GameObject _MoveObj = ZenmeNia.TallenorLoad.Instantiate("UIPrefabs/FansAddStar", StarTempRoot.transform, TallenorLoad.TransStayOption.Non);
-            _MoveObj.SetActive(true);
-            _MoveObj.transform.localScale = Vector3.one;
-            _MoveObj.transform.localPosition = spawnPos;
-            _MoveObj.transform.SetAsLastSibling();
-            GameMoveStar _MoveStar = _MoveObj.GetComponentInChildren<GameMoveStar>();
-            _MoveStar.init(spawnPos, Title_Star.transform, starValue , index);
+            GameObject starObject = ZenmeNia.TallenorLoad.Instantiate("UIPrefabs/FansAddStar", StarTempRoot.transform, TallenorLoad.TransStayOption.Non);
+            starObject.SetActive(true);
+            starObject.transform.localScale = Vector3.one;
+            starObject.transform.localPosition = spawnPos;
+            starObject.transform.SetAsLastSibling();
+            GameMoveStar moveStar = starObject.GetComponentInChildren<GameMoveStar>();
+            moveStar.init(spawnPos, Title_Star.transform, starValue , index);
             // Once a star starts moving it leaves the list, so its column can be used for a new
             // star.
-            _MoveStar.StartMoveEvent = RemoveStar;
-            _MoveStar.EndMoveEvent = AddScore;
-            mListStars.Add(_MoveStar);
+            moveStar.StartMoveEvent = RemoveStar;
+            moveStar.EndMoveEvent = AddScore;
+            mListStars.Add(moveStar);
         }
 
         public void RemoveStar(GameMoveStar pStar)
@@ -285,10 +282,10 @@ namespace Game
                 case ContinuousGesturePhase.Updated:
                     // Hit-tests at the pointer position on every drag update, so dragging across
                     // stars collects each one it touches.
-                    List<GameMoveStar> mMoveStars = CCCollider.GetComponents<GameMoveStar>(renderCamera, Input.mousePosition);
-                    foreach(var mMoveStar in mMoveStars)
+                    List<GameMoveStar> hitStars = CCCollider.GetComponents<GameMoveStar>(renderCamera, Input.mousePosition);
+                    foreach(var star in hitStars)
                     {
-                        mMoveStar.MoveToEnd();
+                        star.MoveToEnd();
                     }
                     break;
                 case ContinuousGesturePhase.Ended:
