@@ -22,7 +22,7 @@ namespace Game
 
         private int m_NeedCount;
         private int m_CreatePhotoCount;
-        private int m_CatwalkItemCount;
+        private int m_ItemCount;
         private int m_MissCount;
         private int m_TotalCount;
         private float m_MiniGameDuration = 35f;
@@ -97,7 +97,7 @@ namespace Game
         {
             var shootData = gldControl.MiniGameUnit.GetMinGameShootData();
             Debug.LogErrorFormat("{0}->OnLoop: {1}", this.GetType().Name, shootData);
-            float catwalkBeginTime = Time.time;
+            float loopBeginTime = Time.time;
 
             m_ItemsParent.transform.RemoveAllChildren();
             bool in_first_guide = contestData.InFirstGuide;
@@ -105,7 +105,7 @@ namespace Game
             {
                 // Spawning stops 2 s before the end so the last items have time to rise before the
                 // round is scored.
-                if(Time.time - catwalkBeginTime > m_MiniGameDuration - 2f)
+                if(Time.time - loopBeginTime > m_MiniGameDuration - 2f)
                 {
                     break;
                 }
@@ -116,7 +116,7 @@ namespace Game
                 bool isPositive = RandomRatio > shootData.BadRatio? true:false;
                 // The first two items count as first; in the first guide they are always good, and
                 // they are never photo items.
-                bool isFirst = (m_CatwalkItemCount < 2)? true:false;
+                bool isFirst = (m_ItemCount < 2)? true:false;
                 isPositive = (in_first_guide && isFirst)? true:isPositive;
                 // About a quarter of the other good items become photo items.
                 bool is_photo = (isPositive && RandomRatio < 0.25f && isFirst == false)? true:false;
@@ -135,7 +135,7 @@ namespace Game
                     yield return new WaitForSeconds(0.5f);
                 }
 
-                m_CatwalkItemCount++;
+                m_ItemCount++;
             }
             contestData.RoleControl.MainRoleIsFinish(true);
         }
