@@ -33,7 +33,7 @@ public class HairSalonColorButton : TallenorScrollDragButton
     private bool m_Bubble;
 
     // False only for a click started by Click(), which stays silent.
-    private bool noAudio = true;
+    private bool playAudio = true;
 
     public HairPaintingData PaintData { get; private set; }
 
@@ -61,16 +61,16 @@ public class HairSalonColorButton : TallenorScrollDragButton
             AdviceContorl.m_AdviceControl.ChooseItem(name, TallenorLockableStateControl.LabelState.None, true);
             onHairColorClick(this);
         }
-        if (noAudio)
+        if (playAudio)
         {
             TallenorAudio.PlaySound(TallenorAudioID.Button_Click_03);
         }
-        noAudio = true;
+        playAudio = true;
     }
 
     public void Click()
     {
-        noAudio = false;
+        playAudio = false;
         OnClick();
     }
 

@@ -73,13 +73,13 @@ public class HairSalonItemButton : TallenorScrollDragButton
 				}
 				return;
 			}
-			// noAudio is false only for a click started by Click(). That programmatic click stays
+			// playAudio is false only for a click started by Click(). That programmatic click stays
 			// silent once, and the flag is then reset to true.
-			if (this.noAudio)
+			if (this.playAudio)
 			{
 				TallenorAudio.PlaySound(TallenorAudioID.Button_Click_03, false);
 			}
-			this.noAudio = true;
+			this.playAudio = true;
 			AdviceContorl.m_AdviceControl.Baffle(false, Sections.EyeCategory);
 			AdviceContorl.m_AdviceControl.ChooseItem(base.name, this.m_ButtonStateControl.m_LabelState, true);
 			this.onHairItemClick(this);
@@ -92,9 +92,9 @@ public class HairSalonItemButton : TallenorScrollDragButton
 	/// </summary>
 	public void Click()
 	{
-		this.noAudio = false;
+		this.playAudio = false;
 		this.OnClick();
-		this.noAudio = true;
+		this.playAudio = true;
 	}
 
 	public void SetSelected()
@@ -220,5 +220,5 @@ public class HairSalonItemButton : TallenorScrollDragButton
 
 	public bool PlayFreeEffect;
 
-	private bool noAudio = true;
+	private bool playAudio = true;
 }
