@@ -276,9 +276,9 @@ namespace Game
             // Time left is measured to local now. For example, 1h 20min left logs "1h 20min", 26h
             // 5min left "26h 5min", and 4 min 30 s left logs "4m 30sec".
             TimeSpan time = timerData.TargetTime - System.DateTime.Now;
-            var last = time.TotalHours >= 1 ? $"{(int)time.TotalHours}h {time.Minutes}min" : $"{time.Minutes}m {time.Seconds}sec";
+            var timeLeft = time.TotalHours >= 1 ? $"{(int)time.TotalHours}h {time.Minutes}min" : $"{time.Minutes}m {time.Seconds}sec";
 
-            TallenorFlurry.LogEvent("Contest_Event_B_Time_to_Open_Shortened", "time_left", last);
+            TallenorFlurry.LogEvent("Contest_Event_B_Time_to_Open_Shortened", "time_left", timeLeft);
             string nameMode = (m_Info.ModelType == ContestThemeModelType.Capture) ? "PhotoShoot" : "Catwalk";
             string flurryName = nameMode + "_" + m_Info.flurryName;
 
